@@ -4,7 +4,7 @@ using Diagnostics = System.Diagnostics;
 using Microsoft.DirectX.Direct3D;
 
 using AC_MiddleTierPublic;
-using AC_MiddleTierPublic.MTEnum;
+using static AC_MiddleTierPublic.MTEnum;
 
 
 namespace BelveBex

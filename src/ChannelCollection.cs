@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using ObneTec;
+using AC_MiddleTierPublic;
 
 namespace BelveBex
 {

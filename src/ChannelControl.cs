@@ -7,7 +7,7 @@ using RC.D3DControls;
 using AC_MiddleTierPublic;
 using AC_MiddleTierPublic.Sweep;
 using AC_MiddleTierPublic.Array;
-using AC_MiddleTierPublic.MTEnum;
+using static AC_MiddleTierPublic.MTEnum;
 
 namespace BelveBex
 {

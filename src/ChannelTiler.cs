@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ObneTec;
+using AC_MiddleTierPublic;
 
 namespace BelveBex
 {

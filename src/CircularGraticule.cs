@@ -6,7 +6,7 @@ using Microsoft.DirectX.Direct3D;
 using CenterSpace.NMath.Core;
 using RC.D3DControls;
 using AC_MiddleTierPublic;
-using AC_MiddleTierPublic.MTEnum;
+using static AC_MiddleTierPublic.MTEnum;
 using System.Drawing;
 using AC_MiddleTierPublic.Utilities;
 using AC_MiddleTierPublic.Types;

@@ -89,7 +89,7 @@ namespace BelveBex
             if( this.traceProxy.FinalData == null )
                 return;
 
-            CustomVertex.PositionColored[] verts = this.traceProxy.Device;
+            CustomVertex.PositionColored[] verts = this.SmithChartVerts;
 
             //-------------------------------------------
             // drawing trace data

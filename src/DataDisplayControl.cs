@@ -9,6 +9,8 @@ using Microsoft.DirectX.Direct3D;
 using Microsoft.DirectX;
 using AC_MiddleTierPublic;
 using Device = Microsoft.DirectX.Direct3D.Device;
+using GraphType = AC_MiddleTierPublic.MTEnum.GraphTypeEnum;
+using Utilities = AC_MiddleTierPublic.Utilities;
 
 using BelveBex.LimitLine;
 

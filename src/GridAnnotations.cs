@@ -69,9 +69,9 @@ namespace BelveBex
         {
             switch (hostTrace.CurrentGraphType)
             {
-                case ObneTec.MTEnum.GraphTypeEnum.Group_Delay_Fr: return true;
-                case ObneTec.MTEnum.GraphTypeEnum.PTEMagRpAngFr: return true;
-                case ObneTec.MTEnum.GraphTypeEnum.PTEMagRpPDegFr: return true;
+                case AC_MiddleTierPublic.MTEnum.GraphTypeEnum.Group_Delay_Fr: return true;
+                case AC_MiddleTierPublic.MTEnum.GraphTypeEnum.PTEMagRpAngFr: return true;
+                case AC_MiddleTierPublic.MTEnum.GraphTypeEnum.PTEMagRpPDegFr: return true;
                 default: return false;
 
             }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using AC_MiddleTierPublic.MTEnum;
+using static AC_MiddleTierPublic.MTEnum;
 using AC_MiddleTierPublic.Sweep;
 
 namespace BelveBex

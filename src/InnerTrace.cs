@@ -543,7 +543,7 @@ namespace BelveBex
 
                         // In the open access window size, a decimated data trace is replaced by a
                         // full order-based one and the flag is cleared.
-                        if (hostTrace.WindowSizeOption == AC_MiddleTierPublic.MTEnum.WindowSizeOption.Window_Open_Access)
+                        if (hostTrace.WindowSizeOption == TraceWindowSize.FullSize)
                         {
                             if (this.isDecimated)
                             {

@@ -147,7 +147,7 @@ namespace BelveBex
             // Both bounds are Ch1, so only the first channel is read.
             for (MTEnum.ChannelEnum channel = MTEnum.ChannelEnum.Ch1; channel <= MTEnum.ChannelEnum.Ch1; channel++)
             {                
-                ITraceCollection traceCollection = channelCollection[channel].CurrentApplication.TraceCollection;
+                ITraceCollection traceCollection = channelCollection[channel].TraceCollection;
                 IChanMarker chanMarker = markerTable[channel];
                 
                 for (MTEnum.TraceEnum trace = MTEnum.TraceEnum.Tr1; trace <= MTEnum.TraceEnum.Tr12; trace++)
@@ -155,7 +155,7 @@ namespace BelveBex
                     IMarkerCollection markerCollection = chanMarker[trace];
                     ITrace traceObj = traceCollection[trace];
                     // Markers of hidden traces are left out even when switched on.
-                    if (traceObj.IsDisplay)
+                    if (trace <= channelCollection[channel].LargestTraceNumber)
                     {
                         foreach (IMarker mkr in markerCollection)
                         {
@@ -212,14 +212,14 @@ namespace BelveBex
 
             for (MTEnum.ChannelEnum channel = MTEnum.ChannelEnum.Ch1; channel <= MTEnum.ChannelEnum.Ch1; channel++)
             {
-                ITraceCollection traceCollection = channelCollection[channel].CurrentApplication.TraceCollection;
+                ITraceCollection traceCollection = channelCollection[channel].TraceCollection;
                 IChanMarker chanMarker = markerTable[channel];
 
                 for (MTEnum.TraceEnum trace = MTEnum.TraceEnum.Tr1; trace <= MTEnum.TraceEnum.Tr12; trace++)
                 {
                     IMarkerCollection markerCollection = chanMarker[trace];
                     ITrace traceObj = traceCollection[trace];
-                    if (traceObj.IsDisplay && markerCollection.StatisticInfo.IsStatisticDisplay)
+                    if (trace <= channelCollection[channel].LargestTraceNumber && markerCollection.StatisticInfo.IsStatisticDisplay)
                     {
                         mki = new MarkerTableItem();
                         mki.displayString = markerCollection.StatisticInfo.StatisticReadout.TableReadout;

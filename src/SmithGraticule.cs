@@ -8,10 +8,11 @@ using CenterSpace.NMath.Core;
 using RC.D3DControls;
 using AC_MiddleTierPublic;
 using AC_MiddleTierPublic.Config;
-using AC_MiddleTierPublic.MTEnum;
+using static AC_MiddleTierPublic.MTEnum;
 using AC_MiddleTierPublic.Utilities;
 using AC_MiddleTierPublic.Types;
 using AC_MiddleTierPublic.Exceptions;
+using Matrix = Microsoft.DirectX.Matrix;
 
 namespace BelveBex
 {

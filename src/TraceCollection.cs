@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ObneTec;
+using AC_MiddleTierPublic;
 
 namespace BelveBex
 {
@@ -22,7 +22,7 @@ namespace BelveBex
 
         List<ITrace> traceCollection = new List<ITrace>(16);
 
-        ITrace ITraceCollection.this[ObneTec.MTEnum.TraceEnum index]
+        ITrace ITraceCollection.this[AC_MiddleTierPublic.MTEnum.TraceEnum index]
         {
             get { return traceCollection[(int)index]; }
         }
@@ -39,7 +39,7 @@ namespace BelveBex
 
         #region ITraceCollection Members
 
-        public void SetActiveTrace(ObneTec.MTEnum.TraceEnum index)
+        public void SetActiveTrace(AC_MiddleTierPublic.MTEnum.TraceEnum index)
         {
             // The stored trace must be a Trace, and HostChannel must be set before this is called.
             Trace trace = (Trace)this.traceCollection[(int)index];

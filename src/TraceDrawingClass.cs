@@ -26,15 +26,15 @@ namespace BelveBex
         /// Point count used for the previous frame; a mismatch with NumberOfPoint makes a subclass
         /// reallocate and fully refill its vertex buffer.
         /// </summary>
-        private int lastNumPoint;
+        protected int lastNumPoint;
         /// <summary>
         /// Stop index seen on the previous segment update; segment updates restart from zero
         /// whenever the new stop index is not past it.
         /// </summary>
         protected int lastStopindex = 0;
-        private bool isSizeChanged = true;
+        protected bool isSizeChanged = true;
         //---- still used by older implementation just for consistency ----------------
-        private bool isXAxisChanged = true;
+        protected bool isXAxisChanged = true;
         protected int clientWindowWith = 201;
 
         //---- still used by older implementation just for consistency ----------------

@@ -6,7 +6,7 @@ namespace BelveBex.Marker
 
 
     using AC_MiddleTierPublic;
-    using AC_MiddleTierPublic.MTEnum;
+    using static AC_MiddleTierPublic.MTEnum;
 
     using RC.D3DControls;
 

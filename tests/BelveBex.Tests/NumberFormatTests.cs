@@ -1,0 +1,17 @@
+using Xunit;
+
+namespace BelveBex.Tests
+{
+    public class NumberFormatTests
+    {
+        [Theory]
+        [InlineData(3.14159265, "3.1416")]
+        [InlineData(0.000012345, "12.345u")]
+        [InlineData(12345678901.0, "12.3457G")]
+        [InlineData(-2.5, "-2.5")]
+        public void FormatsWithSiPrefixWhereTheValueDoesNotFit(double value, string expected)
+        {
+            Assert.Equal(expected, new FormatStateController().FormatString(value));
+        }
+    }
+}
