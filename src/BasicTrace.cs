@@ -167,8 +167,8 @@ namespace BelveBex
 					
 					// Whether limit lines show follows the host's limit controller, not this
 					// trace's.
-					if( this.hostTrace.LimitController.IsShowing &&
-						this.LimitLineController.LimitCollection != null )
+					if( this.LimitLineController.LimitCollection != null &&
+						this.hostTrace.LimitController.IsShowing )
 					{
 						this.LimitLineController.Draw( this );
 					}

@@ -893,6 +893,10 @@ namespace BelveBex
 			this.doDraw(hostTrace);
 			// The search-range controller is created on the first draw, so mouse events reach it
 			// only after that.
+			if (this.MarkerCollection == null)
+			{
+				return;
+			}
 			if (this.markerSearchRange == null)
 			{
 				this.markerSearchRange = new MarkerSearchRangeController(this.MarkerCollection.SearchRange);
@@ -1325,6 +1329,10 @@ namespace BelveBex
 		/// </summary>
 		public void DrawBandWidthNotchMarkers(Trace hostTrace)
 		{
+			if (this.MarkerCollection == null)
+			{
+				return;
+			}
 			if (this.bandwidthNotchs == null)
 			{
 				this.CreateBandwidthNotchParamCollection();

@@ -1583,7 +1583,7 @@ namespace BelveBex
         public void DrawLimitTestResult(Trace hostTrace, int x, ref int y)
         {
 
-            if (LimitController.IsTesting)
+            if (LimitController != null && LimitController.IsTesting)
             {
 
 

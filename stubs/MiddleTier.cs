@@ -742,6 +742,26 @@ namespace AC_MiddleTierPublic.Sweep
         bool IsCwOn { get; }
     }
 
+    /// <summary>
+    /// The channel's sweep: the frequency range (raising FrequencySweepEvent when a new range is
+    /// set) and the CW flag.
+    /// </summary>
+    public class LogFrequencySweep : ILogFrequencySweep, IFrequencySweep, ICwMode
+    {
+        public event EventHandler<SweepRangeEventArgs<double>> FrequencySweepEvent;
+
+        public IFrequencySweep Frequency { get { return this; } }
+        public ICwMode CwMode { get { return this; } }
+        public bool IsCwOn { get; set; }
+
+        public void SetRange(string appName, double start, double stop)
+        {
+            EventHandler<SweepRangeEventArgs<double>> handler = FrequencySweepEvent;
+            if (handler != null)
+                handler(this, new SweepRangeEventArgs<double>(appName, start, stop, (start + stop) / 2));
+        }
+    }
+
     /// <summary>Sweep range of an application.</summary>
     public class SweepParam<T>
     {
