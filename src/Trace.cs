@@ -570,7 +570,38 @@ namespace BelveBex
                     
 
 
+                // The rectangular formats of InnerTrace.SetCurrentGraphType, each with its own grid.
+                case MTEnum.GraphTypeEnum.LogMag:
+                case MTEnum.GraphTypeEnum.LinMag:
+                case MTEnum.GraphTypeEnum.Gd:
+                case MTEnum.GraphTypeEnum.SWR:
+                case MTEnum.GraphTypeEnum.VSWR:
+                case MTEnum.GraphTypeEnum.Real:
+                case MTEnum.GraphTypeEnum.Imag:
+                case MTEnum.GraphTypeEnum.ReIm:
+                case MTEnum.GraphTypeEnum.Time:
+                case MTEnum.GraphTypeEnum.LinearPhase:
+                case MTEnum.GraphTypeEnum.Unwrapped:
+                case MTEnum.GraphTypeEnum.NormalizedReal:
+                case MTEnum.GraphTypeEnum.NormalizedImag:
+                case MTEnum.GraphTypeEnum.NormalizedPhase:
+                    traceObject = new SingleRectGraph(bs, value, rectMarkerController);
+                    GraphTypeCollection.Add(value, traceObject);
+                    break;
+
                 //Circul traces
+                case MTEnum.GraphTypeEnum.SmithChart:
+                case MTEnum.GraphTypeEnum.NormalizedSmithChart:
+                case MTEnum.GraphTypeEnum.SmithReal:
+                case MTEnum.GraphTypeEnum.SmithImag:
+                case MTEnum.GraphTypeEnum.AdmittanceChart:
+                case MTEnum.GraphTypeEnum.NormalizedAdmittanceChart:
+                case MTEnum.GraphTypeEnum.Susceptance:
+                case MTEnum.GraphTypeEnum.Conductance:
+                case MTEnum.GraphTypeEnum.PolarLogMag:
+                case MTEnum.GraphTypeEnum.PolarPhase:
+                case MTEnum.GraphTypeEnum.PolarReal:
+                case MTEnum.GraphTypeEnum.PolarImag:
                 case MTEnum.GraphTypeEnum.CircularSWR:
                 case MTEnum.GraphTypeEnum.CircularSolidCwelR:
                 case MTEnum.GraphTypeEnum.CircularTwoSolidCwelRs:

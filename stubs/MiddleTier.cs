@@ -212,6 +212,10 @@ namespace AC_MiddleTierPublic
             PolarMagPhase,
             Z_Polar,
             Y_Polar,
+            AdmittanceChart,
+            NormalizedAdmittanceChart,
+            Susceptance,
+            Conductance,
             CircularSWR,
             CircularSolidCwelR,
             CircularTwoSolidCwelRs,
@@ -225,10 +229,6 @@ namespace AC_MiddleTierPublic
             CircularTwoSolidCwelXs,
             CircularTransparentCwelX,
             CircularTwoTransparentCwelXs,
-            AdmittanceChart,
-            NormalizedAdmittanceChart,
-            Susceptance,
-            Conductance,
             AdmittanceRealImaginaryInFrequency,
         }
 
