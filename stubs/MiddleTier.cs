@@ -1,6 +1,6 @@
 // Stand-in for the AC_MiddleTierPublic assembly (the instrument's middle tier): the MTEnum enums, the
 // interfaces src/ consumes or implements, the sweep types, FrontPanel, and a working FinalData.
-// Written only from how src/ uses these names; values and members follow /work/shared/ENUMS.md and GAPS.md.
+// Written only from how src/ uses these names; the enum values meet the order and value rules the code relies on.
 
 using System;
 using System.Collections.Generic;
