@@ -51,8 +51,8 @@ namespace BelveBex
 
         /// <summary>
         /// Maps a screen X back to a data point by unprojecting through an orthographic projection
-        /// whose X range is 0 to -NumerOfPoint and whose Y range is the graph's bottom to top
-        /// scale. Returns 0 when the grid rectangle has no width.
+        /// whose X range is 0 to -(NumerOfPoint - 1), as in DpToSp, and whose Y range is the
+        /// graph's bottom to top scale. Returns 0 when the grid rectangle has no width.
         /// </summary>
         protected float SpToDp(Trace hostTrace, IRenderingSources rc, float rawPositionX)
         {
@@ -69,9 +69,7 @@ namespace BelveBex
                 new Vector3(0.0f, 1.0f, 0.0f));
             rc.D3dDevice.RenderState.Lighting = false;
             rc.D3dDevice.RenderState.CullMode = Cull.None;
-            // This span is NumerOfPoint wide, while DpToSp uses NumerOfPoint - 1, so a round trip
-            // through both does not land exactly on the same point.
-            rc.D3dDevice.Transform.Projection = Matrix.OrthoOffCenterLH(0.0f, -hostTrace.NumerOfPoint,
+            rc.D3dDevice.Transform.Projection = Matrix.OrthoOffCenterLH(0.0f, -(hostTrace.NumerOfPoint - 1),
                                         graphScaling.BottomValue, graphScaling.TopValue, 1.0f, 300.0f);
             Microsoft.DirectX.Direct3D.Device device = rc.D3dDevice;
             // The Y and Z inputs do not matter, because only the X of the unprojected point is

@@ -401,6 +401,8 @@ namespace BelveBex
 			set
 			{
 				this.markerCollection = value;
+				// The bandwidth/notch list is rebuilt for the new collection's markers.
+				this.bandwidthNotchs = null;
 				// Assigning a collection replaces the DoNothing delegates with the real draw
 				// routines.
 				this.doDraw = new DrawDelegateWithParam(this.draw);
@@ -1346,8 +1348,8 @@ namespace BelveBex
 				while (enumerator.MoveNext())
 				{
 					// The bandwidth/notch list is indexed in step with the markers, so it must
-					// hold one entry per marker in collection order. It is built once, from the
-					// collection as it was at that moment.
+					// hold one entry per marker in collection order. It is built from the
+					// collection as it was at that moment, and again when a collection is set.
 					List<BandWidthNotch> bandWidthNotchElements = this.bandwidthNotchs[index].BandWidthNotchElements;
 					using (List<BandWidthNotch>.Enumerator enumerator2 = bandWidthNotchElements.GetEnumerator())
 					{

@@ -153,10 +153,11 @@ namespace BelveBex
                 for (MTEnum.TraceEnum trace = MTEnum.TraceEnum.Tr1; trace <= MTEnum.TraceEnum.Tr12; trace++)
                 {
                     IMarkerCollection markerCollection = chanMarker[trace];
-                    ITrace traceObj = traceCollection[trace];
-                    // Markers of hidden traces are left out even when switched on.
+                    // Markers of hidden traces are left out even when switched on. The
+                    // channel's trace collection holds only the traces shown.
                     if (trace <= channelCollection[channel].LargestTraceNumber)
                     {
+                        ITrace traceObj = traceCollection[trace];
                         foreach (IMarker mkr in markerCollection)
                         {
                             if (mkr.IsOn)
@@ -218,9 +219,9 @@ namespace BelveBex
                 for (MTEnum.TraceEnum trace = MTEnum.TraceEnum.Tr1; trace <= MTEnum.TraceEnum.Tr12; trace++)
                 {
                     IMarkerCollection markerCollection = chanMarker[trace];
-                    ITrace traceObj = traceCollection[trace];
                     if (trace <= channelCollection[channel].LargestTraceNumber && markerCollection.StatisticInfo.IsStatisticDisplay)
                     {
+                        ITrace traceObj = traceCollection[trace];
                         mki = new MarkerTableItem();
                         mki.displayString = markerCollection.StatisticInfo.StatisticReadout.TableReadout;
                         mki.color = traceObj.Color;
