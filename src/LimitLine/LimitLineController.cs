@@ -299,7 +299,7 @@ namespace BelveBex.LimitLine
           vec[1] = new Vector2(sp.X - 1, sp.Y);
           vec[2] = new Vector2(sp.X, sp.Y);
           vec[3] = new Vector2(sp.X + 1, sp.Y);
-          vec[4] = new Vector2(sp.X - 2, sp.Y);
+          vec[4] = new Vector2(sp.X + 2, sp.Y);
 
           line.Width = pointSize;
           rc.RectCalculator.ResetLimitLineDrawRectangle(rc.D3dDevice);
