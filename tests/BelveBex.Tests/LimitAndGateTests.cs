@@ -163,5 +163,31 @@ namespace BelveBex.Tests
                 Assert.Equal(Enumerable.Range(0, 11).Select(k => Math.Round(At(k * 20, 0).X, 1)), VerticalGridLines(b));
             });
         }
+
+        [Fact]
+        public void FrequencyBasedModePlacesPointsByTimeOrDistanceList()
+        {
+            Bench.Run(b =>
+            {
+                FrequencySweep(b);
+                ITrace trace = b.Trace();
+                trace.TimeList = Enumerable.Range(0, 201).Select(i => (double)i * i).ToList();
+                trace.DistanceList = Enumerable.Range(0, 201).Select(i => Math.Sqrt(i)).ToList();
+                trace.LimitController = new LimitController(trace.TraceData,
+                    new List<LimitSegment> { new LimitSegment(MTEnum.LimitTestType.Ceiling, 100, 200, 0, 0) }) { IsShowing = true };
+                b.Channel.SegSweepType = MTEnum.SegSweepType.Frequency;
+                b.Frame();
+                PointF[] points = b.Device(trace).Primitives.Single(p => p.Kind == PrimitiveType.LineStrip && p.Points.Length == 201).Points;
+                // Point 100 at time 100² of 200²: a quarter of the 688 px grid; the limit line starts there too.
+                Assert.Equal(80 + 172, points[100].X, 2);
+                Assert.Equal(80 + 172, Lines(b, trace, Color.Red, 2).Single().Points[0].X, 2);
+
+                trace.IsTdUsingTimeUnit = false;
+                b.Frame();
+                points = b.Device(trace).Primitives.Single(p => p.Kind == PrimitiveType.LineStrip && p.Points.Length == 201).Points;
+                // At distance √100 of √200, whole pixels: 486.
+                Assert.Equal(80 + 486, points[100].X, 2);
+            });
+        }
     }
 }
