@@ -28,10 +28,10 @@ namespace BelveBex.Tests
             Ui.Run(() =>
             {
                 var bench = new Bench { Display = new VnaDisplayControl() };
+                foreach (IChannel channel in bench.Display.ChannelCollection)
+                    channel.LogSweep = new LogFrequencySweep();
                 using (bench.Form = Ui.Show(bench.Display, width, height))
                 {
-                    foreach (IChannel channel in bench.Display.ChannelCollection)
-                        channel.LogSweep = new LogFrequencySweep();
                     bench.Display.ChannelLayout = MTEnum.ChannelSubChannelLayoutEnum.ONE;
                     bench.Channel.ChannelLayout = MTEnum.ChannelSubChannelLayoutEnum.one_by_one;
                     bench.Channel.LargestTraceNumber = MTEnum.TraceEnum.Trace1;
