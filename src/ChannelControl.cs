@@ -817,6 +817,7 @@ namespace BelveBex
             isActive = value;
             if (value) { 
                 FireChannelActiveEvent(); 
+                OnActive?.Invoke(this, EventArgs.Empty);
                 SetActiveFrame(true); 
             }
             else 

@@ -10,14 +10,13 @@ namespace BelveBex {
 		protected ChannelControl stateController;
 
 		/// <summary>
-		/// Order matters: the channel's trace list is cleared before the trace is added, so after
-		/// this only that trace remains, and it goes into sub channel 0, which must be a
-		/// SingleSubChannelControl. Errors are logged to the console and rethrown.
+		/// Every trace window is cleared, then the trace goes alone into sub channel 0, which must be
+		/// a SingleSubChannelControl. The channel's TraceCollection keeps all its traces. Errors are
+		/// logged to the console and rethrown.
 		/// </summary>
 		protected void AllocateTraceMax(Trace trace) {
 			try {
 				stateController.ClearSubChannelTraces();
-				stateController.TraceCollection.Add(trace);
 
 				SingleSubChannelControl subChannel = stateController.SubChannelCollection[0] as SingleSubChannelControl;
 				subChannel.AddTrace(trace);

@@ -254,6 +254,10 @@ namespace BelveBex
       if (activeTrace != null)
       {
         activeTrace.ChannelController.OnTraceDoubleClicked(activeTrace);
+        if (DataDisplayMouseDoubleClick != null)
+        {
+          DataDisplayMouseDoubleClick(this, new EventArgs());
+        }
       }
     }
 

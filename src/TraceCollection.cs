@@ -83,6 +83,7 @@ namespace BelveBex
         {
             traceCollection.Add(trace);
             BasicTrace traceImp = (BasicTrace)trace;
+            traceImp.OnActive -= new EventHandler(traceImp_OnActive);
             traceImp.OnActive += new EventHandler(traceImp_OnActive);
         }
 

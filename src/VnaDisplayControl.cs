@@ -33,7 +33,7 @@ namespace BelveBex
                 channel.ChannelCollection = channelCollection;
                 channel.ChannelId = id++;
             }
-            channelPanel.Resize += (s, e) => channelTiler.Tile(channelLayout);
+            channelPanel.Resize += (s, e) => Tile();
         }
 
         internal static VnaDisplayControl GetGlobalInstance()
@@ -52,7 +52,7 @@ namespace BelveBex
             set
             {
                 channelLayout = value;
-                channelTiler.Tile(value);
+                Tile();
             }
         }
 
@@ -71,7 +71,16 @@ namespace BelveBex
                 channelTiler.ChannelFormater.ChannelMax();
             else
                 channelTiler.ChannelFormater.ChannelNormal();
-            channelTiler.Tile(channelLayout);
+            Tile();
+        }
+
+        /// <summary>
+        /// A maximised channel is put into every cell of the grid, so it is tiled one by one to fill
+        /// the display.
+        /// </summary>
+        private void Tile()
+        {
+            channelTiler.Tile(isChannelMax ? MTEnum.ChannelSubChannelLayoutEnum.ONE : channelLayout);
         }
 
         /// <summary>
@@ -80,7 +89,7 @@ namespace BelveBex
         public void OnActiveChannelChanged(IChannel channel)
         {
             if (isChannelMax)
-                channelTiler.Tile(channelLayout);
+                Tile();
         }
 
         public Color BackgroundColor
