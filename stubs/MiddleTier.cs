@@ -252,17 +252,16 @@ namespace AC_MiddleTierPublic
         }
 
         /// <summary>
-        /// Trace ids: Trace1..Trace16 = 0..15 (list / colour index); Tr1..Tr16 are second names of the same
-        /// values. Trace0 is a placeholder id (TraceAnnotations' default trace) outside every index range.
+        /// Trace ids: Trace1..Trace16 = 0..15 (list / colour index). Trace0 is a placeholder id
+        /// (TraceAnnotations' default trace) outside every index range.
         /// </summary>
         public enum TraceEnum
         {
-            Trace0 = -1,
+            // Tr1 and Tr12 (the marker table's loop bounds) are second names of Trace1 and Trace12;
+            // in this order Mono's ToString() gives the TraceN names, which the trace labels show.
+            Tr1 = 0, Trace0 = -1, Tr12 = 11,
             Trace1 = 0, Trace2, Trace3, Trace4, Trace5, Trace6, Trace7, Trace8,
             Trace9, Trace10, Trace11, Trace12, Trace13, Trace14, Trace15, Trace16,
-            Tr1 = Trace1, Tr2 = Trace2, Tr3 = Trace3, Tr4 = Trace4, Tr5 = Trace5, Tr6 = Trace6,
-            Tr7 = Trace7, Tr8 = Trace8, Tr9 = Trace9, Tr10 = Trace10, Tr11 = Trace11, Tr12 = Trace12,
-            Tr13 = Trace13, Tr14 = Trace14, Tr15 = Trace15, Tr16 = Trace16,
         }
 
         /// <summary>DataOnly = 0 so a trace whose view was never set shows its data.</summary>
