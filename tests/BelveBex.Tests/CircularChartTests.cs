@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using AC_MiddleTierPublic;
+using Microsoft.DirectX.Direct3D;
+using Xunit;
+
+namespace BelveBex.Tests
+{
+    /// <summary>
+    /// J12 Smith and admittance charts, J13 polar chart, their memory traces. A Smith
+    /// frame draws 5 resistance circles, 5 inductive and 5 capacitive arcs, the outer circle, the
+    /// horizontal line, then the trace.
+    /// </summary>
+    public class CircularChartTests
+    {
+        // Reflection 0, 1 and 0.6 + 0.8j as real and imaginary parts.
+        private static readonly float[] Re = { 0f, 1f, 0.6f }, Im = { 0f, 0f, 0.8f };
+
+        private static ITrace Chart(Bench b, MTEnum.GraphTypeEnum type, FinalData data)
+        {
+            ITrace trace = b.Trace();
+            trace.CurrentGraphType = type;
+            trace.TraceData = data;
+            // The first frame sizes the vertex buffers, the second fills them.
+            b.Frame();
+            b.Frame();
+            return trace;
+        }
+
+        private static FinalData Gamma()
+        {
+            return Bench.Data(3, i => Re[i], i => Im[i]);
+        }
+
+        private static float Distance(PointF a, PointF b)
+        {
+            return (float)Math.Sqrt((a.X - b.X) * (a.X - b.X) + (a.Y - b.Y) * (a.Y - b.Y));
+        }
+
+        private static void Near(PointF expected, PointF actual)
+        {
+            Assert.True(Distance(expected, actual) < 0.5f, "expected " + expected + ", got " + actual);
+        }
+
+        /// <summary>Chart centre and radius on screen, from the horizontal line across the chart.</summary>
+        private static PointF Centre(DrawnPrimitive line, out float radius)
+        {
+            radius = (line.Points[0].X - line.Points[1].X) / 2;
+            return new PointF(line.Points[0].X - radius, line.Points[0].Y);
+        }
+
+        [Fact]
+        public void SmithChartDrawsItsCirclesAndPutsTheReflectionOnThem()
+        {
+            Bench.Run(b =>
+            {
+                ITrace trace = Chart(b, MTEnum.GraphTypeEnum.SmithChart, Gamma());
+                List<DrawnPrimitive> p = b.Device(trace).Primitives;
+                float r;
+                PointF c = Centre(p[16], out r);
+                PointF edge = new PointF(c.X + r, c.Y);
+                Assert.All(p[15].Points, q => Assert.Equal(r, Distance(q, c), 0));
+                // The R = 50 circle has half the radius and passes through the centre.
+                Assert.All(p[2].Points, q => Assert.Equal(r / 2, Distance(q, new PointF(c.X + r / 2, c.Y)), 0));
+                // All five resistance circles touch (1, 0).
+                Assert.All(p.Take(5), circle => Assert.Equal(edge.X, circle.Points.Max(q => q.X), 0));
+                // Each reactance arc runs from (1, 0) to where it meets the outer circle, inside it.
+                for (int i = 5; i < 15; i++)
+                {
+                    PointF[] arc = p[i].Points;
+                    Near(edge, i < 10 ? arc.First() : arc.Last());
+                    Assert.Equal(r, Distance(i < 10 ? arc.Last() : arc.First(), c), 0);
+                    Assert.All(arc, q => Assert.True(Distance(q, c) < r + 0.5f));
+                }
+                // X = +50 and -50 meet the outer circle at +j and -j.
+                Near(new PointF(c.X, c.Y - r), p[7].Points.Last());
+                Near(new PointF(c.X, c.Y + r), p[12].Points.First());
+
+                PointF[] locus = p[17].Points;
+                Assert.Equal(trace.Color.ToArgb(), p[17].Colors[0].ToArgb());
+                Near(c, locus[0]);
+                Near(edge, locus[1]);
+                Near(new PointF(c.X + 0.6f * r, c.Y - 0.8f * r), locus[2]);
+            });
+        }
+
+        [Fact]
+        public void AdmittanceChartDrawsTheSmithGridMirrored()
+        {
+            Bench.Run(b =>
+            {
+                ITrace trace = Chart(b, MTEnum.GraphTypeEnum.SmithChart, Gamma());
+                List<DrawnPrimitive> smith = b.Device(trace).Primitives.Take(17).ToList();
+                float r;
+                PointF c = Centre(smith[16], out r);
+                trace.CurrentGraphType = MTEnum.GraphTypeEnum.AdmittanceChart;
+                b.Frame();
+                List<DrawnPrimitive> admittance = b.Device(trace).Primitives;
+                for (int i = 0; i < smith.Count; i++)
+                    for (int j = 0; j < smith[i].Points.Length; j++)
+                        Near(new PointF(2 * c.X - smith[i].Points[j].X, smith[i].Points[j].Y), admittance[i].Points[j]);
+            });
+        }
+
+        [Fact]
+        public void PolarChartDrawsRingsAndSpokesAndPutsMagnitudeAtRadiusAndAngle()
+        {
+            Bench.Run(b =>
+            {
+                // Log magnitude (dB) and angle (degrees); the scale is 10 dB a division, the
+                // outer ring at 0 dB and the centre five divisions below.
+                float[] dB = { 0f, -25f, -60f }, degrees = { 0f, 90f, 45f };
+                ITrace trace = Chart(b, MTEnum.GraphTypeEnum.PolarLogMag, Bench.Data(3, i => dB[i], i => degrees[i]));
+                List<DrawnPrimitive> p = b.Device(trace).Primitives;
+                float r;
+                PointF c = Centre(p[9], out r);
+                // Two diagonals, the filled centre, five rings, the outer circle, horizontal and vertical.
+                Near(new PointF(c.X - 0.707f * r, c.Y - 0.707f * r), p[0].Points[0]);
+                Near(new PointF(c.X + 0.707f * r, c.Y - 0.707f * r), p[1].Points[0]);
+                for (int ring = 0; ring < 5; ring++)
+                    Assert.All(p[3 + ring].Points, q => Assert.Equal(r * (1 - 0.2f * ring), Distance(q, c), 0));
+                Near(new PointF(c.X, c.Y - r), p[10].Points[0]);
+                Near(new PointF(c.X, c.Y + r), p[10].Points[1]);
+
+                PointF[] locus = p[11].Points;
+                Near(new PointF(c.X + r, c.Y), locus[0]);
+                Near(new PointF(c.X, c.Y - r / 2), locus[1]);
+                Near(c, locus[2]);
+            });
+        }
+
+        [Fact]
+        public void MemoryTraceOnSmithChartDrawsMemoryDataInMemoryColour()
+        {
+            Bench.Run(b =>
+            {
+                ITrace trace = b.Trace();
+                trace.CurrentGraphType = MTEnum.GraphTypeEnum.SmithChart;
+                trace.TraceView = MTEnum.ViewTraceEnum.DataPlusMemory;
+                trace.MemoryTraceColor = Color.Magenta;
+                trace.TraceMemory = Bench.Data(3, i => -Re[i], i => Im[i]);
+                ITrace same = Chart(b, MTEnum.GraphTypeEnum.SmithChart, Gamma());
+                List<DrawnPrimitive> p = b.Device(same).Primitives;
+                float r;
+                PointF c = Centre(p[16], out r);
+                PointF[] memory = p.Single(q => q.Colors[0].ToArgb() == Color.Magenta.ToArgb()).Points;
+                Near(new PointF(c.X - r, c.Y), memory[1]);
+                Near(new PointF(c.X - 0.6f * r, c.Y - 0.8f * r), memory[2]);
+            });
+        }
+
+        [Fact]
+        public void SmithAndLinearTracesInOneWindowShareTheLinearGridOnce()
+        {
+            Bench.Run(b =>
+            {
+                b.Channel.LargestTraceNumber = MTEnum.TraceEnum.Trace2;
+                ITrace linear = b.Trace(MTEnum.TraceEnum.Trace2);
+                linear.CurrentGraphType = MTEnum.GraphTypeEnum.LogMag;
+                linear.TraceData = Bench.Data(3, i => -10f * i);
+                ITrace smith = Chart(b, MTEnum.GraphTypeEnum.SmithChart, Gamma());
+                Device device = b.Device(smith);
+                Assert.Same(device, b.Device(linear));
+                Assert.Single(device.Texts, t => t.Text == "-50");
+                Assert.Single(device.Texts, t => t.Text == "-.2");
+
+                linear.CurrentGraphType = MTEnum.GraphTypeEnum.SmithChart;
+                b.Frame();
+                Assert.DoesNotContain(device.Texts, t => t.Text == "-50");
+            });
+        }
+    }
+}
