@@ -166,7 +166,7 @@ namespace BelveBex
                         // The marker value is truncated to a vertex index.
                         int mkrDataIndex = (int)document.MarkerDataPointValue;
 
-                        if (mkrDataIndex > SmithChartVerts.Length)
+                        if (mkrDataIndex >= SmithChartVerts.Length)
                             return;
 
                         Drawing.PointF mkrPos;

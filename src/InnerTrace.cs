@@ -595,6 +595,9 @@ namespace BelveBex
         {
             DataTrace.Draw(hostTrace);
             MemoryTrace.Draw(hostTrace);
+            // The markers sit on the data trace's vertices, which exist once it has drawn.
+            if (DataTrace.IsOn)
+                this.markerController.SmithChartVerts = DataTrace.SmithChartVerts;
             this.DrawMarkers(hostTrace);
         }
 

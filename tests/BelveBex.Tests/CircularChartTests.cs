@@ -9,7 +9,7 @@ using Xunit;
 namespace BelveBex.Tests
 {
     /// <summary>
-    /// J12 Smith and admittance charts, J13 polar chart, their memory traces. A Smith
+    /// J12 Smith and admittance charts, J13 polar chart, their memory traces and markers. A Smith
     /// frame draws 5 resistance circles, 5 inductive and 5 capacitive arcs, the outer circle, the
     /// horizontal line, then the trace.
     /// </summary>
@@ -152,6 +152,26 @@ namespace BelveBex.Tests
         }
 
         [Fact]
+        public void MarkerOnSmithTraceDrawsItsTagAtItsDataPoint()
+        {
+            Bench.Run(b =>
+            {
+                // Marker 1 on point 2; marker 2 one past the last point has no vertex to sit on.
+                b.Trace().MarkerCollection = new Markers { new Marker(0, 2f), new Marker(1, 3f) };
+                ITrace trace = Chart(b, MTEnum.GraphTypeEnum.SmithChart, Gamma());
+                Device device = b.Device(trace);
+                PointF point = device.Primitives[17].Points[2];
+                // The tip line drops from the point to the tag, which is centred above it.
+                Assert.Contains(device.Primitives, q => q.Points.Length == 2 && Distance(q.Points[0], point) < 0.5f);
+                var tags = device.Texts.Where(t => t.Color.ToArgb() == trace.Color.ToArgb() && t.Text.Length == 1).ToList();
+                DrawnText tag = Assert.Single(tags);
+                Assert.Equal("1", tag.Text);
+                Assert.InRange(tag.Rect.X + tag.Rect.Width / 2f, point.X - 1, point.X + 1);
+                Assert.True(tag.Rect.Bottom < point.Y);
+            });
+        }
+
+        [Fact]
         public void SmithAndLinearTracesInOneWindowShareTheLinearGridOnce()
         {
             Bench.Run(b =>
@@ -170,6 +190,37 @@ namespace BelveBex.Tests
                 b.Frame();
                 Assert.DoesNotContain(device.Texts, t => t.Text == "-50");
             });
+        }
+
+        /// <summary>Test double: the markers a host hands a trace, without bandwidth or statistics.</summary>
+        private sealed class Markers : List<IMarker>, IMarkerCollection, IStatisticInfo
+        {
+            public Color MarkerColor => Color.Cyan;
+            public IMarkerSearchRange SearchRange => null;
+            public IStatisticInfo StatisticInfo => this;
+            public bool IsStatisticDisplay => false;
+            public IStatisticReadout StatisticReadout => null;
+            public void UpdateMarkerInfo(MTEnum.MarkerEnum markerNum, float dataPointValue) { }
+        }
+
+        private sealed class Marker : IMarker, IBandwidthNotchParameters
+        {
+            public Marker(int number, float point) { MarkerNum = (MTEnum.MarkerEnum)number; MarkerDataPointValue = point; }
+            public bool DrawMkr => true;
+            public bool IsActive => false;
+            public bool IsOn => true;
+            public MTEnum.MarkerEnum MarkerNum { get; }
+            public float MarkerDataPointValue { get; }
+            public float UpperMarkerValue => 0f;
+            public float LowerMarkerValue => 0f;
+            public IMarkerDisplayInfo MarkerDisplayInfo => null;
+            public IBandwidthNotchParameters BandwidthParameters => this;
+            public IBandwidthNotchParameters NotchParameters => this;
+            public bool IsBandwidthDisplay => false;
+            public float CenterDataPointValue => 0f;
+            public float LowerCutOffPositionPointValue => 0f;
+            public float HigherCutOffPositionPointValue => 0f;
+            public IBandwidthNotchParameterDisplayInfo BandwidthReadout => null;
         }
     }
 }
