@@ -66,8 +66,8 @@ namespace BelveBex
                 this.traceProxy = new TraceProxy(this.finalDataEnum);
 
             bool isNotNothing = true;
-            // The host's data lock is held only while the proxy updates, not while rendering.
-            lock( hostTrace.TraceData )
+            // The data's lock is held only while the proxy updates, not while rendering.
+            lock( data )
             {
                 // validating and updating proxy trace
                 try

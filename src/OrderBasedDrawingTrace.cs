@@ -87,7 +87,7 @@ namespace BelveBex
 
             bool noData = true;
             // ------- Thread Race Condition ---------
-            lock (hostTrace.TraceData)
+            lock (finalData)
             {
                 try
                 {

@@ -609,7 +609,7 @@ namespace BelveBex
             device = rc.D3dDevice;
             traceData = tp.TraceData;
             // Need to keep a reference to finalData here.. for AutoScale via Trace
-            this.finalData = hostTrace.TraceData;
+            this.finalData = finalData;
             np = traceData.Count;
             stopIndex = tp.StopIndex;
            

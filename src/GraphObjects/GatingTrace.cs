@@ -205,7 +205,7 @@ namespace BelveBex.GraphObjects
 
             bool noData = true;
             // ------- Thread Race Condition ---------
-            lock (hostTrace.TraceData)
+            lock (finalData)
             {
                 try
                 {
