@@ -479,7 +479,7 @@ namespace BelveBex
                         // changes, not on every frame.
                         if (currentSegmentType == MTEnum.SegSweepType.Order)
                         {
-                            DataTrace = new FrequencyBasedDrawingTrace(this.Scaling, this.dataEnumCache, hostTrace.Color,true);
+                            DataTrace = new FrequencyBasedDrawingTrace(this.Scaling, this.dataEnumCache, hostTrace.Color, this.viewData);
                             currentSegmentType = MTEnum.SegSweepType.Frequency;
 
                             this.DataTrace.ShowCursor();
@@ -509,7 +509,7 @@ namespace BelveBex
                             }
                             else
                             {//Switch to this class.
-                                DataTrace = new FrequencyBasedTimeDomainDrawingTrace(this.Scaling, this.dataEnumCache, hostTrace.Color, true);
+                                DataTrace = new FrequencyBasedTimeDomainDrawingTrace(this.Scaling, this.dataEnumCache, hostTrace.Color, this.viewData);
                                 currentSegmentType = MTEnum.SegSweepType.Frequency;
 
                                 this.DataTrace.ShowCursor();
@@ -689,8 +689,10 @@ namespace BelveBex
                     CreateRectanglarGraphicObject(hostTrace, MTEnum.FinalDataEnum.LogMag);
                     break;
 
-                // Group delay, Re/Im and SWR build their drawing classes with Unwrapped data; the
-                // other rectangular types use LogMag.
+                // Group delay, delay time (the lower half of the dual types), Re/Im and SWR build
+                // their drawing classes with Unwrapped data; the other rectangular types use LogMag.
+                case MTEnum.GraphTypeEnum.DelayTime:
+                case MTEnum.GraphTypeEnum.DelayTimeOverlap:
                 case MTEnum.GraphTypeEnum.Gd:
                     this.CreateRectanglarGraphicObject(hostTrace, MTEnum.FinalDataEnum.Unwrapped);
                     break;
