@@ -14,7 +14,11 @@ namespace BelveBex
         /// Half the height of a reference pointer triangle; a press this close to it takes it.
         /// </summary>
         private const int PointerHalfHeight = 5;
-        private bool isDragging = false;
+        /// <summary>
+        /// The trace whose press took the pointer. A hidden sub trace may share this scaling and
+        /// gets the mouse first, so only the trace that took the press moves and releases it.
+        /// </summary>
+        private Trace draggingTrace = null;
 
         public BasicScaling(Trace hostTrace, float scalePerDiv, float refValue)
             : base(scalePerDiv, refValue)
@@ -55,20 +59,22 @@ namespace BelveBex
 
         public override bool OnMouseDownEvent(Trace hostTrace, Point mousePoint)
         {
+            draggingTrace = null;
             IRenderingSources rc = hostTrace.RenderingResources;
-            if (rc == null || rc.RectCalculator == null)
+            if (hostTrace.IsHide || rc == null || rc.RectCalculator == null)
                 return false;
             Rectangle left = rc.RectCalculator.GetLeftRefPointerDrawRectangle(rc.D3dDevice);
             Rectangle right = rc.RectCalculator.GetRightRefPointerDrawRectangle(rc.D3dDevice);
             float y = LookupYfromDivision(System.Math.Max(0, NumberOfDivision - ReferencePosition));
-            isDragging = (left.Contains(mousePoint) || right.Contains(mousePoint))
-                && System.Math.Abs(mousePoint.Y - y) <= PointerHalfHeight;
-            return isDragging;
+            if ((left.Contains(mousePoint) || right.Contains(mousePoint))
+                && System.Math.Abs(mousePoint.Y - y) <= PointerHalfHeight)
+                draggingTrace = hostTrace;
+            return draggingTrace != null;
         }
 
         public override bool OnMouseMoveEvent(Trace hostTrace, Point mousePoint)
         {
-            if (!isDragging)
+            if (draggingTrace != hostTrace)
                 return false;
             IRenderingSources rc = hostTrace.RenderingResources;
             rc.hostControl.Cursor = Cursors.SizeNS;
@@ -78,9 +84,9 @@ namespace BelveBex
 
         public override bool OnMouseUpEvent(Trace hostTrace, Point mousePoint)
         {
-            if (!isDragging)
+            if (draggingTrace != hostTrace)
                 return false;
-            isDragging = false;
+            draggingTrace = null;
             FindAndSetClosetReferencePosition(hostTrace, hostTrace.RenderingResources, mousePoint.Y);
             int position = ReferencePosition;
             hostTrace.ReferencePosition = position;

@@ -235,10 +235,11 @@ namespace BelveBex
                     return prevNumberOfDivision;
                 }
             }
-            // When the division count changes, the top line is kept in place. Half of the change
-            // in divisions (integer division) is added to or subtracted from the reference
-            // position. If the reference sits at the top division, the reference value is moved
-            // instead and the change is raised as an event.
+            // When the division count changes, half of the change in divisions (integer
+            // division) is added to or subtracted from the reference position, so the reference
+            // value stays and the middle of the grid keeps its value. If the reference sits at
+            // position 0 (the bottom line) and divisions are removed, the reference value is
+            // moved up instead and the change is raised as an event.
             set
             {
                 lock (this)

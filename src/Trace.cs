@@ -175,7 +175,7 @@ namespace BelveBex
             if (isDoubleRectTrace())
             {
                 this.SubTrace.ShowCursor();
-                HideCursor();
+                CurrentGraphObject.HideCursor();
             }
             else
             {
@@ -184,13 +184,13 @@ namespace BelveBex
         }
 
         /// <summary>
-        /// This acts only for the types listed in isDoubleRectTrace and does nothing for the
-        /// others.
+        /// Hides the cursor of the graph and, in the dual types, of the lower sub trace.
         /// </summary>
         public void HideCursor()
         {
             if (isDoubleRectTrace())
-                CurrentGraphObject.HideCursor();
+                this.SubTrace.HideCursor();
+            CurrentGraphObject.HideCursor();
         }
         #region ICoordinator Members
 
@@ -739,7 +739,7 @@ namespace BelveBex
                 {
                     ShowCursor();
 
-                    // A trace that is not the active one hides the upper cursor whenever a sub
+                    // A trace that is not the active one hides its cursor whenever a sub
                     // trace exists.
                     if ((value != TraceState.CurrentActive) && (SubTrace !=null))
                         HideCursor();
@@ -777,13 +777,14 @@ namespace BelveBex
 
                 // The collection is null only on the first assignment. That builds the default
                 // SingleRect object and the sub trace, and the sub trace is handed the same graph
-                // object that this trace is using.
+                // object that this trace is using. It stays hidden until a dual type shows it.
                 if (GraphTypeCollection == null)
                 {
                     CreateDefaultGraphicObject();
                     subTrace = new SubTrace(this);
                     subTrace.ChannelController = ChannelController;
                     subTrace.SetGraphObjectDirect(currentGraphObject, currentGraphType);
+                    subTrace.Hide();
                 }
                 try
                 {
@@ -843,7 +844,9 @@ namespace BelveBex
             set
             {
                 currentGraphObject.NumberOfDivision = value;
-                if (this.SubTrace != null)
+                // A hidden sub trace holds a graph object that reports through this trace, so it
+                // would raise ReferencePositionChanged with a position that is not this trace's.
+                if (this.SubTrace != null && !subTrace.IsHide)
                     this.SubTrace.NumberOfDivision = value;
             }
         }
@@ -1296,14 +1299,13 @@ namespace BelveBex
         bool isDoubleRectTrace()
         {
 
-            // Only these three dual types count as double. DuelOverlapMagnitudeDelayOverlap is not
-            // in this list.
             switch (CurrentGraphType)
             {
                 
                 case MTEnum.GraphTypeEnum.DuelMagnitudeDelay:
                 case MTEnum.GraphTypeEnum.DuelMagnitudeDelayOverlap:
                 case MTEnum.GraphTypeEnum.DuelOverlapMagnitudeDelay:
+                case MTEnum.GraphTypeEnum.DuelOverlapMagnitudeDelayOverlap:
                     return true;
             }
             return false;
@@ -1314,8 +1316,8 @@ namespace BelveBex
             {
                 if (!IsHide)
                    CurrentGraphObject.DrawGradicule(this);
-                // subTrace is used here without a null check.
-                subTrace.DrawGradicule();
+                if (subTrace != null)
+                    subTrace.DrawGradicule();
 
 
             }
