@@ -204,7 +204,7 @@ namespace BelveBex.Tests
                 ITrace t = b.Trace();
                 t.CurrentGraphType = G.LogMag;
                 t.MemoryTraceColor = Color.Cyan;
-                t.TraceMemory = Bench.Data(201, i => -30f);
+                t.TraceMemory = Bench.Data(12001, i => -30f); // enough points to be decimated
                 t.TraceView = V.MemoryOnly;
                 b.Frame();
                 DrawnPrimitive memory = Assert.Single(Strips(b, t));
