@@ -1,7 +1,7 @@
 // Stand-in for RC.D3DControls (the Direct3D host control library) and RC.UICommonSetting:
 // D3DSimpleSurface is a plain UserControl owning a stand-in Device (which draws nothing and records the frame);
 // the shared VenderingEngine raises each started surface's frame events, from RenderAll() and from a 50 ms
-// Windows Forms timer; Camera holds the designer settings and gives the view/projection matrices;
+// Windows Forms timer; Camera holds the designer settings;
 // Util holds the shared lock, the design-mode test, error logging and SetViewPort.
 // Written from how src/ calls these types.
 using System;
@@ -56,7 +56,7 @@ namespace RC.D3DControls
     /// <summary>
     /// Renders every started surface. RenderAll() runs one frame on each surface that is started, not suspended
     /// and not disposed; a Windows Forms timer (started by the first D3DSimpleSurface.Start()) calls it every
-    /// Interval ms so a running program keeps drawing.
+    /// 50 ms so a running program keeps drawing.
     /// </summary>
     public class VenderingEngine
     {
@@ -65,20 +65,6 @@ namespace RC.D3DControls
 
         [ThreadStatic]
         private static bool rendering;
-
-        public VenderingEngine()
-        {
-            Interval = 50;
-        }
-
-        /// <summary>Timer period in milliseconds.</summary>
-        public int Interval { get; set; }
-
-        /// <summary>The registered (started) surfaces.</summary>
-        public D3DSimpleSurface[] Surfaces
-        {
-            get { lock (surfaces) { return surfaces.ToArray(); } }
-        }
 
         public void RenderAll()
         {
@@ -94,9 +80,11 @@ namespace RC.D3DControls
                 Monitor.TryEnter(Util.AccessLock, 100, ref locked);
                 if (!locked)
                     return;
-                foreach (D3DSimpleSurface surface in Surfaces)
+                D3DSimpleSurface[] started;
+                lock (surfaces) { started = surfaces.ToArray(); }
+                foreach (D3DSimpleSurface surface in started)
                 {
-                    if (surface.IsStarted && !surface.SuspendRender && !surface.IsDisposed)
+                    if (!surface.SuspendRender && !surface.IsDisposed)
                         surface.RenderFrame();
                 }
             }
@@ -120,7 +108,7 @@ namespace RC.D3DControls
                 timer = new System.Windows.Forms.Timer();
                 timer.Tick += Timer_Tick;
             }
-            timer.Interval = Interval;
+            timer.Interval = 50;
             timer.Enabled = true;
         }
 
@@ -152,8 +140,7 @@ namespace RC.D3DControls
     /// <summary>
     /// The Direct3D host control. Start() creates its Device (viewport = client size) and registers it with the
     /// engine. Each frame: device.ClearRecord(), viewport reset to the client area, OnSceneUpdateReady,
-    /// OnBeginRender, camera View/Projection (if SetViewProjTransformsAutomatically and ActiveCamera is set),
-    /// OnRender.
+    /// OnBeginRender, OnRender.
     /// </summary>
     public class D3DSimpleSurface : UserControl
     {
@@ -181,9 +168,6 @@ namespace RC.D3DControls
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Device D3DDevice { get { return device; } }
 
-        [Browsable(false)]
-        public bool IsStarted { get; private set; }
-
         public bool SuspendRender { get; set; }
         public bool PresentIntervalImmediate { get; set; }
         public Camera ActiveCamera { get; set; }
@@ -201,7 +185,6 @@ namespace RC.D3DControls
                 device = new Device();
             SetViewportToClient();
             device.RenderState.Lighting = UseDefaultLighting;
-            IsStarted = true;
             frameClock.Restart();
             engine.Register(this);
             return true;
@@ -215,7 +198,7 @@ namespace RC.D3DControls
         }
 
         /// <summary>One frame (the engine calls this; it does not check SuspendRender).</summary>
-        public void RenderFrame()
+        internal void RenderFrame()
         {
             if (device == null || device.Disposed)
                 return;
@@ -231,15 +214,6 @@ namespace RC.D3DControls
             DXSurface_RenderHandler begin = OnBeginRender;
             if (begin != null)
                 begin(this);
-
-            Camera camera = ActiveCamera;
-            if (SetViewProjTransformsAutomatically && camera != null)
-            {
-                Viewport vp = device.Viewport;
-                float aspect = vp.Height > 0 ? (float)vp.Width / vp.Height : camera.AspectRatio;
-                device.Transform.View = camera.GetViewMatrix();
-                device.Transform.Projection = camera.GetProjectionMatrix(aspect);
-            }
 
             DXSurface_RenderHandler render = OnRender;
             if (render != null)
@@ -257,7 +231,6 @@ namespace RC.D3DControls
             if (disposing)
             {
                 engine.Unregister(this);
-                IsStarted = false;
                 if (device != null)
                     device.Dispose();
             }
@@ -270,31 +243,12 @@ namespace RC.D3DControls.Components
 {
     /// <summary>
     /// Camera settings as the designer writes them. X/Y/Z are the Position components and TargetX/Y/Z the
-    /// Target components. Orthogonal uses Width x Height centred on the view axis; otherwise a perspective
-    /// with FieldOfView and AspectRatio (UseFieldOfView) or with the viewport's aspect ratio.
+    /// Target components. The surface uses none of them: every draw sets its own transforms.
     /// </summary>
     public class Camera : Component
     {
-        private Vector3 position = new Vector3(0f, 0f, -5f);
-        private Vector3 target = new Vector3(0f, 0f, 0f);
-
-        public Camera()
-        {
-            UpVector = new Vector3(0f, 1f, 0f);
-            AspectRatio = 4f / 3f;
-            FieldOfView = (float)(Math.PI / 4);
-            NearPlane = 1f;
-            FarPlane = 1000f;
-            Width = 640f;
-            Height = 480f;
-            UseFieldOfView = true;
-        }
-
-        public Camera(IContainer container) : this()
-        {
-            if (container != null)
-                container.Add(this);
-        }
+        private Vector3 position;
+        private Vector3 target;
 
         public bool Active { get; set; }
         public float AspectRatio { get; set; }
@@ -317,18 +271,6 @@ namespace RC.D3DControls.Components
         public float TargetX { get { return target.X; } set { target.X = value; } }
         public float TargetY { get { return target.Y; } set { target.Y = value; } }
         public float TargetZ { get { return target.Z; } set { target.Z = value; } }
-
-        public Matrix GetViewMatrix()
-        {
-            return Matrix.LookAtLH(Position, Target, UpVector);
-        }
-
-        public Matrix GetProjectionMatrix(float viewportAspectRatio)
-        {
-            if (Orthogonal)
-                return Matrix.OrthoOffCenterLH(-Width / 2f, Width / 2f, -Height / 2f, Height / 2f, NearPlane, FarPlane);
-            return Matrix.PerspectiveFovLH(FieldOfView, UseFieldOfView ? AspectRatio : viewportAspectRatio, NearPlane, FarPlane);
-        }
     }
 }
 

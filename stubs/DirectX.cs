@@ -21,11 +21,6 @@ namespace Microsoft.DirectX
             X = valueX;
             Y = valueY;
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0}, {1}", X, Y);
-        }
     }
 
     [TypeConverter(typeof(Vector3Converter))]
@@ -42,14 +37,7 @@ namespace Microsoft.DirectX
             Z = valueZ;
         }
 
-        public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
-        public static Vector3 operator *(Vector3 a, float s) { return new Vector3(a.X * s, a.Y * s, a.Z * s); }
-        public static bool operator ==(Vector3 a, Vector3 b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z; }
-        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-
-        public override bool Equals(object obj) { return obj is Vector3 && (Vector3)obj == this; }
-        public override int GetHashCode() { return X.GetHashCode() ^ (Y.GetHashCode() * 397) ^ (Z.GetHashCode() * 7919); }
 
         public static float Dot(Vector3 a, Vector3 b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
 
@@ -95,24 +83,14 @@ namespace Microsoft.DirectX
             Y = c.Y / c.W;
             Z = c.Z / c.W;
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", X, Y, Z);
-        }
     }
 
-    /// <summary>Converts a Vector3 from and to the string "x, y, z" (invariant culture), as .resx files hold it.</summary>
+    /// <summary>Converts a Vector3 from the string "x, y, z" (invariant culture), as .resx files hold it.</summary>
     public class Vector3Converter : TypeConverter
     {
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
         {
             return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
-        }
-
-        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
-        {
-            return destinationType == typeof(string) || base.CanConvertTo(context, destinationType);
         }
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
@@ -127,13 +105,6 @@ namespace Microsoft.DirectX
                 float.Parse(parts[0].Trim(), CultureInfo.InvariantCulture),
                 float.Parse(parts[1].Trim(), CultureInfo.InvariantCulture),
                 float.Parse(parts[2].Trim(), CultureInfo.InvariantCulture));
-        }
-
-        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
-        {
-            if (destinationType == typeof(string) && value is Vector3)
-                return ((Vector3)value).ToString();
-            return base.ConvertTo(context, culture, value, destinationType);
         }
     }
 
@@ -160,11 +131,6 @@ namespace Microsoft.DirectX
                 v.X * m.M12 + v.Y * m.M22 + v.Z * m.M32 + v.W * m.M42,
                 v.X * m.M13 + v.Y * m.M23 + v.Z * m.M33 + v.W * m.M43,
                 v.X * m.M14 + v.Y * m.M24 + v.Z * m.M34 + v.W * m.M44);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}, {3}", X, Y, Z, W);
         }
     }
 
@@ -346,14 +312,14 @@ namespace Microsoft.DirectX.Direct3D
     public enum Pool { Default = 0 }
     public enum DepthFormat { Unknown = 0, D16 }
     public enum MultiSampleType { None = 0 }
-    public enum PrimitiveType { PointList = 1, LineList, LineStrip, TriangleList, TriangleStrip, TriangleFan }
-    public enum Cull { None = 1, Clockwise, CounterClockwise }
-    public enum LightType { Point = 1, Spot, Directional }
+    public enum PrimitiveType { LineList = 1, LineStrip, TriangleList, TriangleFan }
+    public enum Cull { None = 1, Clockwise }
+    public enum LightType { Directional = 1 }
 
     [Flags]
-    public enum CreateFlags { None = 0, SoftwareVertexProcessing = 1, HardwareVertexProcessing = 2 }
+    public enum CreateFlags { None = 0, SoftwareVertexProcessing = 1 }
 
-    public enum ResourceType { Surface = 1, Volume, Texture, VolumeTexture, CubeTexture, VertexBuffer, IndexBuffer }
+    public enum ResourceType { }
 
     [Flags]
     public enum ShaderFlags { None = 0 }
@@ -384,7 +350,6 @@ namespace Microsoft.DirectX.Direct3D
     public static class Geometry
     {
         public static float DegreeToRadian(float degree) { return (float)(degree * Math.PI / 180.0); }
-        public static float RadianToDegree(float radian) { return (float)(radian * 180.0 / Math.PI); }
     }
 
     public class CustomVertex
@@ -422,15 +387,6 @@ namespace Microsoft.DirectX.Direct3D
             public float Rhw;
             public int Color;
 
-            public TransformedColored(float xvalue, float yvalue, float zvalue, float rhwvalue, int c)
-            {
-                X = xvalue;
-                Y = yvalue;
-                Z = zvalue;
-                Rhw = rhwvalue;
-                Color = c;
-            }
-
             public Vector4 Position
             {
                 get { return new Vector4(X, Y, Z, Rhw); }
@@ -447,21 +403,15 @@ namespace Microsoft.DirectX.Direct3D
         public string Text;
         public Rectangle Rect;
         public Color Color;
-        public System.Drawing.Font Font;
-        public DrawTextFormat Format;
-
-        public override string ToString() { return "Text \"" + Text + "\" at " + Rect; }
     }
 
-    /// <summary>One DrawUserPrimitives / DrawPrimitives / Line.Draw call, in screen points.</summary>
+    /// <summary>One DrawUserPrimitives / Line.Draw call, in screen points.</summary>
     public class DrawnPrimitive
     {
         public PrimitiveType Kind;
         public PointF[] Points;
         public Color[] Colors;
         public bool FromLine;
-
-        public override string ToString() { return Kind + (FromLine ? " (Line)" : "") + ", " + Points.Length + " points"; }
     }
 
     // ---------------------------------------------------------------- device
@@ -475,7 +425,7 @@ namespace Microsoft.DirectX.Direct3D
 
     public class RenderStateManager
     {
-        public Cull CullMode { get; set; } = Cull.CounterClockwise;
+        public Cull CullMode { get; set; } = Cull.None;
         public bool Lighting { get; set; } = true;
         public float PointSize { get; set; } = 1f;
         public bool ZBufferEnable { get; set; } = true;
@@ -483,7 +433,7 @@ namespace Microsoft.DirectX.Direct3D
 
     public class Light
     {
-        public LightType Type { get; set; } = LightType.Point;
+        public LightType Type { get; set; }
         public Color Diffuse { get; set; } = Color.White;
         public Vector3 Direction { get; set; }
         public bool Enabled { get; set; }
@@ -511,7 +461,7 @@ namespace Microsoft.DirectX.Direct3D
 
     /// <summary>
     /// Draws nothing. Keeps state (transforms, viewport, render states) and a record of the current frame:
-    /// Texts (from Font.DrawText) and Primitives (from DrawUserPrimitives, DrawPrimitives and Line.Draw),
+    /// Texts (from Font.DrawText) and Primitives (from DrawUserPrimitives and Line.Draw),
     /// all in screen points. ClearRecord() empties the record (the surface calls it at the start of each frame).
     /// </summary>
     public class Device : IDisposable
@@ -523,17 +473,10 @@ namespace Microsoft.DirectX.Direct3D
         private readonly RenderStateManager renderState = new RenderStateManager();
         private readonly LightsCollection lights = new LightsCollection();
         private Viewport viewport;
-        private VertexBuffer streamSource;
 
         public Device()
         {
             viewport.MaxZ = 1f;
-        }
-
-        public Device(int width, int height) : this()
-        {
-            viewport.Width = width;
-            viewport.Height = height;
         }
 
         public Transforms Transform { get { return transform; } }
@@ -550,40 +493,29 @@ namespace Microsoft.DirectX.Direct3D
             Primitives.Clear();
         }
 
-        public static int VertexCount(PrimitiveType kind, int primitiveCount)
+        private static int VertexCount(PrimitiveType kind, int primitiveCount)
         {
             if (primitiveCount <= 0)
                 return 0;
             switch (kind)
             {
-                case PrimitiveType.PointList: return primitiveCount;
                 case PrimitiveType.LineList: return 2 * primitiveCount;
                 case PrimitiveType.LineStrip: return primitiveCount + 1;
                 case PrimitiveType.TriangleList: return 3 * primitiveCount;
-                case PrimitiveType.TriangleStrip:
-                case PrimitiveType.TriangleFan: return primitiveCount + 2;
-                default: return 0;
+                default: return primitiveCount + 2;
             }
         }
 
         public void DrawUserPrimitives(PrimitiveType primitiveType, int primitiveCount, object vertexStreamZeroData)
         {
-            RecordVertices(primitiveType, vertexStreamZeroData, 0, VertexCount(primitiveType, primitiveCount));
+            RecordVertices(primitiveType, vertexStreamZeroData, VertexCount(primitiveType, primitiveCount));
         }
 
         public void SetStreamSource(int streamNumber, VertexBuffer streamData, int offsetInBytes)
         {
-            if (streamNumber == 0)
-                streamSource = streamData;
         }
 
-        public void DrawPrimitives(PrimitiveType primitiveType, int startVertex, int primitiveCount)
-        {
-            if (streamSource != null)
-                RecordVertices(primitiveType, streamSource.Data, startVertex, VertexCount(primitiveType, primitiveCount));
-        }
-
-        private void RecordVertices(PrimitiveType kind, object data, int start, int count)
+        private void RecordVertices(PrimitiveType kind, object data, int count)
         {
             List<PointF> points = new List<PointF>();
             List<Color> colors = new List<Color>();
@@ -591,7 +523,7 @@ namespace Microsoft.DirectX.Direct3D
             CustomVertex.TransformedColored[] tc = data as CustomVertex.TransformedColored[];
             if (pc != null)
             {
-                for (int i = start; i < pc.Length && i < start + count; i++)
+                for (int i = 0; i < pc.Length && i < count; i++)
                 {
                     Vector3 v = pc[i].Position;
                     v.Project(viewport, transform.Projection, transform.View, transform.World);
@@ -601,7 +533,7 @@ namespace Microsoft.DirectX.Direct3D
             }
             else if (tc != null)
             {
-                for (int i = start; i < tc.Length && i < start + count; i++)
+                for (int i = 0; i < tc.Length && i < count; i++)
                 {
                     points.Add(new PointF(tc[i].X, tc[i].Y));
                     colors.Add(Color.FromArgb(tc[i].Color));
@@ -626,19 +558,10 @@ namespace Microsoft.DirectX.Direct3D
     {
         public VertexBuffer(Type typeVertexType, int numVerts, Device device, Usage usage, VertexFormats vertexFormat, Pool pool)
         {
-            VertexType = typeVertexType;
-            NumberVertices = numVerts;
         }
-
-        public Type VertexType { get; private set; }
-        public int NumberVertices { get; private set; }
-
-        /// <summary>The array last given to SetData.</summary>
-        public object Data { get; private set; }
 
         public void SetData(object data, int lockAtOffset, LockFlags flags)
         {
-            Data = data;
         }
 
         public void Dispose() { }
@@ -724,8 +647,6 @@ namespace Microsoft.DirectX.Direct3D
             this.font = font;
         }
 
-        public System.Drawing.Font WindowsFont { get { return font; } }
-
         public int DrawText(object sprite, string text, Rectangle rect, DrawTextFormat format, Color color)
         {
             return DrawText(sprite, text, ref rect, format, color);
@@ -740,12 +661,12 @@ namespace Microsoft.DirectX.Direct3D
                 return size.Height;
             }
             if (device != null)
-                device.Texts.Add(new DrawnText { Text = text, Rect = rect, Color = color, Font = font, Format = format });
+                device.Texts.Add(new DrawnText { Text = text, Rect = rect, Color = color });
             return size.Height;
         }
 
         /// <summary>Size of the text in pixels; wraps at width when WordBreak is set and width is positive.</summary>
-        public Size Measure(string text, int width, DrawTextFormat format)
+        private Size Measure(string text, int width, DrawTextFormat format)
         {
             if (string.IsNullOrEmpty(text) || font == null)
                 return Size.Empty;
