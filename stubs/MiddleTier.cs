@@ -404,35 +404,17 @@ namespace AC_MiddleTierPublic
     }
 
     /// <summary>
-    /// Working final data: two float lists (slot 0 = Primary, 1 = Secondary). The lists keep their
-    /// identity for the object's lifetime; SetData copies new values into them while holding the object's
-    /// lock (src locks the IFinalData object while reading), then raises DataReady with the primary list.
+    /// Working final data: two float lists (slot 0 = Primary, 1 = Secondary) of one full sweep. The lists
+    /// keep their identity for the object's lifetime; SetData copies new values into them while holding
+    /// the object's lock (src locks the IFinalData object while reading), then raises DataReady with the
+    /// primary list.
     /// </summary>
     public class FinalData : IFinalData
     {
         private readonly List<float> primary = new List<float>();
         private readonly List<float> secondary = new List<float>();
-        private int numPoints = -1;   // -1: follow Count
-        private int startIndex;
-        private int stopIndex = -1;   // -1: NumPoints - 1
 
         public event TraceDataReadyHandler DataReady;
-
-        public FinalData()
-        {
-        }
-
-        /// <summary>Data of numPoints zeros in both slots (no event).</summary>
-        public FinalData(int numPoints)
-        {
-            if (numPoints < 0)
-                throw new ArgumentOutOfRangeException("numPoints");
-            for (int i = 0; i < numPoints; i++)
-            {
-                primary.Add(0f);
-                secondary.Add(0f);
-            }
-        }
 
         /// <summary>Data from the given values (copied; no event, since nobody listens yet).</summary>
         public FinalData(IEnumerable<float> primaryData, IEnumerable<float> secondaryData = null)
@@ -453,40 +435,25 @@ namespace AC_MiddleTierPublic
             }
         }
 
-        public List<float> Primary
-        {
-            get { return primary; }
-        }
-
-        public List<float> Secondary
-        {
-            get { return secondary; }
-        }
-
         public int Count
         {
             get { return primary.Count; }
         }
 
-        /// <summary>Sweep points; follows Count unless set (a value below 0 restores that).</summary>
         public int NumPoints
         {
-            get { return numPoints >= 0 ? numPoints : primary.Count; }
-            set { numPoints = value < 0 ? -1 : value; }
+            get { return primary.Count; }
         }
 
-        /// <summary>First updated index; 0 unless set.</summary>
+        /// <summary>A full sweep updates every point: 0 .. NumPoints - 1.</summary>
         public int StartIndex
         {
-            get { return startIndex; }
-            set { startIndex = value; }
+            get { return 0; }
         }
 
-        /// <summary>Last updated index; NumPoints - 1 unless set (a value below 0 restores that).</summary>
         public int StopIndex
         {
-            get { return stopIndex >= 0 ? stopIndex : NumPoints - 1; }
-            set { stopIndex = value < 0 ? -1 : value; }
+            get { return NumPoints - 1; }
         }
 
         public List<float> RealValues
@@ -495,42 +462,15 @@ namespace AC_MiddleTierPublic
         }
 
         /// <summary>
-        /// A full sweep: replaces both slots (a null secondary gives zeros of the primary's length),
-        /// sets StartIndex = 0 and StopIndex = NumPoints - 1, then raises DataReady.
+        /// A new sweep: replaces both slots (a null secondary gives zeros of the primary's length), then
+        /// raises DataReady.
         /// </summary>
         public void SetData(IEnumerable<float> primaryData, IEnumerable<float> secondaryData = null)
         {
             lock (this)
             {
                 Store(primaryData, secondaryData);
-                startIndex = 0;
-                stopIndex = -1;
             }
-            OnDataReady();
-        }
-
-        /// <summary>
-        /// A partial sweep: replaces both slots and records that points startIndex..stopIndex (inclusive)
-        /// are new, then raises DataReady.
-        /// </summary>
-        public void SetData(IEnumerable<float> primaryData, IEnumerable<float> secondaryData, int startIndex, int stopIndex)
-        {
-            if (startIndex < 0)
-                throw new ArgumentOutOfRangeException("startIndex");
-            if (stopIndex < startIndex)
-                throw new ArgumentOutOfRangeException("stopIndex");
-            lock (this)
-            {
-                Store(primaryData, secondaryData);
-                this.startIndex = startIndex;
-                this.stopIndex = stopIndex;
-            }
-            OnDataReady();
-        }
-
-        /// <summary>Raises DataReady with the primary list.</summary>
-        protected virtual void OnDataReady()
-        {
             TraceDataReadyHandler handler = DataReady;
             if (handler != null)
                 handler(this, new TraceDataventArgs(primary));
@@ -538,8 +478,6 @@ namespace AC_MiddleTierPublic
 
         private void Store(IEnumerable<float> primaryData, IEnumerable<float> secondaryData)
         {
-            if (primaryData == null)
-                throw new ArgumentNullException("primaryData");
             // Copy first, so passing this object's own lists back in works.
             List<float> p = new List<float>(primaryData);
             List<float> s = secondaryData == null ? null : new List<float>(secondaryData);
