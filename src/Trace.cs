@@ -1228,22 +1228,11 @@ namespace BelveBex
                 case MTEnum.GraphTypeEnum.LissajousInterpolatedOverlap:
                 case MTEnum.GraphTypeEnum.PhaseOverlap:
                 case MTEnum.GraphTypeEnum.DuelOverlapMagnitudeDelayOverlap:
-                // The rectangular formats BuildGraphicObjects builds as SingleRectGraph.
-                case MTEnum.GraphTypeEnum.LogMag:
-                case MTEnum.GraphTypeEnum.LinMag:
-                case MTEnum.GraphTypeEnum.Gd:
-                case MTEnum.GraphTypeEnum.SWR:
-                case MTEnum.GraphTypeEnum.VSWR:
-                case MTEnum.GraphTypeEnum.Real:
-                case MTEnum.GraphTypeEnum.Imag:
-                case MTEnum.GraphTypeEnum.ReIm:
-                case MTEnum.GraphTypeEnum.Time:
-                case MTEnum.GraphTypeEnum.LinearPhase:
-                case MTEnum.GraphTypeEnum.Unwrapped:
-                case MTEnum.GraphTypeEnum.NormalizedReal:
-                case MTEnum.GraphTypeEnum.NormalizedImag:
-                case MTEnum.GraphTypeEnum.NormalizedPhase:
                     isRectiLinear = true;
+                    break;
+                // The other formats BuildGraphicObjects draws on a rectangular grid.
+                default:
+                    isRectiLinear = currentGraphObject is SingleRectGraph;
                     break;
             }
             return isRectiLinear;
