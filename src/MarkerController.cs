@@ -893,12 +893,12 @@ namespace BelveBex
 			// This stays DoNothing until a collection is assigned if built from a trace number. It
 			// is null if built with no arguments, which makes this call throw.
 			this.doDraw(hostTrace);
-			// The search-range controller is created on the first draw, so mouse events reach it
-			// only after that.
 			if (this.MarkerCollection == null)
 			{
 				return;
 			}
+			// The search-range controller is created on the first draw, so mouse events reach it
+			// only after that.
 			if (this.markerSearchRange == null)
 			{
 				this.markerSearchRange = new MarkerSearchRangeController(this.MarkerCollection.SearchRange);
