@@ -140,7 +140,7 @@ namespace RC.D3DControls
     /// <summary>
     /// The Direct3D host control. Start() creates its Device (viewport = client size) and registers it with the
     /// engine. Each frame: device.ClearRecord(), viewport reset to the client area, OnSceneUpdateReady,
-    /// OnBeginRender, OnRender.
+    /// OnBeginRender, OnRender, with the device current (Device.Current) while they run.
     /// </summary>
     public class D3DSimpleSurface : UserControl
     {
@@ -207,17 +207,25 @@ namespace RC.D3DControls
 
             int elapsed = (int)frameClock.ElapsedMilliseconds;
             frameClock.Restart();
-            DXSurface_SceneUpdateHandler update = OnSceneUpdateReady;
-            if (update != null)
-                update(this, elapsed);
+            Device.Current = device;
+            try
+            {
+                DXSurface_SceneUpdateHandler update = OnSceneUpdateReady;
+                if (update != null)
+                    update(this, elapsed);
 
-            DXSurface_RenderHandler begin = OnBeginRender;
-            if (begin != null)
-                begin(this);
+                DXSurface_RenderHandler begin = OnBeginRender;
+                if (begin != null)
+                    begin(this);
 
-            DXSurface_RenderHandler render = OnRender;
-            if (render != null)
-                render(this);
+                DXSurface_RenderHandler render = OnRender;
+                if (render != null)
+                    render(this);
+            }
+            finally
+            {
+                Device.Current = null;
+            }
         }
 
         private void SetViewportToClient()

@@ -1,6 +1,7 @@
 // Stand-in for Managed DirectX 1.1 (Microsoft.DirectX, Microsoft.DirectX.Direct3D, Microsoft.DirectX.Direct3DX):
 // a renderer, so it draws nothing; the math is real (Direct3D left-handed, row vectors: v' = v * M);
-// Device keeps a record of what a frame was asked to draw (Texts, Primitives) so tests can read it.
+// Device keeps a record of what a frame was asked to draw (Texts, Primitives) so tests can read it;
+// whatever is drawn while a surface's frame runs lands in that surface's device's record.
 // Written from how src/ calls these types; only the members src/ uses, plus what the record needs.
 using System;
 using System.Collections.Generic;
@@ -462,7 +463,8 @@ namespace Microsoft.DirectX.Direct3D
     /// <summary>
     /// Draws nothing. Keeps state (transforms, viewport, render states) and a record of the current frame:
     /// Texts (from Font.DrawText) and Primitives (from DrawUserPrimitives and Line.Draw),
-    /// all in screen points. ClearRecord() empties the record (the surface calls it at the start of each frame).
+    /// all in screen points, kept by the device of the surface whose frame drew them.
+    /// ClearRecord() empties the record (the surface calls it at the start of each frame).
     /// </summary>
     public class Device : IDisposable
     {
@@ -486,6 +488,15 @@ namespace Microsoft.DirectX.Direct3D
         public Caps DeviceCaps { get { return new Caps(); } }
         public LightsCollection Lights { get { return lights; } }
         public bool Disposed { get; private set; }
+
+        /// <summary>
+        /// The device of the surface whose frame is running. The real library renders every surface through
+        /// one device, so what a frame draws lands on its surface whichever device a Font or Line was made with.
+        /// </summary>
+        internal static Device Current;
+
+        /// <summary>The record a draw call lands in: the running frame's device, else this one.</summary>
+        internal Device Target { get { return Current ?? this; } }
 
         public void ClearRecord()
         {
@@ -543,7 +554,7 @@ namespace Microsoft.DirectX.Direct3D
             {
                 return;
             }
-            Primitives.Add(new DrawnPrimitive { Kind = kind, Points = points.ToArray(), Colors = colors.ToArray(), FromLine = false });
+            Target.Primitives.Add(new DrawnPrimitive { Kind = kind, Points = points.ToArray(), Colors = colors.ToArray(), FromLine = false });
         }
 
         public void Dispose()
@@ -626,7 +637,7 @@ namespace Microsoft.DirectX.Direct3D
                 points[i] = new PointF(vertexList[i].X, vertexList[i].Y);
                 colors[i] = color;
             }
-            device.Primitives.Add(new DrawnPrimitive { Kind = PrimitiveType.LineStrip, Points = points, Colors = colors, FromLine = true });
+            device.Target.Primitives.Add(new DrawnPrimitive { Kind = PrimitiveType.LineStrip, Points = points, Colors = colors, FromLine = true });
         }
 
         public void Dispose() { }
@@ -661,7 +672,7 @@ namespace Microsoft.DirectX.Direct3D
                 return size.Height;
             }
             if (device != null)
-                device.Texts.Add(new DrawnText { Text = text, Rect = rect, Color = color });
+                device.Target.Texts.Add(new DrawnText { Text = text, Rect = rect, Color = color });
             return size.Height;
         }
 

@@ -209,6 +209,36 @@ namespace BelveBex.Tests
             });
         }
 
+        /// <summary>The top scale label each of the first four windows drew in the last frame.</summary>
+        private static string TopLabels(Bench b)
+        {
+            b.Frame();
+            return string.Join(",", Enumerable.Range(0, 4).Select(i => Win(b.Channel, i).TraceWindow.D3dDevice)
+                .Select(d => d == null ? "" : string.Join(" ", d.Texts.Where(x => x.Rect.Right <= 65).Select(x => x.Text).Take(1))));
+        }
+
+        [Fact]
+        public void J4_J5_AfterALayoutChangeOrTraceMaxEachWindowDrawsTheScaleOfItsOwnTrace()
+        {
+            Bench.Run(b =>
+            {
+                ThreeTraces(b);
+                b.Channel.TraceCollection.SetActiveTrace(Tr.Trace3);
+                b.Channel.LargestTraceNumber = Tr.Trace6;
+                foreach (ITrace t in b.Channel.TraceCollection)
+                    t.ReferenceValue = 100 * ((int)t.TraceId + 1) - 50;
+                Assert.Equal("300,200,,", TopLabels(b));
+
+                b.Channel.ChannelLayout = Layout.two_by_two;
+                Assert.Equal("100,200,300,400", TopLabels(b));
+                b.Channel.TraceCollection.SetActiveTrace(Tr.Trace2);
+                b.Channel.TraceMax();
+                Assert.Equal("200,,,", TopLabels(b));
+                b.Channel.TraceMax();
+                Assert.Equal("100,200,300,400", TopLabels(b));
+            });
+        }
+
         [Fact]
         public void J6_AClickOnATraceLabelMakesItCurrentActive()
         {
