@@ -653,9 +653,9 @@ namespace BelveBex
         }
 
         /// <summary>
-        /// Copies each indicator's x position and y value into TranslatedGcPoints, keyed by
-        /// consecutive GCIndicator values starting at G, in collection order. No coordinate change
-        /// is applied.
+        /// Places each indicator's x position and y value (the real and imaginary part of its point)
+        /// on the chart as the trace's vertices are placed, into TranslatedGcPoints, keyed by
+        /// consecutive GCIndicator values starting at G, in collection order.
         /// </summary>
         protected virtual void TranslateGcMakerPoints(Trace hostTrace)
         {
@@ -668,8 +668,7 @@ namespace BelveBex
                     float x0 = igc.IndicatorXPosition;
                     float y0 = igc.IndicatorYValue;
                     float x, y;
-                    x = x0;
-                    y = y0;
+                    GetSinglSmithChartPoint(hostTrace, x0, y0, out x, out y);
                     if (ctrl.TranslatedGcPoints != null)
                     {
                         ctrl.TranslatedGcPoints[idx] = new PointF(x, y);

@@ -1,7 +1,8 @@
 // Stand-in for the middle tier's markers (AC_MiddleTierPublic): a trace's marker collection and its
 // markers, the search range, bandwidth/notch searches, statistics, gain-compression indicators and
 // the marker table over channels and traces. Everything reads the trace data it is given when it is
-// read, so values and readout strings follow the data and the marker positions.
+// read, so values and readout strings follow the data and the marker positions; the host sets the
+// trace's format, and on circular formats a point's value is complex (its two slots).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +27,15 @@ namespace AC_MiddleTierPublic
 
         /// <summary>The x value of each point (e.g. frequency); null: the point index.</summary>
         public IList<double> Stimulus { get; set; }
+
+        /// <summary>The trace's format, as the middle tier knows it.</summary>
+        public MTEnum.GraphTypeEnum Format { get; set; }
+
+        /// <summary>Smith, admittance and polar formats (SmithChart on, as the display counts them): a point's value is complex.</summary>
+        public bool IsCircular
+        {
+            get { return Format >= MTEnum.GraphTypeEnum.SmithChart; }
+        }
 
         public string StimulusUnit { get; set; } = "Hz";
         public string ValueUnit { get; set; } = "dB";
@@ -67,6 +77,15 @@ namespace AC_MiddleTierPublic
         public string FormatY(double y)
         {
             return y.ToString("F3", CultureInfo.InvariantCulture) + " " + ValueUnit;
+        }
+
+        /// <summary>A point's value: on circular formats its real and imaginary part, e.g. "0.200 + j0.400".</summary>
+        public string FormatValue(int point)
+        {
+            if (!IsCircular)
+                return FormatY(Value(point));
+            float imag = Value(point, MTEnum.FinalDataEnum.Secondary);
+            return Value(point).ToString("F3", CultureInfo.InvariantCulture) + (imag < 0 ? " - j" : " + j") + Math.Abs(imag).ToString("F3", CultureInfo.InvariantCulture);
         }
     }
 
@@ -196,7 +215,7 @@ namespace AC_MiddleTierPublic
 
         public string UpperReadoutString
         {
-            get { return owner.FormatY(UpperMarkerValue); }
+            get { return owner.FormatValue(Point); }
         }
 
         public string LowerReadoutString
@@ -393,7 +412,8 @@ namespace AC_MiddleTierPublic
     /// <summary>
     /// Gain-compression indicators of a trace of gain over input power: G at the reference point (the
     /// linear gain), C at the first point after it where the gain has fallen CompressionLevel dB
-    /// below G (the last point when it never does).
+    /// below G (the last point when it never does). On circular formats an indicator's position and
+    /// value are the real and imaginary part of its point.
     /// </summary>
     public class GcIndicatorCollection : TraceDataReader, IGCIndicatorCollection
     {
@@ -450,17 +470,17 @@ namespace AC_MiddleTierPublic
 
         public float IndicatorXPosition
         {
-            get { return owner.PointOf(this); }
+            get { return owner.IsCircular ? owner.Value(owner.PointOf(this)) : owner.PointOf(this); }
         }
 
         public float IndicatorYValue
         {
-            get { return owner.Value(owner.PointOf(this)); }
+            get { return owner.Value(owner.PointOf(this), owner.IsCircular ? MTEnum.FinalDataEnum.Secondary : MTEnum.FinalDataEnum.Primary); }
         }
 
         public string ReadoutString
         {
-            get { return IndicatorLabel + ": " + owner.FormatX(owner.X(IndicatorXPosition)) + ", " + owner.FormatY(IndicatorYValue); }
+            get { return IndicatorLabel + ": " + owner.FormatX(owner.X(owner.PointOf(this))) + ", " + owner.FormatValue(owner.PointOf(this)); }
         }
     }
 

@@ -171,6 +171,46 @@ namespace BelveBex.Tests
             });
         }
 
+        /// <summary>Eleven points from 0 to 0.4 + j0.8 on a Smith chart, the middle one 0.2 + j0.4.</summary>
+        private static FinalData Line11()
+        {
+            return Bench.Data(11, i => i / 25f, i => i * 0.08f);
+        }
+
+        [Fact]
+        public void MarkerReadoutOnSmithChartGivesTheRealAndImaginaryPart()
+        {
+            Bench.Run(b =>
+            {
+                var markers = new MarkerCollection(Line11()) { Format = MTEnum.GraphTypeEnum.SmithChart };
+                markers[MTEnum.MarkerEnum.Mkr1].IsOn = true;
+                markers.UpdateMarkerInfo(MTEnum.MarkerEnum.Mkr1, 5);
+                b.Trace().MarkerCollection = markers;
+                ITrace trace = Chart(b, MTEnum.GraphTypeEnum.SmithChart, markers.Data as FinalData);
+                Assert.Contains(b.Device(trace).Texts, t => t.Text == "Mkr1 5  0.200 + j0.400");
+            });
+        }
+
+        [Fact]
+        public void GcIndicatorsOnSmithChartStandOnTheirPoints()
+        {
+            Bench.Run(b =>
+            {
+                var gc = new GcIndicatorCollection(Line11()) { ReferencePoint = 5, Format = MTEnum.GraphTypeEnum.SmithChart };
+                gc[MTEnum.GCIndicator.G].IsOn = gc[MTEnum.GCIndicator.C].IsOn = true;
+                gc[MTEnum.GCIndicator.G].IsReadoutStringOn = gc[MTEnum.GCIndicator.C].IsReadoutStringOn = true;
+                b.Trace().GainComparsionIndicatorCollection = gc;
+                ITrace trace = Chart(b, MTEnum.GraphTypeEnum.SmithChart, gc.Data as FinalData);
+                Device device = b.Device(trace);
+                PointF[] locus = device.Primitives[17].Points;
+                // Each triangle stands above its point, the apex at the bottom.
+                PointF[] apexes = device.Primitives.Where(q => q.Kind == PrimitiveType.TriangleList).Select(q => q.Points.OrderBy(p => p.Y).Last()).ToArray();
+                Assert.Contains(apexes, a => Distance(a, locus[5]) < 0.5f);
+                Assert.Contains(apexes, a => Distance(a, locus[10]) < 0.5f);
+                Assert.Equal(new[] { "G: 5, 0.200 + j0.400", "C: 10, 0.400 + j0.800" }, device.Texts.Where(t => t.Text != null && t.Text.Contains(": ")).Select(t => t.Text));
+            });
+        }
+
         [Fact]
         public void SmithAndLinearTracesInOneWindowShareTheLinearGridOnce()
         {
