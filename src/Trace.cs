@@ -156,6 +156,9 @@ namespace BelveBex
                 traceInfo = value;
                 traceInfo.OnUpdate += OnTraceInfoUpdated;
                 traceInfo.OnTimeDomainModeChanged += traceInfo_OnTimeDomainModeChanged;
+                // Setting TimeDomain again raises both events once, so the labels show the new text
+                // and this trace and its sub trace take the new time-domain mode.
+                traceInfo.TimeDomain = traceInfo.TimeDomain;
             }
         }
 

@@ -295,6 +295,21 @@ namespace BelveBex.Tests
         }
 
         [Fact]
+        public void J21_AnAssignedTraceInfoRepaintsTheLabelAndSetsItsTimeDomainMode()
+        {
+            Bench.Run(b =>
+            {
+                Trace trace = (Trace)b.Trace();
+                bool invalidated = false;
+                Win(b.Channel, 0).TraceInfo.Controls[0].Invalidated += (s, e) => invalidated = true;
+                trace.TraceInfoString = new TraceInfo { Sparam = "S21", TimeDomain = "TLP" };
+                Assert.True(invalidated);
+                Assert.Equal(MTEnum.TDModeEnum.LowPass, trace.TimeDomainMode);
+                Assert.Equal(MTEnum.TDModeEnum.LowPass, ((Trace)trace.SubTrace).TimeDomainMode);
+            });
+        }
+
+        [Fact]
         public void J22_ChannelInfoAndTitleShowInTheStatusStripAndFrame()
         {
             Bench.Run(b =>
