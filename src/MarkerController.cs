@@ -401,8 +401,10 @@ namespace BelveBex
 			set
 			{
 				this.markerCollection = value;
-				// The bandwidth/notch list is rebuilt for the new collection's markers.
+				// The bandwidth/notch list and the search-range controller are rebuilt for the new
+				// collection.
 				this.bandwidthNotchs = null;
+				this.markerSearchRange = null;
 				// Assigning a collection replaces the DoNothing delegates with the real draw
 				// routines.
 				this.doDraw = new DrawDelegateWithParam(this.draw);

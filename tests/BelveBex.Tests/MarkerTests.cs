@@ -165,6 +165,33 @@ namespace BelveBex.Tests
         }
 
         [Fact]
+        public void J16_ANewCollectionsSearchRangeIsDrawnAndDragged()
+        {
+            Bench.Run(b =>
+            {
+                ITrace trace = b.Trace();
+                FinalData data = Show(b, trace, i => 0);
+                MarkerCollection first = On(data), second = On(data);
+                first.SearchRange.ApplySearchRange = second.SearchRange.ApplySearchRange = true;
+                first.SearchRange.StartDataPointValue = 15;
+                first.SearchRange.StopDataPointValue = 60;
+                second.SearchRange.StartDataPointValue = 30;
+                second.SearchRange.StopDataPointValue = 50;
+                trace.MarkerCollection = first;
+                b.Frame();
+                trace.MarkerCollection = second;
+                b.Frame();
+                PointF[] line = Polyline(b.Device(trace), trace);
+                Assert.Equal(new[] { line[30].X, line[50].X }, Triangles(b.Device(trace)).Select(t => t.Points[0].X));
+
+                Mouse(trace, "Down", new PointF(line[50].X, 540));
+                Mouse(trace, "Move", new PointF(line[40].X, 540));
+                Mouse(trace, "Up", new PointF(line[40].X, 540));
+                Assert.Equal(40, second.SearchRange.StopDataPointValue);
+            });
+        }
+
+        [Fact]
         public void J17_BandwidthAndNotchSearchesDrawTheirPointsAndReadoutsAndFollowANewCollection()
         {
             Bench.Run(b =>
