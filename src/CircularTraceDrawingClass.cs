@@ -130,7 +130,10 @@ namespace BelveBex
 		protected virtual void DrawTrace(Trace hostTrace)
 		{
 			IFinalData TraceData = this.GetFinalData( hostTrace );
-			this.DrawRealTrace( hostTrace );
+			if( TraceData != null )
+				this.DrawRealTrace( hostTrace );
+			else
+				this.DrawFakeTrace( hostTrace, hostTrace.RenderingResources );
 		}
 
 		protected virtual void DrawFakeTrace(Trace hostTrace, IRenderingSources rc)

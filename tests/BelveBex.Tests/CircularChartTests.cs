@@ -152,6 +152,17 @@ namespace BelveBex.Tests
         }
 
         [Fact]
+        public void SmithTraceShowingDataPlusMemoryWithoutMemoryStillDrawsItsData()
+        {
+            Bench.Run(b =>
+            {
+                b.Trace().TraceView = MTEnum.ViewTraceEnum.DataPlusMemory;
+                ITrace trace = Chart(b, MTEnum.GraphTypeEnum.SmithChart, Gamma());
+                Assert.Contains(b.Device(trace).Primitives, p => p.Points.Length == 3 && p.Colors[0].ToArgb() == trace.Color.ToArgb());
+            });
+        }
+
+        [Fact]
         public void MarkerOnSmithTraceDrawsItsTagAtItsDataPoint()
         {
             Bench.Run(b =>
