@@ -468,19 +468,28 @@ namespace AC_MiddleTierPublic
         public bool IsOn { get; set; }
         public bool IsReadoutStringOn { get; set; }
 
+        private int Point
+        {
+            get { return owner.PointOf(this); }
+        }
+
         public float IndicatorXPosition
         {
-            get { return owner.IsCircular ? owner.Value(owner.PointOf(this)) : owner.PointOf(this); }
+            get { return owner.IsCircular ? owner.Value(Point) : Point; }
         }
 
         public float IndicatorYValue
         {
-            get { return owner.Value(owner.PointOf(this), owner.IsCircular ? MTEnum.FinalDataEnum.Secondary : MTEnum.FinalDataEnum.Primary); }
+            get { return owner.Value(Point, owner.IsCircular ? MTEnum.FinalDataEnum.Secondary : MTEnum.FinalDataEnum.Primary); }
         }
 
         public string ReadoutString
         {
-            get { return IndicatorLabel + ": " + owner.FormatX(owner.X(owner.PointOf(this))) + ", " + owner.FormatValue(owner.PointOf(this)); }
+            get
+            {
+                int point = Point;
+                return IndicatorLabel + ": " + owner.FormatX(owner.X(point)) + ", " + owner.FormatValue(point);
+            }
         }
     }
 
