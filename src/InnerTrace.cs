@@ -499,8 +499,9 @@ namespace BelveBex
 
 
                         // In frequency-based time domain mode, the data trace must be the time
-                        // domain frequency-based class. The type check keeps an existing instance
-                        // instead of building a new one on every draw.
+                        // domain frequency-based class, and in any other mode the plain
+                        // frequency-based one. The type checks keep an existing instance instead
+                        // of building a new one on every draw.
                         if (hostTrace.TimeDomainMode == MTEnum.TDModeEnum.FrequencyBased)
                         {
                             if (this.DataTrace is FrequencyBasedTimeDomainDrawingTrace)
@@ -517,6 +518,11 @@ namespace BelveBex
                                 bool isMemTraceOn = this.MemoryTrace.IsOn;
                                 Color memColor = hostTrace.MemoryTraceColor;
                             }
+                        }
+                        else if (this.DataTrace is FrequencyBasedTimeDomainDrawingTrace)
+                        {
+                            DataTrace = new FrequencyBasedDrawingTrace(this.Scaling, this.dataEnumCache, hostTrace.Color, this.viewData);
+                            this.DataTrace.ShowCursor();
                         }
                     }
                     break;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using AC_MiddleTierPublic;
+using Microsoft.DirectX.Direct3D;
 using Xunit;
 using Layout = AC_MiddleTierPublic.MTEnum.ChannelSubChannelLayoutEnum;
 using Tr = AC_MiddleTierPublic.MTEnum.TraceEnum;
@@ -11,7 +12,8 @@ using Tr = AC_MiddleTierPublic.MTEnum.TraceEnum;
 namespace BelveBex.Tests
 {
     /// <summary>
-    /// J1-J6, J21, J22: channels, trace windows, selection, labels and the status strip.
+    /// J1-J6, J21, J22: channels, trace windows, selection, labels and the status strip; the
+    /// drawing a trace's format and time-domain mode pick.
     /// </summary>
     public class ChannelTests
     {
@@ -365,6 +367,35 @@ namespace BelveBex.Tests
                 Bitmap titled = Paint(top);
                 Assert.True(Ink(titled, 0, 60) > 0 && Ink(titled, top.Width - 60, top.Width) > 0);
                 Assert.Equal(0, Ink(titled, 100, top.Width - 100));
+            });
+        }
+
+        /// <summary>The x of point 100 in the trace's 201-point strip of the next frame.</summary>
+        private static float Point100(Bench b, ITrace trace)
+        {
+            b.Frame();
+            return b.Device(trace).Primitives.Single(p => p.Kind == PrimitiveType.LineStrip && p.Points.Length == 201).Points[100].X;
+        }
+
+        [Fact]
+        public void OnAFrequencySweepOnlyTheFrequencyBasedModePlacesPointsByTheTimeList()
+        {
+            Bench.Run(b =>
+            {
+                b.Channel.FrequencyList = Enumerable.Range(0, 201).Select(i => 10e6 + i * 5e6).ToList();
+                b.Channel.FrequencyIndexes = Enumerable.Range(0, 201).Concat(new[] { -1 }).ToList();
+                b.Channel.SegSweepType = MTEnum.SegSweepType.Frequency;
+                ITrace trace = b.Trace();
+                trace.SetGraphType(MTEnum.GraphTypeEnum.LogMag, Bench.Data(201, i => -30));
+                trace.TraceInfoString = new TraceInfo();
+                trace.TimeList = Enumerable.Range(0, 201).Select(i => (double)i * i).ToList();
+                // Point 100 lies at time 100² of 200², a quarter of the 688 px grid, and at the
+                // middle frequency, half of it.
+                Assert.Equal(80 + 172, Point100(b, trace), 2);
+                trace.TraceInfoString.TimeDomain = "TLP";
+                Assert.Equal(80 + 344, Point100(b, trace), 2);
+                trace.TraceInfoString.TimeDomain = "";
+                Assert.Equal(80 + 172, Point100(b, trace), 2);
             });
         }
     }
