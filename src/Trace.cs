@@ -617,6 +617,7 @@ namespace BelveBex
                 case MTEnum.GraphTypeEnum.CircularSolidCwelX:
                 case MTEnum.GraphTypeEnum.CircularTwoSolidCwelXs:
                 case MTEnum.GraphTypeEnum.CircularTransparentCwelX:
+                case MTEnum.GraphTypeEnum.CircularTwoTransparentCwelXs:
 
                     // Circular graphs use the circular marker controller. Every other type shares
                     // rectMarkerController.
@@ -1044,6 +1045,7 @@ namespace BelveBex
                 case MTEnum.GraphTypeEnum.CircularSolidCwelX:
                 case MTEnum.GraphTypeEnum.CircularTwoSolidCwelXs:
                 case MTEnum.GraphTypeEnum.CircularTransparentCwelX:
+                case MTEnum.GraphTypeEnum.CircularTwoTransparentCwelXs:
                     updateCirculTraceMarkerBufferPending = true;
                     break;
                 default:

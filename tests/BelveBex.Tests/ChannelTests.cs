@@ -398,5 +398,20 @@ namespace BelveBex.Tests
                 Assert.Equal(80 + 172, Point100(b, trace), 2);
             });
         }
+
+        [Fact]
+        public void TheLastCircularFormatDrawsAsItsSibling()
+        {
+            Bench.Run(b =>
+            {
+                ITrace trace = b.Trace();
+                trace.SetGraphType(MTEnum.GraphTypeEnum.CircularTransparentCwelX, Bench.Data(201, i => -30));
+                b.Frame();
+                var drawn = b.Device(trace).Primitives.Select(p => p.Kind + ":" + p.Points.Length).ToList();
+                trace.CurrentGraphType = MTEnum.GraphTypeEnum.CircularTwoTransparentCwelXs;
+                b.Frame();
+                Assert.Equal(drawn, b.Device(trace).Primitives.Select(p => p.Kind + ":" + p.Points.Length));
+            });
+        }
     }
 }
