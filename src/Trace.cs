@@ -132,9 +132,8 @@ namespace BelveBex
             currentGraphObject = graphicObjectInput;
 
             currentGraphType = graphtype;
-            // Dictionary.Add throws ArgumentException if this graph type is already a key, so each
-            // type can be set directly only once per collection.
-            graphTypeCollection.Add(currentGraphType, currentGraphObject);
+            // Setting a type again replaces the object stored under it.
+            graphTypeCollection[currentGraphType] = currentGraphObject;
             if (rawRenderingResources != null)
                 rawRenderingResources.OnTraceGraphicUpdated(this);
         }
