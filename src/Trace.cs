@@ -256,10 +256,8 @@ namespace BelveBex
                 var refPos = new ReferencePostionIndicatorChangedEvent();
                 refPos.ReferencePostion = value;
                 ReferencePositionChanged(this, refPos);
-                // The graph object's reference position is updated only when at least one listener
-                // is attached.
-                CurrentGraphObject.ReferencePosition = value;
             }
+            CurrentGraphObject.ReferencePosition = value;
         }
 
         public virtual void FireTraceOnFocusEvent(bool active)
