@@ -1528,8 +1528,10 @@ namespace BelveBex
             }
             set
             {
+                if (traceData != null)
+                    traceData.DataReady -= traceData_DataReady;
                 traceData = value;
-                // A DataReady handler is added on every assignment.
+                // The DataReady handler moves from the previous data to the new one.
                 value.DataReady += traceData_DataReady;
                 if (subTrace!=null)
                     subTrace.TraceData = value;
