@@ -48,11 +48,12 @@ namespace BelveBex
             // only the chosen channel as active.
             UpdateChannelFrame(channelEnum);
 
-            if (OnActiveLocal != null)
+            EventHandler handler = OnActiveLocal;
+            if (handler != null)
             {
                 ChannelEvent args = new ChannelEvent();
                 args.channelId = channelEnum;
-                OnActiveLocal(this, args);
+                handler(this, args);
             }
         }
 
