@@ -95,6 +95,8 @@ namespace BelveBex
 
         public void Clear()
         {
+            foreach (ITrace trace in traceCollection)
+                ((BasicTrace)trace).OnActive -= new EventHandler(traceImp_OnActive);
             traceCollection.Clear();
         }
     }
