@@ -18,7 +18,7 @@ namespace BelveBex
 					Color.Yellow, Color.LightGreen, Color.Cyan, Color.Magenta,
 					Color.FromArgb (255,127,0),  Color.FromArgb (127,191, 0), Color.FromArgb (0,191,127), Color.FromArgb (0,127,255),
 					Color.FromArgb (127,   0,255), Color.FromArgb (255, 63,127), Color.FromArgb (191,159,  0), Color.FromArgb (191,191, 63),
-					Color.FromArgb (  0,159,191), Color.FromArgb (63, 63,255), Color.FromArgb (191, 31,191), Color.FromArgb (127, 0,255)
+					Color.FromArgb (  0,159,191), Color.FromArgb (63, 63,255), Color.FromArgb (191, 31,191), Color.FromArgb (255,127,191)
 				},
 
 			MemoryTraceColor = {
