@@ -36,9 +36,10 @@ namespace BelveBex
 			}
 			set
 			{
+				this.clientTrace.AnnotationChanged -= new EventHandler( this.clientTrace_AnnotationChanged );
 				this.clientTrace = value;
-				// RemoveListeners runs on the incoming trace before this control subscribes. The
-				// previously assigned trace is not unsubscribed here.
+				// The previously assigned trace is unsubscribed above; RemoveListeners runs on the
+				// incoming trace before this control subscribes.
 				this.clientTrace.RemoveListeners();
 
 				// Fire this event to cause the annotations to repaint
@@ -141,7 +142,8 @@ namespace BelveBex
 		{
 			SizeF sizef = g.MeasureString( traceInfo, this.Font );
 			Rectangle rect = this.GetTraceInfoRect( g, traceInfo );
-			g.DrawString( traceInfo, this.Font, new SolidBrush(this.clientTrace.Color), new PointF( rect.X , rect.Y ) );
+			using( Brush brush = new SolidBrush(this.clientTrace.Color) )
+				g.DrawString( traceInfo, this.Font, brush, new PointF( rect.X , rect.Y ) );
 		}
 
 		// This function is to draw the number of trace.
@@ -162,7 +164,8 @@ namespace BelveBex
 				fontColor = this.BackColor;
 			}
 
-			g.DrawString( traceNumber, this.Font, new SolidBrush(fontColor), new PointF( destRect.X, destRect.Y ) );
+			using( Brush brush = new SolidBrush(fontColor) )
+				g.DrawString( traceNumber, this.Font, brush, new PointF( destRect.X, destRect.Y ) );
 		}
 		// This method is to draw all text string on the rectangular form as needed.
 		public void DrawAllTraceInfo(  Graphics g, string traceNum, string info )
@@ -207,9 +210,10 @@ namespace BelveBex
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
 			Graphics g = e.Graphics;
-			g.DrawRectangle( new Pen(Color.Black), new Rectangle(0 , 0, 100, 100 ) );
-			
 		  base.OnPaintBackground( e );
+			// Drawn after the background fill, which would otherwise cover it.
+			using( Pen pen = new Pen(Color.Black) )
+				g.DrawRectangle( pen, new Rectangle(0 , 0, 100, 100 ) );
 		}
 		
 		protected override void OnPaint(PaintEventArgs pe)
