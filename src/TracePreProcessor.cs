@@ -266,14 +266,16 @@ namespace BelveBex
 
                 bool returnValue = true;
 
-                // This uses only the slot's first and last samples, ordered so that min ≤ max.
-                // Peaks inside the slot do not affect the values.
+                // Every sample of the slot is scanned, so a peak or dip inside it sets the maximum
+                // or minimum.
                 origMax = rawTraceData[StartStop.Start];
-                origMin = rawTraceData[StartStop.Stop];
-                if (origMin > origMax)
+                origMin = rawTraceData[StartStop.Start];
+                for (int i = StartStop.Start + 1; i <= StartStop.Stop; i++)
                 {
-                    origMin = rawTraceData[StartStop.Start];
-                    origMax = rawTraceData[StartStop.Stop];
+                    if (rawTraceData[i] < origMin)
+                        origMin = rawTraceData[i];
+                    if (rawTraceData[i] > origMax)
+                        origMax = rawTraceData[i];
                 }
 
                 min = origMin;

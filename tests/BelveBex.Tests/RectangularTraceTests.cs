@@ -116,6 +116,19 @@ namespace BelveBex.Tests
         }
 
         [Fact]
+        public void J10_DecimatedTraceKeepsAPeakInsideASlot()
+        {
+            Bench.Run(b =>
+            {
+                ITrace t = b.Trace();
+                // Decimated into slots of 4 to 7 points; point 6002 lies inside its slot.
+                t.SetGraphType(G.LogMag, Bench.Data(12001, i => i == 6002 ? 0f : -30f));
+                b.Frame();
+                Near(Line(Grid(t), 5), Assert.Single(Strips(b, t)).Points.Min(p => p.Y));
+            });
+        }
+
+        [Fact]
         public void J8_J24_DefaultTypeDrawsOneGridWithFormattedDivisionLabels()
         {
             Bench.Run(b =>
