@@ -120,7 +120,12 @@ namespace BelveBex
                     if (noData)
                         Y = -this.r.Next(50);
                     else
+                    {
                         Y = traceData[i];
+                        // NaN samples are drawn at 0, as in the full update.
+                        if (float.IsNaN(Y))
+                            Y = 0f;
+                    }
                     int listIndex = i;
 
                     // Indices past the x list reuse its last entry and vertex.

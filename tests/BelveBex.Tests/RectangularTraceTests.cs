@@ -116,6 +116,24 @@ namespace BelveBex.Tests
         }
 
         [Fact]
+        public void J7_FrequencySweepDrawsANaNSampleAtZeroOnLaterSweepsToo()
+        {
+            Bench.Run(b =>
+            {
+                b.Channel.SegSweepType = MTEnum.SegSweepType.Frequency;
+                b.Channel.FrequencyList = Enumerable.Range(0, 21).Select(i => 1e9 + i * 1e6).ToList();
+                b.Channel.FrequencyIndexes = Enumerable.Range(0, 21).Concat(new[] { -1 }).ToList();
+                ITrace t = b.Trace();
+                t.SetGraphType(G.LogMag, Bench.Data(21, i => -30f));
+                b.Frame();
+                // The next sweep updates the drawn trace point by point.
+                ((FinalData)t.TraceData).SetData(Enumerable.Range(0, 21).Select(i => i == 10 ? float.NaN : -30f));
+                b.Frame();
+                Near(Line(Grid(t), 5), Assert.Single(Strips(b, t)).Points[10].Y);
+            });
+        }
+
+        [Fact]
         public void J10_DecimatedTraceKeepsAPeakInsideASlot()
         {
             Bench.Run(b =>
