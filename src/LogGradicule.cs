@@ -356,9 +356,11 @@ namespace BelveBex
                // otherwise well have to find the closest freq index off all the indexes in the list
                // that have the same frequency as the one found.
             
-            double foundval = dataList[indexList[foundIndex]];
-            // decrement foundIndex until the dataList elements are different from foundval  
-            int tmpIndex = (int)foundIndex;
+            // foundIndex is the stored frequency index; the walk below runs over positions in
+            // indexList, starting at the found position foundIndex2.
+            double foundval = dataList[foundIndex];
+            // decrement the position until the dataList elements are different from foundval
+            int tmpIndex = foundIndex2;
             if (tmpIndex > 0)
             {
                 
@@ -371,9 +373,9 @@ namespace BelveBex
                        break;
                 }
             }
-            if ((int)foundIndex != tmpIndex )
+            if (foundIndex2 != tmpIndex )
             {
-                foundIndex = tmpIndex;
+                foundIndex = indexList[tmpIndex];
             }
              // In freqIndexMode the position within indexList is returned, not the entry it points
              // at.

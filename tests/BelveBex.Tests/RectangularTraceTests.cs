@@ -134,6 +134,24 @@ namespace BelveBex.Tests
         }
 
         [Fact]
+        public void J7_LowpassLogGridFindsDecadeLinesThroughIndexesThatSkipFrequencies()
+        {
+            Bench.Run(b =>
+            {
+                // 401 frequencies from 300 kHz to 3 GHz, every second one a point; 1 GHz is nearest point 176.
+                b.Channel.FrequencyList = Enumerable.Range(0, 401).Select(k => 3e5 * Math.Pow(10, k / 100.0)).ToList();
+                b.Channel.FrequencyIndexes = Enumerable.Range(0, 201).Select(p => 2 * p).Concat(new[] { -1 }).ToList();
+                ITrace t = b.Trace();
+                t.TraceInfoString = new TraceInfo { TimeDomain = "TLP" };
+                t.SetGraphType(G.LogMag, Bench.Data(201, i => 0f));
+                b.Frame(); // puts the log grid in place
+                b.Frame();
+                float x = Grid(t).Left + 176 * Grid(t).Width / 200f;
+                Assert.Contains(b.Device(t).Primitives, p => p.Kind == PrimitiveType.LineList && p.Points.Any(q => Math.Abs(q.X - x) < 0.6));
+            });
+        }
+
+        [Fact]
         public void J10_DecimatedTraceKeepsAPeakInsideASlot()
         {
             Bench.Run(b =>
