@@ -258,18 +258,20 @@ namespace BelveBex.GraphObjects
                         sortedDynamicMasterBuff.Add(newDictFromTrace[k].Min);
                         sortedDynamicMasterBuff.Add(newDictFromTrace[k].Max);
                     }
-                    // Throws when there is no data, since the key list is then empty.
-                    dynamicMasterIndex = sortedKeyList[0];
+                    // Counts the values written; with no data there are none.
+                    dynamicMasterIndex = 0;
                     foreach (float v in sortedDynamicMasterBuff)
                     {
                         float value = (float)v;
+                        // A column's minimum goes to slot 2*key and its maximum to 2*key+1.
+                        int slot = 2 * sortedKeyList[dynamicMasterIndex / 2] + dynamicMasterIndex % 2;
                         // Values past the end of the master buffer are dropped rather than grown
                         // into it.
-                        if (dynamicMasterIndex < masterTraceData.Count)
+                        if (slot < masterTraceData.Count)
                         {
-                            masterTraceData[dynamicMasterIndex] = value;
-                            dynamicMasterIndex++;
+                            masterTraceData[slot] = value;
                         }
+                        dynamicMasterIndex++;
                     }
                 }
             }
