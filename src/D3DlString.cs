@@ -69,8 +69,8 @@ namespace BelveBex
 		{
 			Rectangle calculatedRect = new Rectangle();
 			// CalcRect only measures the text without drawing it; the width and height come back
-			// in calculatedRect.
-			d3dFont.DrawText(null, displayString, ref calculatedRect, DrawTextFormat.Top|DrawTextFormat.Left|DrawTextFormat.WordBreak|DrawTextFormat.NoClip|DrawTextFormat.CalcRect, color);
+			// in calculatedRect. No WordBreak: the rectangle has no width to wrap against.
+			d3dFont.DrawText(null, displayString, ref calculatedRect, DrawTextFormat.Top|DrawTextFormat.Left|DrawTextFormat.NoClip|DrawTextFormat.CalcRect, color);
 			return calculatedRect.Size;
 		}
 		
