@@ -48,10 +48,10 @@ namespace BelveBex
             {
                 foreach (AnnotationWord t in AnnotationTable)
                 {
-                    annotationString.Write(t.content, t.dim.X, t.dim.Y, t.dim.Width, t.dim.Height);
-                    // The colour is set after each Write, so it applies from the next label
-                    // onward. The first label uses whatever colour was set earlier.
+                    // The colour is set before each Write, so the first label has the current
+                    // colour too.
                     annotationString.FontColor = AnnotationColor;
+                    annotationString.Write(t.content, t.dim.X, t.dim.Y, t.dim.Width, t.dim.Height);
                 }
             }
 
