@@ -130,13 +130,11 @@ namespace BelveBex
     public override void PopulateDataPoints(Trace hostTrace, List<float> realData, List<float> imagData, int np,
       TraceProxy proxy)
     {
-      // When the point count changes, the buffer is only reallocated and this call returns without
-      // filling it. The next call with the same np fills it.
+      // When the point count changes, the buffer is reallocated and then filled below.
       if (Np != np)
       {
         Np = np;
         verts = new CustomVertex.PositionColored[np];
-        return;
       }
 
       //adjust the np
@@ -188,12 +186,11 @@ namespace BelveBex
     /// <remarks>1.8</remarks>
     public override void PopulateDataPoints(Trace hostTrace, List<float> realData, List<float> imagData, int np)
     {
-      // Same reallocate-then-return rule as the overload above.
+      // Same reallocate-then-fill rule as the overload above.
       if (Np != np)
       {
         Np = np;
         verts = new CustomVertex.PositionColored[np];
-        return;
       }
 
       // The loop is bounded by verts.Length here, so realData and imagData must hold at least that
