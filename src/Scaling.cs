@@ -164,7 +164,8 @@ namespace BelveBex
             {
                 // On first use the table is filled with 32 rows (0..31 inclusive), which is enough
                 // for any division count up to 31. Later updates overwrite only rows
-                // 0..NumberOfDivision, assuming the table has already been built.
+                // 0..NumberOfDivision, assuming the table has already been built, and key the level
+                // table afresh, so levels of an earlier scale do not stay in it.
                 if (referenceLines.Count == 0)
                 {
                     referenceLines.Clear();
@@ -181,6 +182,7 @@ namespace BelveBex
                 }
                 else
                 {
+                    yPositions.Clear();
                     float lv = topValue;
                     for (int i = 0; i <= NumberOfDivision; i++)
                     {
