@@ -55,10 +55,11 @@ namespace BelveBex
 		{
 			lock(this)
 			{
-                // Sizes outside 1 to 9 points are ignored. The replaced fonts are not disposed
-                // here.
+                // Sizes outside 1 to 9 points are ignored. The replaced fonts are disposed here.
                 if (points >= 1.0f & points <= 9.0f)
 				{
+                    d3dFont.Dispose();
+                    winFont.Dispose();
                     winFont = new System.Drawing.Font("Bitstream Vera Sans", points);
 					d3dFont = new Microsoft.DirectX.Direct3D.Font(d3dDevice, winFont);
 				}
