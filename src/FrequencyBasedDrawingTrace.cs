@@ -339,7 +339,10 @@ namespace BelveBex
                     }
                     catch(Exception e)
                     {
+                        // As with a false build: nothing is drawn and the flags and lastNumPoint
+                        // stay, so the next frame rebuilds again.
                         AC_EventLog.ManagedEventLog.GetInstance().WriteInfoToCajaNueva( "Temperory index out of range in FrequencyBasedDrawing class"+ e.Message);
+                        return;
                     }
                     List<float> traceData = data[this.finalDataEnum];
                     this.ConfigD3dDrawingSurface(rc);
