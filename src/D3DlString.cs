@@ -55,10 +55,11 @@ namespace BelveBex
 		{
 			lock(this)
 			{
-                // Sizes outside 1 to 9 points are ignored. The replaced fonts are not disposed
-                // here.
+                // Sizes outside 1 to 9 points are ignored. The replaced fonts are disposed here.
                 if (points >= 1.0f & points <= 9.0f)
 				{
+                    d3dFont.Dispose();
+                    winFont.Dispose();
                     winFont = new System.Drawing.Font("Bitstream Vera Sans", points);
 					d3dFont = new Microsoft.DirectX.Direct3D.Font(d3dDevice, winFont);
 				}
@@ -69,8 +70,8 @@ namespace BelveBex
 		{
 			Rectangle calculatedRect = new Rectangle();
 			// CalcRect only measures the text without drawing it; the width and height come back
-			// in calculatedRect.
-			d3dFont.DrawText(null, displayString, ref calculatedRect, DrawTextFormat.Top|DrawTextFormat.Left|DrawTextFormat.WordBreak|DrawTextFormat.NoClip|DrawTextFormat.CalcRect, color);
+			// in calculatedRect. No WordBreak: the rectangle has no width to wrap against.
+			d3dFont.DrawText(null, displayString, ref calculatedRect, DrawTextFormat.Top|DrawTextFormat.Left|DrawTextFormat.NoClip|DrawTextFormat.CalcRect, color);
 			return calculatedRect.Size;
 		}
 		

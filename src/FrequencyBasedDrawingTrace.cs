@@ -120,7 +120,12 @@ namespace BelveBex
                     if (noData)
                         Y = -this.r.Next(50);
                     else
+                    {
                         Y = traceData[i];
+                        // NaN samples are drawn at 0, as in the full update.
+                        if (float.IsNaN(Y))
+                            Y = 0f;
+                    }
                     int listIndex = i;
 
                     // Indices past the x list reuse its last entry and vertex.
@@ -334,7 +339,10 @@ namespace BelveBex
                     }
                     catch(Exception e)
                     {
+                        // As with a false build: nothing is drawn and the flags and lastNumPoint
+                        // stay, so the next frame rebuilds again.
                         AC_EventLog.ManagedEventLog.GetInstance().WriteInfoToCajaNueva( "Temperory index out of range in FrequencyBasedDrawing class"+ e.Message);
+                        return;
                     }
                     List<float> traceData = data[this.finalDataEnum];
                     this.ConfigD3dDrawingSurface(rc);

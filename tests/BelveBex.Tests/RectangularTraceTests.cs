@@ -116,6 +116,55 @@ namespace BelveBex.Tests
         }
 
         [Fact]
+        public void J7_FrequencySweepDrawsANaNSampleAtZeroOnLaterSweepsToo()
+        {
+            Bench.Run(b =>
+            {
+                b.Channel.SegSweepType = MTEnum.SegSweepType.Frequency;
+                b.Channel.FrequencyList = Enumerable.Range(0, 21).Select(i => 1e9 + i * 1e6).ToList();
+                b.Channel.FrequencyIndexes = Enumerable.Range(0, 21).Concat(new[] { -1 }).ToList();
+                ITrace t = b.Trace();
+                t.SetGraphType(G.LogMag, Bench.Data(21, i => -30f));
+                b.Frame();
+                // The next sweep updates the drawn trace point by point.
+                ((FinalData)t.TraceData).SetData(Enumerable.Range(0, 21).Select(i => i == 10 ? float.NaN : -30f));
+                b.Frame();
+                Near(Line(Grid(t), 5), Assert.Single(Strips(b, t)).Points[10].Y);
+            });
+        }
+
+        [Fact]
+        public void J7_LowpassLogGridFindsDecadeLinesThroughIndexesThatSkipFrequencies()
+        {
+            Bench.Run(b =>
+            {
+                // 401 frequencies from 300 kHz to 3 GHz, every second one a point; 1 GHz is nearest point 176.
+                b.Channel.FrequencyList = Enumerable.Range(0, 401).Select(k => 3e5 * Math.Pow(10, k / 100.0)).ToList();
+                b.Channel.FrequencyIndexes = Enumerable.Range(0, 201).Select(p => 2 * p).Concat(new[] { -1 }).ToList();
+                ITrace t = b.Trace();
+                t.TraceInfoString = new TraceInfo { TimeDomain = "TLP" };
+                t.SetGraphType(G.LogMag, Bench.Data(201, i => 0f));
+                b.Frame(); // puts the log grid in place
+                b.Frame();
+                float x = Grid(t).Left + 176 * Grid(t).Width / 200f;
+                Assert.Contains(b.Device(t).Primitives, p => p.Kind == PrimitiveType.LineList && p.Points.Any(q => Math.Abs(q.X - x) < 0.6));
+            });
+        }
+
+        [Fact]
+        public void J10_DecimatedTraceKeepsAPeakInsideASlot()
+        {
+            Bench.Run(b =>
+            {
+                ITrace t = b.Trace();
+                // Decimated into slots of 4 to 7 points; point 6002 lies inside its slot.
+                t.SetGraphType(G.LogMag, Bench.Data(12001, i => i == 6002 ? 0f : -30f));
+                b.Frame();
+                Near(Line(Grid(t), 5), Assert.Single(Strips(b, t)).Points.Min(p => p.Y));
+            });
+        }
+
+        [Fact]
         public void J8_J24_DefaultTypeDrawsOneGridWithFormattedDivisionLabels()
         {
             Bench.Run(b =>
