@@ -1268,7 +1268,9 @@ namespace BelveBex
 								{
 									renderingResources.hostControl.Cursor = Cursors.SizeWE;
 
-									renderingResources.FlybyMarkerString = current.MarkerDisplayInfo.TableReadoutString;
+									// Without display info the flyby is the marker's readout line.
+									renderingResources.FlybyMarkerString = current.MarkerDisplayInfo != null ? current.MarkerDisplayInfo.TableReadoutString
+										: string.Format("{0} {1}, {2:F4}", current.MarkerNum, "XXX GHz", this.GetFinalMarkerValue(hostTrace, current));
 									result = true;
 								}
 							}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -129,6 +130,55 @@ namespace BelveBex.Tests
                 Device device = b.Device(trace);
                 Assert.True(Near(line[70], Tips(device).Single()));
                 Assert.Contains(device.Texts, t => t.Text == "Mkr1 70  7.000 dB");
+            });
+        }
+
+        /// <summary>Markers whose display info is not there (null).</summary>
+        private sealed class NoInfoMarkers : MarkerCollection, IMarkerCollection
+        {
+            public NoInfoMarkers(FinalData data) : base(data) { }
+
+            IEnumerator<IMarker> IEnumerable<IMarker>.GetEnumerator()
+            {
+                for (IEnumerator<IMarker> e = GetEnumerator(); e.MoveNext();)
+                    yield return new NoInfo(e.Current);
+            }
+
+            private sealed class NoInfo : IMarker
+            {
+                private readonly IMarker m;
+                public NoInfo(IMarker m) { this.m = m; }
+                public bool DrawMkr => m.DrawMkr;
+                public bool IsActive => m.IsActive;
+                public bool IsOn => m.IsOn;
+                public Mkr MarkerNum => m.MarkerNum;
+                public float MarkerDataPointValue => m.MarkerDataPointValue;
+                public float UpperMarkerValue => m.UpperMarkerValue;
+                public float LowerMarkerValue => m.LowerMarkerValue;
+                public IMarkerDisplayInfo MarkerDisplayInfo => null;
+                public IBandwidthNotchParameters BandwidthParameters => m.BandwidthParameters;
+                public IBandwidthNotchParameters NotchParameters => m.NotchParameters;
+            }
+        }
+
+        [Fact]
+        public void J15_HoveringAMarkerWithoutDisplayInfoShowsItsReadoutLineAsFlyby()
+        {
+            Bench.Run(b =>
+            {
+                ITrace trace = b.Trace();
+                var markers = new NoInfoMarkers(Show(b, trace, i => i / 10f));
+                markers[Mkr.Mkr1].IsOn = true;
+                markers.UpdateMarkerInfo(Mkr.Mkr1, 20);
+                trace.MarkerCollection = markers;
+                b.Frame();
+                PointF[] line = Polyline(b.Device(trace), trace);
+
+                Mouse(trace, "Move", new PointF(line[20].X, line[20].Y - 23));
+                b.Frame();
+                var readouts = b.Device(trace).Texts.Where(t => t.Rect.X == 82).ToArray();
+                Assert.Equal(new[] { "Mkr1 XXX GHz, 2.0000", "Mkr1 XXX GHz, 2.0000" }, readouts.Select(t => t.Text));
+                Assert.Equal(Color.Yellow.ToArgb(), readouts[0].Color.ToArgb());
             });
         }
 
