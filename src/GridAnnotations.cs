@@ -132,8 +132,7 @@ namespace BelveBex
                 // ends the rebuild.
                 for (int i = 0; i <= Scaling.NumberOfDivision; ++i)
                 {
-                    // A new formatter is built per label because the width it loses to a negative
-                    // sign carries over between calls.
+                    // A new formatter is built per label.
                     BelveBex.FormatStateController fmt = new BelveBex.FormatStateController();
                     string temp = fmt.FormatString(newValue[i]);
                     Size size = annotationString.GetDimension(temp);

@@ -435,8 +435,8 @@ namespace BelveBex
 
         public string FormatString(double rawValue)
         {
-            // Init clears the sign, the prefix and the result, but not NumberOfCharacter. Width
-            // lost to a negative sign therefore carries over into the next call.
+            // Init clears the sign, the prefix and the result. Width lost to a negative sign is
+            // given back after the run, so it does not carry over into the next call.
             Init();
 
             TestValue = rawValue;
@@ -446,6 +446,8 @@ namespace BelveBex
             {
                 done = NextState.Run();
             }
+            if (isNegative)
+                numberOfCharacter++;
 
             return resultString;
         }

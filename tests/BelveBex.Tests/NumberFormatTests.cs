@@ -13,5 +13,14 @@ namespace BelveBex.Tests
         {
             Assert.Equal(expected, new FormatStateController().FormatString(value));
         }
+
+        [Fact]
+        public void AReusedFormatterKeepsItsWidthAfterNegativeValues()
+        {
+            var fmt = new FormatStateController();
+            Assert.Equal("-12345.68", fmt.FormatString(-12345.678));
+            Assert.Equal("-12345.68", fmt.FormatString(-12345.678));
+            Assert.Equal("12345.678", fmt.FormatString(12345.678));
+        }
     }
 }
