@@ -153,18 +153,19 @@ namespace BelveBex
         }
 
         /// <summary>
-        /// Convert.ToInt64 rounds, it does not truncate, so 2.7 has an integer part of 3 and a
-        /// fraction of 0.3. The fraction length is the digit count after "0.". It is based on
-        /// culture-dependent ToString, and can be wrong for exponent-form output.
+        /// Math.Round rounds, it does not truncate, so 2.7 has an integer part of 3 and a
+        /// fraction of 0.3; its digits are counted in full, also past the range of long. The
+        /// fraction length is the digit count after "0.". It is based on culture-dependent
+        /// ToString, and can be wrong for exponent-form output.
         /// </summary>
         public static void GetNumberPartsLength(double theDecNumber, out int integerLength, 
             out int fractionLength)
         {
-            long integerPart = System.Convert.ToInt64(theDecNumber);
+            double integerPart = System.Math.Round(theDecNumber);
             double fractionPart = System.Math.Abs(theDecNumber - integerPart);
             int returnIntegerLength, returnFractionLength;
 
-            string stringIntergerPart = integerPart.ToString();
+            string stringIntergerPart = integerPart.ToString("F0");
             returnIntegerLength = stringIntergerPart.Length;
             string stringFractionPart = fractionPart.ToString();
 
@@ -312,9 +313,10 @@ namespace BelveBex
 
             if (trueStringLength > NumberOfCharacter)
             {
-                // Too many digits sends a value to the prefix state only when it is below 1. A
-                // large value goes on to the integer-length check instead.
-                if (TestValue < 1)
+                // Too many digits sends a value to the prefix state only when it is below 1 and no
+                // prefix is in use yet, so a value still below 1 with the prefix a keeps a. A large
+                // value goes on to the integer-length check instead.
+                if (TestValue < 1 && Prefix == prefixEnum.A)
                 {
                     SetNextState(NextState.GET_PREFIX_STATE);
                     return false;
@@ -329,8 +331,9 @@ namespace BelveBex
             //  Check how many characters left to fill in for decimal points.
             int howManyLeft = NumberOfCharacter - integerLength - 1;
 
-            //  If no space left for decimal points, get prefix.
-            if (howManyLeft <= 0)
+            //  If no space left for decimal points, get prefix, unless one is in use (a value
+            //  above T keeps T).
+            if (howManyLeft <= 0 && Prefix == prefixEnum.A)
             {
                 SetNextState(NextState.GET_PREFIX_STATE);
                 return false;
@@ -346,6 +349,9 @@ namespace BelveBex
             // restrict number of decimal places to number adjusted digits
             if (howManyLeft > Nad)
                 howManyLeft = Nad;
+            // A value above T keeps all its integer digits.
+            if (howManyLeft < 0)
+                howManyLeft = 0;
 
             // Decimals are capped at Nad, which is 4 by default. Example: 3.14159265 becomes
             // 3.1416.

@@ -9,6 +9,7 @@ namespace BelveBex.Tests
         [InlineData(0.000012345, "12.345u")]
         [InlineData(12345678901.0, "12.3457G")]
         [InlineData(-2.5, "-2.5")]
+        [InlineData(9.5e18, "9500000T")]
         public void FormatsWithSiPrefixWhereTheValueDoesNotFit(double value, string expected)
         {
             Assert.Equal(expected, new FormatStateController().FormatString(value));
