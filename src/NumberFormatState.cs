@@ -225,12 +225,17 @@ namespace BelveBex
         {
             try
             {
-                // d.ToString uses the current culture but is parsed with the invariant culture.
-                int.Parse(d.ToString(), System.Globalization.NumberStyles.Any,
+                // Written and parsed with the invariant culture. A fraction, or a value past int,
+                // makes int.Parse overflow.
+                int.Parse(d.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.NumberStyles.Any,
                     System.Globalization.CultureInfo.InvariantCulture);
                 return true;
             }
             catch (FormatException)
+            {
+                return false;
+            }
+            catch (OverflowException)
             {
                 return false;
             }
