@@ -1030,7 +1030,8 @@ namespace BelveBex
 				// segments. The tip line below is drawn for every marker.
 				rc.D3dDevice.DrawUserPrimitives(PrimitiveType.LineStrip, 4, this.MarkerNumVertices);
 			}
-			this.UpdateMarkerTipVertices(positionF, Top, Bottom, true);
+			// The tip ends at the tag's near edge: Bottom for a tag above the point, Top below it.
+			this.UpdateMarkerTipVertices(positionF, Top, Bottom, Bottom < positionF.Y);
 
 			rc.D3dDevice.DrawUserPrimitives(PrimitiveType.LineStrip, 1, this.MarkerTipVertices);
 			// Markers within 8 px of the first or last point have their tag shifted inward by one
