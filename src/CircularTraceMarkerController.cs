@@ -167,7 +167,7 @@ namespace BelveBex
                         int mkrDataIndex = (int)document.MarkerDataPointValue;
 
                         if (mkrDataIndex >= SmithChartVerts.Length)
-                            return;
+                            continue;
 
                         Drawing.PointF mkrPos;
                         try
