@@ -186,7 +186,7 @@ namespace BelveBex
                     for (MTEnum.MarkerEnum mker = MTEnum.MarkerEnum.Mkr1; mker <= MTEnum.MarkerEnum.Mkr13; mker++)
                     {
                         MarkerTableItem mki = new MarkerTableItem();
-                        mki.displayString = String.Format("{0} {1}, {2:F4}", ch, tr, mker.ToString(), "10000Hz", "40dbM");
+                        mki.displayString = String.Format("{0} {1} {2} {3}, {4}", ch, tr, mker.ToString(), "10000Hz", "40dbM");
                         mki.color = Color.Yellow;
                         mkrList.Add(mki);
                     }
