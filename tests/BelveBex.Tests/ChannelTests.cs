@@ -12,7 +12,7 @@ using Tr = AC_MiddleTierPublic.MTEnum.TraceEnum;
 namespace BelveBex.Tests
 {
     /// <summary>
-    /// J1-J6, J21, J22: channels, trace windows, selection, labels and the status strip; the
+    /// Channels, trace windows, selection, labels and the status strip; the
     /// drawing a trace's format and time-domain mode pick.
     /// </summary>
     public class ChannelTests
@@ -63,7 +63,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J1_ChannelsAreTiledByTheChannelLayout()
+        public void ChannelsAreTiledByTheChannelLayout()
         {
             Bench.Run(b =>
             {
@@ -82,7 +82,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J2_ChannelMaxFillsTheDisplayWithTheActiveChannelAndToggles()
+        public void ChannelMaxFillsTheDisplayWithTheActiveChannelAndToggles()
         {
             Bench.Run(b =>
             {
@@ -103,7 +103,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J3_AClickOnAnEdgeMakesTheChannelTheOnlyActiveOne()
+        public void AClickOnAnEdgeMakesTheChannelTheOnlyActiveOne()
         {
             Bench.Run(b =>
             {
@@ -133,7 +133,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J4_TracesAreDealtRoundRobinIntoTheLayoutsWindows()
+        public void TracesAreDealtRoundRobinIntoTheLayoutsWindows()
         {
             Bench.Run(b =>
             {
@@ -157,7 +157,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J4_WithFewerTracesTheHighestOneLeftTakesTheActiveMark()
+        public void WithFewerTracesTheHighestOneLeftTakesTheActiveMark()
         {
             Bench.Run(b =>
             {
@@ -170,7 +170,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J5_TraceMaxPutsTheActiveTraceAloneIntoTheFirstWindowAndToggles()
+        public void TraceMaxPutsTheActiveTraceAloneIntoTheFirstWindowAndToggles()
         {
             Bench.Run(b =>
             {
@@ -194,7 +194,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J5_DoubleClicksOnALabelOrTheWindowToggleTraceMax()
+        public void DoubleClicksOnALabelOrTheWindowToggleTraceMax()
         {
             Bench.Run(b =>
             {
@@ -220,7 +220,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J4_J5_AfterALayoutChangeOrTraceMaxEachWindowDrawsTheScaleOfItsOwnTrace()
+        public void AfterALayoutChangeOrTraceMaxEachWindowDrawsTheScaleOfItsOwnTrace()
         {
             Bench.Run(b =>
             {
@@ -242,7 +242,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J6_AClickOnATraceLabelMakesItCurrentActive()
+        public void AClickOnATraceLabelMakesItCurrentActive()
         {
             Bench.Run(b =>
             {
@@ -292,7 +292,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J21_ALabelShowsTheTraceNumberAndTraceInfoAndRepaintsOnChange()
+        public void ALabelShowsTheTraceNumberAndTraceInfoAndRepaintsOnChange()
         {
             Bench.Run(b =>
             {
@@ -327,7 +327,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J21_AnAssignedTraceInfoRepaintsTheLabelAndSetsItsTimeDomainMode()
+        public void AnAssignedTraceInfoRepaintsTheLabelAndSetsItsTimeDomainMode()
         {
             Bench.Run(b =>
             {
@@ -342,7 +342,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J22_ChannelInfoAndTitleShowInTheStatusStripAndFrame()
+        public void ChannelInfoAndTitleShowInTheStatusStripAndFrame()
         {
             Bench.Run(b =>
             {

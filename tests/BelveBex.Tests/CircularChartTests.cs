@@ -9,7 +9,7 @@ using Xunit;
 namespace BelveBex.Tests
 {
     /// <summary>
-    /// J12 Smith and admittance charts, J13 polar chart, their memory traces and markers. A Smith
+    /// Smith and admittance charts, the polar chart, their memory traces and markers. A Smith
     /// frame draws 5 resistance circles, 5 inductive and 5 capacitive arcs, the outer circle, the
     /// horizontal line, then the trace.
     /// </summary>

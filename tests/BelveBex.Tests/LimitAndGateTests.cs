@@ -8,7 +8,7 @@ using Xunit;
 
 namespace BelveBex.Tests
 {
-    /// <summary>J19 limit lines and pass/fail, J20 gate and time-domain modes.</summary>
+    /// <summary>Limit lines and pass/fail, gate and time-domain modes.</summary>
     public class LimitAndGateTests
     {
         /// <summary>The bench's grid: points 0..200 on x 80..768, values 50..-50 (the default scale) on y 10..537.</summary>

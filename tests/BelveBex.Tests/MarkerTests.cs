@@ -75,7 +75,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J14_OnMarkersDrawTaggedTipsAndReadoutsAndTheActiveOneIsBoxed()
+        public void OnMarkersDrawTaggedTipsAndReadoutsAndTheActiveOneIsBoxed()
         {
             Bench.Run(b =>
             {
@@ -106,7 +106,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J15_DraggingATagMovesTheMarkerToThePointUnderThePointerAndActivatesItsTrace()
+        public void DraggingATagMovesTheMarkerToThePointUnderThePointerAndActivatesItsTrace()
         {
             Bench.Run(b =>
             {
@@ -162,7 +162,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J15_HoveringAMarkerWithoutDisplayInfoShowsItsReadoutLineAsFlyby()
+        public void HoveringAMarkerWithoutDisplayInfoShowsItsReadoutLineAsFlyby()
         {
             Bench.Run(b =>
             {
@@ -183,7 +183,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J16_SearchRangeDrawsItsLimitsAndDraggingOneMovesOnlyThatLimit()
+        public void SearchRangeDrawsItsLimitsAndDraggingOneMovesOnlyThatLimit()
         {
             Bench.Run(b =>
             {
@@ -215,7 +215,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J16_ANewCollectionsSearchRangeIsDrawnAndDragged()
+        public void ANewCollectionsSearchRangeIsDrawnAndDragged()
         {
             Bench.Run(b =>
             {
@@ -242,7 +242,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J17_BandwidthAndNotchSearchesDrawTheirPointsAndReadoutsAndFollowANewCollection()
+        public void BandwidthAndNotchSearchesDrawTheirPointsAndReadoutsAndFollowANewCollection()
         {
             Bench.Run(b =>
             {
@@ -283,7 +283,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J18_GcIndicatorsDrawBelowNearTheTopAndAboveElseAndTheirReadoutsStackAcrossTraces()
+        public void GcIndicatorsDrawBelowNearTheTopAndAboveElseAndTheirReadoutsStackAcrossTraces()
         {
             Bench.Run(b =>
             {
@@ -317,7 +317,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J23_MarkerTableListsTheOnMarkersInTraceColoursAndScrolls()
+        public void MarkerTableListsTheOnMarkersInTraceColoursAndScrolls()
         {
             Bench.Run(b =>
             {

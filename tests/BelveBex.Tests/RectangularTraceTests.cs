@@ -11,7 +11,7 @@ using V = AC_MiddleTierPublic.MTEnum.ViewTraceEnum;
 
 namespace BelveBex.Tests
 {
-    /// <summary>Jobs J7-J11, J24-J26: rectangular traces as a shown display draws them.</summary>
+    /// <summary>Rectangular traces as a shown display draws them.</summary>
     public class RectangularTraceTests
     {
         private static Rectangle Grid(ITrace t)
@@ -62,7 +62,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J7_PointsLandWhereTheScalePutsThemInLogMagAndPhase()
+        public void PointsLandWhereTheScalePutsThemInLogMagAndPhase()
         {
             Bench.Run(b =>
             {
@@ -88,7 +88,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J7_J10_FrequencySweepPlacesPointsByFrequencyAndKeepsTheView()
+        public void FrequencySweepPlacesPointsByFrequencyAndKeepsTheView()
         {
             Bench.Run(b =>
             {
@@ -116,7 +116,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J7_FrequencySweepDrawsANaNSampleAtZeroOnLaterSweepsToo()
+        public void FrequencySweepDrawsANaNSampleAtZeroOnLaterSweepsToo()
         {
             Bench.Run(b =>
             {
@@ -134,7 +134,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J7_LowpassLogGridFindsDecadeLinesThroughIndexesThatSkipFrequencies()
+        public void LowpassLogGridFindsDecadeLinesThroughIndexesThatSkipFrequencies()
         {
             Bench.Run(b =>
             {
@@ -152,7 +152,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J10_DecimatedTraceKeepsAPeakInsideASlot()
+        public void DecimatedTraceKeepsAPeakInsideASlot()
         {
             Bench.Run(b =>
             {
@@ -165,7 +165,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J8_J24_DefaultTypeDrawsOneGridWithFormattedDivisionLabels()
+        public void DefaultTypeDrawsOneGridWithFormattedDivisionLabels()
         {
             Bench.Run(b =>
             {
@@ -187,7 +187,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J9_ScaleSettingsMoveTraceAndLabelsAndThePointerDrags()
+        public void ScaleSettingsMoveTraceAndLabelsAndThePointerDrags()
         {
             Bench.Run(b =>
             {
@@ -216,7 +216,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J9_DivisionCountKeepsTheReferenceValueOrMovesItFromPositionZero()
+        public void DivisionCountKeepsTheReferenceValueOrMovesItFromPositionZero()
         {
             Bench.Run(b =>
             {
@@ -246,7 +246,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J10_MemoryViewsDrawMemoryDataOrBoth()
+        public void MemoryViewsDrawMemoryDataOrBoth()
         {
             Bench.Run(b =>
             {
@@ -272,7 +272,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J11_DualTypeSplitsTheWindowIntoTraceAndDelayGrids()
+        public void DualTypeSplitsTheWindowIntoTraceAndDelayGrids()
         {
             Bench.Run(b =>
             {
@@ -292,7 +292,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J25_ResizeRedrawsToTheNewSizeAndNumPointReachesTheTraces()
+        public void ResizeRedrawsToTheNewSizeAndNumPointReachesTheTraces()
         {
             Bench.Run(b =>
             {
@@ -320,7 +320,7 @@ namespace BelveBex.Tests
         }
 
         [Fact]
-        public void J26_ShowAndHideCursorOnSingleAndDualTypes()
+        public void ShowAndHideCursorOnSingleAndDualTypes()
         {
             Bench.Run(b =>
             {
