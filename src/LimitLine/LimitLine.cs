@@ -26,8 +26,8 @@ namespace BelveBex.LimitLine
       {
         using (Line line = new Line(dc.D3dDevice))
         {
-          vecs[0] = new Vector2((float)sp1.X, (float)sp1.Y);
-          vecs[1] = new Vector2((float)sp2.X, (float)sp2.Y);
+          vecs[0] = new Vector2(sp1.X, sp1.Y);
+          vecs[1] = new Vector2(sp2.X, sp2.Y);
           line.Width = 1;
           if (segment.IsActive)
           {

@@ -191,7 +191,7 @@ namespace BelveBex.LimitLine
                 }
                 // If the conversion throws, the point is left at the screen origin rather than
                 // dropped, so the array stays full.
-                vs[i] = new Vector2((float)sp.X, (float)sp.Y);
+                vs[i] = new Vector2(sp.X, sp.Y);
                 i++;
               }
               dc.RectCalculator.ResetLimitLineDrawRectangle(dc.D3dDevice);
