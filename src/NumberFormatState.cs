@@ -125,7 +125,7 @@ namespace BelveBex
         /// </summary>
         protected static prefixEnum GetPrefix(double value)
         {
-            int prefixShift = 6;   // The start pointer for the prefix array.
+            int prefixShift = (int)prefixEnum.A;   // The start pointer for the prefix array.
             string sign = "";           // Append sign for negtive number.
 
             if (value < 0)
@@ -135,7 +135,7 @@ namespace BelveBex
             }
 
             //  Modify TestValue to a 3 digits numbre by shifting.
-            while (value != 0 && value < 1 && (int)prefixShift > 0)
+            while (value != 0 && value < 1 && prefixShift > 0)
             {
                 value = value * 1000;
                 prefixShift--;
