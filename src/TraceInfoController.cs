@@ -67,7 +67,7 @@ namespace BelveBex
             // Controls[0] is the first label added by InitTraceLabels. Example: labels 15 high and
             // 4 traces give a height of 60, showing the first four labels. A value of 0 collapses
             // the control.
-            this.Height =(int)( ( this.Controls[0] as TraceAnnotations).Height  * n);
+            this.Height = (this.Controls[0] as TraceAnnotations).Height * n;
 
         }
 
