@@ -256,13 +256,13 @@ namespace BelveBex.Marker
             float stop = MarkerSearchRange.StopDataPointValue;
 
             Rectangle rectangle = GetOuterRectangle(hostTrace);
-            float top2 = rectangle.Top;
-            float bottom2 = GetOuterRectangle(hostTrace).Bottom;
+            float gridTop = rectangle.Top;
+            float gridBottom = GetOuterRectangle(hostTrace).Bottom;
             // Only the x of the projected point is used, so y is passed as 0.
             PointF point = dpTranslator.DataPointToScreenPoint(hostTrace, hostTrace.RenderingResources, start, 0);
-            MarkerSearchLines[0].Draw(hostTrace, point.X, top2, bottom2);
+            MarkerSearchLines[0].Draw(hostTrace, point.X, gridTop, gridBottom);
             point = dpTranslator.DataPointToScreenPoint(hostTrace, hostTrace.RenderingResources, stop, 0);
-            MarkerSearchLines[1].Draw(hostTrace, point.X, top2, bottom2);
+            MarkerSearchLines[1].Draw(hostTrace, point.X, gridTop, gridBottom);
         }
         #endregion
 
@@ -296,15 +296,15 @@ namespace BelveBex.Marker
                     // limit past the plot edges.
                     if (mousePoint.X >= rectangle.Left && mousePoint.X <= (rectangle.Right + 1))
                     {
-                        float tempValue = dpTranslator.ScreenPointToDataPoint(hostTrace, rc, mousePoint.X);
+                        float mouseDataPoint = dpTranslator.ScreenPointToDataPoint(hostTrace, rc, mousePoint.X);
                         switch (isMouseDown)
                         {
                             case MouseState.NotHit: break;
                             case MouseState.StartPos:
-                                MarkerSearchRange.StartDataPointValue = tempValue;
+                                MarkerSearchRange.StartDataPointValue = mouseDataPoint;
                                 break;
                             case MouseState.StopPos:
-                                MarkerSearchRange.StopDataPointValue = tempValue;
+                                MarkerSearchRange.StopDataPointValue = mouseDataPoint;
                                 break;
                         }
                     }
@@ -416,9 +416,7 @@ namespace BelveBex.Marker
                 IRenderingSources rc = hostTrace.RenderingResources;
                 Rectangle indicatorRectangle = rc.RectCalculator.GetBottomRefPointerDrawRectangle(rc.D3dDevice);
 
-                float x = xPosition;
-
-                DrawTriangle(hostTrace,indicatorRectangle, x, rc.D3dDevice);
+                DrawTriangle(hostTrace,indicatorRectangle, xPosition, rc.D3dDevice);
 
             }
 
