@@ -200,10 +200,7 @@ namespace BelveBex
 		
 		private string GetTraceNumString()
 		{
-			string tstring = this.ClientTrace.TraceId.ToString();
-			string strOutput = tstring;
-			
-			return strOutput;
+			return this.ClientTrace.TraceId.ToString();
 		}
 		#endregion
 		
