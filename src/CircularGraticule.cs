@@ -360,16 +360,8 @@ namespace BelveBex
             InterSectPoints ips;
 
             // determine distance
-            double dx;
-            {
-                PointF point = circle2.Center;
-                dx = point.X - circle1.Center.X;
-            }
-            double dy;
-            {
-                PointF point = circle2.Center;
-                dy = point.Y - circle1.Center.Y;
-            }
+            double dx = circle2.Center.X - circle1.Center.X;
+            double dy = circle2.Center.Y - circle1.Center.Y;
             d = NMathFunctions.Sqrt(dy * dy + dx * dx);
 
             // there is no solution. 
@@ -385,20 +377,17 @@ namespace BelveBex
                 throw new InvalidOperationException("no solution. one circle is contained in the other ");
             }
 
-            //Step 3: Find a (the distance from circle #0 to l) and h (one half the length of l).
+            // Find a (the distance from circle #0 to l) and h (one half the length of l).
             a = ((R * R) - (r * r) + (d * d)) / (2 * d);
 
-            // Step #4: Find coordinates of line l
-            {
-                PointF point = circle1.Center;
-                x3 = point.X + dx * a / d;
-            }
+            // Find coordinates of line l
+            x3 = circle1.Center.X + dx * a / d;
             y3 = circle1.Center.Y + dy * a / d;
 
             // h is half the chord length. Tangent circles give h = 0, so p1 equals p2.
             h = NMathFunctions.Sqrt(R * R - a * a);
 
-            // Step #6: The complex case when the circles cross at
+            // The complex case when the circles cross at
             // two different points.
 
             double rx = -dy * (h / d);
@@ -432,14 +421,12 @@ namespace BelveBex
                 ImpedanceCircle resC = GetReistiveCircle(boundaryCircle, r, 50);
                 ImpedanceCircle reactiveCircle = GetReactiveCircle(boundaryCircle, x, 50);
                 InterSectPoints ips = GetIntersectionPoints(resC, reactiveCircle);
-                PointF temp;
+                PointF crossing;
                 if (x > 0)
-                    temp = ips.p1;
+                    crossing = ips.p1;
                 else
-                    temp = ips.p2;
-                float vertx = temp.X;
-                float verty = temp.Y;
-                verts[j] = new CustomVertex.PositionColored(vertx, verty, 0, this.TraceColor.ToArgb());
+                    crossing = ips.p2;
+                verts[j] = new CustomVertex.PositionColored(crossing.X, crossing.Y, 0, this.TraceColor.ToArgb());
             }
         }
 
@@ -471,7 +458,7 @@ namespace BelveBex
         protected virtual void ConfigD3dDevice(IRenderingSources rc)
         {
             Util.SetViewPort(rc.D3dDevice, rc.hostControl.ClientRectangle);
-            aspectRatio = (float)rc.hostControl.ClientRectangle.Width / (float)rc.hostControl.ClientRectangle.Height;
+            aspectRatio = (float)rc.hostControl.ClientRectangle.Width / rc.hostControl.ClientRectangle.Height;
             rc.D3dDevice.Transform.Projection = Matrix.PerspectiveFovLH( Geometry.DegreeToRadian( 45.0f ), aspectRatio, 0.1f, 100.0f );
             rc.D3dDevice.RenderState.ZBufferEnable = true;
             rc.D3dDevice.RenderState.Lighting = false;
