@@ -130,14 +130,14 @@ namespace BelveBex
             this.vects[3] = new CustomVertex.PositionColored(magnitute, magnitute, 0f, Drawing.Color.Gray.ToArgb());
             this.vects[4] = new CustomVertex.PositionColored(-magnitute, magnitute, 0f, Drawing.Color.Gray.ToArgb());
             rc.D3dDevice.VertexFormat = CustomVertex.PositionColored.Format;
-            Viewport v2 = new Viewport();
-            v2.X = 80;
-            v2.Y = rr.Top + rr.Height;
-            v2.Width = rr.Width;  // width to the viewport
-            v2.Height = 1;
-            v2.MinZ = 0.0f;
-            v2.MaxZ = 1.0f;
-            rc.D3dDevice.Viewport = v2;
+            Viewport bottomViewport = new Viewport();
+            bottomViewport.X = 80;
+            bottomViewport.Y = rr.Top + rr.Height;
+            bottomViewport.Width = rr.Width;  // width to the viewport
+            bottomViewport.Height = 1;
+            bottomViewport.MinZ = 0.0f;
+            bottomViewport.MaxZ = 1.0f;
+            rc.D3dDevice.Viewport = bottomViewport;
             // Four line segments from five vertices.
             rc.D3dDevice.DrawUserPrimitives(PrimitiveType.LineStrip, 4, this.vects);
         }
@@ -159,12 +159,12 @@ namespace BelveBex
                 IRenderingSources rc = hostTrace.RenderingResources;
 
                 // draw the mkr num & indicator
-                foreach (IMarker document in MarkerCollection)
+                foreach (IMarker marker in MarkerCollection)
                 {
-                    if (document.DrawMkr)
+                    if (marker.DrawMkr)
                     {
                         // The marker value is truncated to a vertex index.
-                        int mkrDataIndex = (int)document.MarkerDataPointValue;
+                        int mkrDataIndex = (int)marker.MarkerDataPointValue;
 
                         if (mkrDataIndex >= SmithChartVerts.Length)
                             continue;
@@ -184,14 +184,14 @@ namespace BelveBex
                         }
 
                         if (IsShowMarkerNumber)
-                            DrawMarkerNumber(hostTrace, rc, mkrPos, (int)(document.MarkerNum), document.IsActive);
+                            DrawMarkerNumber(hostTrace, rc, mkrPos, (int)(marker.MarkerNum), marker.IsActive);
 
                         this.DrawBottomLines(rc);
 
-                        float xmkrPosition1 = document.MarkerDataPointValue;
-                        float ymkrPosition1 = GetFinalMarkerValue(hostTrace, document);
+                        float indicatorX = marker.MarkerDataPointValue;
+                        float indicatorY = GetFinalMarkerValue(hostTrace, marker);
                         if (IsShowMarkerIndicator)
-                            markerIndicator.Draw(hostTrace, (int)(xmkrPosition1), (int)ymkrPosition1, IsSinglePoint);
+                            markerIndicator.Draw(hostTrace, (int)(indicatorX), (int)indicatorY, IsSinglePoint);
                     }
                 }
             }
@@ -212,7 +212,7 @@ namespace BelveBex
             ResetMatrix(rc);
 
             Util.SetViewPort(rc.D3dDevice, rc.hostControl.ClientRectangle);
-            this.aspectRatio = (float)rc.hostControl.ClientRectangle.Width / (float)rc.hostControl.ClientRectangle.Height;
+            this.aspectRatio = (float)rc.hostControl.ClientRectangle.Width / rc.hostControl.ClientRectangle.Height;
 
             rc.D3dDevice.Transform.Projection = Matrix.PerspectiveFovLH(Geometry.DegreeToRadian(45.0f), this.aspectRatio, 0.1f, 100.0f);
             rc.D3dDevice.RenderState.ZBufferEnable = true;
@@ -241,9 +241,7 @@ namespace BelveBex
             Vector3 v = new Vector3(dataPointPosition, yValue, 0);
             Device device = rc.D3dDevice;
             v.Project(device.Viewport, device.Transform.Projection, device.Transform.View, device.Transform.World);
-            Drawing.PointF pointF = new Drawing.PointF(v.X, v.Y);
-
-            return (pointF);
+            return new Drawing.PointF(v.X, v.Y);
         }
         #endregion
 
@@ -352,9 +350,8 @@ namespace BelveBex
             protected void DrawMarkerIndicator(float xPosition, Trace hostTrace, IRenderingSources rc)
             {
                 Drawing.Rectangle rect = rc.RectCalculator.GetBottomRefPointerDrawRectangle(rc.D3dDevice);
-                float x = xPosition;
 
-                DrawTriangle(rect, x, rc.D3dDevice);
+                DrawTriangle(rect, xPosition, rc.D3dDevice);
             }
 
             private void DrawTriangle(Drawing.Rectangle rect, float x, Device device)
