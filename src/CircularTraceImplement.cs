@@ -41,7 +41,7 @@ namespace BelveBex
       Helper.ResetMatrix(rc);
       RC.D3DControls.Util.SetViewPort(rc.D3dDevice, rc.hostControl.ClientRectangle);
       // Width over height. A zero client height makes this infinite or NaN.
-      aspectRatio = (float)rc.hostControl.ClientRectangle.Width / (float)rc.hostControl.ClientRectangle.Height;
+      aspectRatio = (float)rc.hostControl.ClientRectangle.Width / rc.hostControl.ClientRectangle.Height;
       rc.D3dDevice.Transform.Projection = Microsoft.DirectX.Matrix.PerspectiveFovLH(Geometry.DegreeToRadian(45.0f),
         aspectRatio, 0.1f, 100.0f);
 
@@ -85,8 +85,7 @@ namespace BelveBex
       // Project maps the world point through world, view, projection and viewport, giving window
       // pixel coordinates.
       pv.Project(device.Viewport, device.Transform.Projection, device.Transform.View, device.Transform.World);
-      PointF pf = new PointF(pv.X, pv.Y);
-      return pf;
+      return new PointF(pv.X, pv.Y);
     }
 
     /// <summary>

@@ -266,7 +266,7 @@ namespace BelveBex
       // Viewport, projection and view are set again on every call, so a resize is picked up before
       // drawing.
       RC.D3DControls.Util.SetViewPort(rc.D3dDevice, rc.hostControl.ClientRectangle);
-      aspectRatio = (float)rc.hostControl.ClientRectangle.Width / (float)rc.hostControl.ClientRectangle.Height;
+      aspectRatio = (float)rc.hostControl.ClientRectangle.Width / rc.hostControl.ClientRectangle.Height;
       rc.D3dDevice.Transform.Projection = Microsoft.DirectX.Matrix.PerspectiveFovLH(Geometry.DegreeToRadian(45.0f),
         aspectRatio, 0.1f, 100.0f);
 
