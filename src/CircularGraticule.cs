@@ -254,21 +254,21 @@ namespace BelveBex
         /// Radius of a constant-resistance circle: boundaryRadius / (1 + R/Z). Example: R = 50, Z =
         /// 50 gives 2 * 0.5 = 1, a circle through the origin. R = 0 gives the full boundary radius.
         /// </summary>
-        private float GetResistiveCircleRadius(float boundaryCircleDiameter, float R, float Z)
+        private float GetResistiveCircleRadius(float boundaryRadius, float R, float Z)
         {
             float u = 1    / ( 1 + (R / Z) );
-            float r = boundaryCircleDiameter * u;
+            float r = boundaryRadius * u;
             return r;
         }
         /// <summary>
         /// Radius of a constant-reactance circle: boundaryRadius * Z / |X|. Example: X = ±50, Z =
         /// 50 gives radius 2. X = 0 divides by zero and yields infinity.
         /// </summary>
-        private float GetInductiveCircleRadius(float boundaryCircleDiameter, float R, float Z)
+        private float GetInductiveCircleRadius(float boundaryRadius, float R, float Z)
         {
             R = NMathFunctions.Abs(R);
             float v = Z / R;
-            float r = boundaryCircleDiameter * v;
+            float r = boundaryRadius * v;
             return r;
         }
         /// <summary>
