@@ -683,7 +683,7 @@ namespace BelveBex
         }
 
         /// <summary>
-        /// Creates the fixed pool of traces: 3 for NIVNA_Ta, 11 for any other model.
+        /// Creates the fixed pool of traces: 4 for NIVNA_Ta, 12 for any other model.
         /// </summary>
         private void CreateTraces()
         {
