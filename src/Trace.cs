@@ -650,10 +650,10 @@ namespace BelveBex
                 // refresh. The catch below hides any failure here.
                 if ((GraphTypeCollection != null) && (GraphTypeCollection.Count > 0))
                 {
-                    foreach (var objects in GraphTypeCollection)
+                    foreach (var kvp in GraphTypeCollection)
                     {
-                        objects.Value.NumerOfPoint = value;
-                        objects.Value.Graticule.IsNumPointChanged = true;
+                        kvp.Value.NumerOfPoint = value;
+                        kvp.Value.Graticule.IsNumPointChanged = true;
                     }
                 }
                 if (this.SubTrace!=null)
@@ -916,10 +916,10 @@ namespace BelveBex
             set
             {
                 //dont remove. this will cause the global callberation data messed up
-                Color c1 = MainGraticuleColor;
-                Color c2 = SubGraticuleColor;
-                Color c3 = Color;
-                Color c4 = MemoryTraceColor;
+                Color savedMainGraticuleColor = MainGraticuleColor;
+                Color savedSubGraticuleColor = SubGraticuleColor;
+                Color savedColor = Color;
+                Color savedMemoryTraceColor = MemoryTraceColor;
                 // The lock is shared with the D3D controls, so the graph object cannot be swapped
                 // while code holding the same lock is using it.
                 lock (RC.D3DControls.Util.AccessLock)
@@ -988,13 +988,13 @@ namespace BelveBex
 
 
                 //color
-                Color = c3;
+                Color = savedColor;
                 //main graticule color
-                MainGraticuleColor = c1;
+                MainGraticuleColor = savedMainGraticuleColor;
                 //sub graticule color
-                SubGraticuleColor = c2;
+                SubGraticuleColor = savedSubGraticuleColor;
                 //memory trace color
-                MemoryTraceColor = c4;
+                MemoryTraceColor = savedMemoryTraceColor;
  
             }
         }
@@ -1245,9 +1245,9 @@ namespace BelveBex
             // The collection must not be null here, because this indexes it without a check.
             if (GraphTypeCollection.Count > 0)
             {
-                foreach (var objects in GraphTypeCollection)
+                foreach (var kvp in GraphTypeCollection)
                 {
-                    objects.Value.HosControl_Resize(sender, e);
+                    kvp.Value.HosControl_Resize(sender, e);
                 }
             }
         }
@@ -1258,9 +1258,9 @@ namespace BelveBex
         {
             if (GraphTypeCollection.Count > 0)
             {
-                foreach (var objects in GraphTypeCollection)
+                foreach (var kvp in GraphTypeCollection)
                 {
-                    objects.Value.OnXAxisChanged(value);
+                    kvp.Value.OnXAxisChanged(value);
                 }
             }
         }
@@ -1364,9 +1364,9 @@ namespace BelveBex
         {
             set
             {
-                foreach (var graticule in GraphTypeCollection)
+                foreach (var kvp in GraphTypeCollection)
                 {
-                    graticule.Value.Graticule.IsFrequencyChanged = value;
+                    kvp.Value.Graticule.IsFrequencyChanged = value;
                 }
             }
         }
@@ -1381,47 +1381,47 @@ namespace BelveBex
         /// </summary>
         public virtual bool OnMouseUpEvent(Point mousePoint)
         {
-            bool retval1 = false, retval2=false;
+            bool subTraceHandled = false, handled = false;
             bool isCircuTrace=false;
             if (CurrentGraphObject is CircularGraph)
                 isCircuTrace = true;
 
             if (subTrace != null && !isCircuTrace)
-                retval1 = subTrace.OnMouseUpEvent(mousePoint);
+                subTraceHandled = subTrace.OnMouseUpEvent(mousePoint);
             
-            retval2 = CurrentGraphObject.OnMouseUpEvent(this, mousePoint);
+            handled = CurrentGraphObject.OnMouseUpEvent(this, mousePoint);
 
-            return retval1||retval2;
+            return subTraceHandled||handled;
         }
 
         public virtual bool OnMouseMoveEvent(Point mousePoint)
         {
-            bool retval1 = false, retval2 = false;
+            bool subTraceHandled = false, handled = false;
             bool isCircuTrace = false;
             if (CurrentGraphObject is CircularGraph)
                 isCircuTrace = true;
 
             if (subTrace!=null && !isCircuTrace)
-                retval1 = subTrace.OnMouseMoveEvent(mousePoint);
+                subTraceHandled = subTrace.OnMouseMoveEvent(mousePoint);
             
-            retval2 = CurrentGraphObject.OnMouseMoveEvent(this, mousePoint);
+            handled = CurrentGraphObject.OnMouseMoveEvent(this, mousePoint);
 
-            return retval1||retval2;
+            return subTraceHandled||handled;
         }
 
         public virtual bool OnMouseDownEvent(Point mousePoint)
         {
-            bool retval1 = false, retval2 = false;
+            bool subTraceHandled = false, handled = false;
             bool isCircuTrace = false;
             if (CurrentGraphObject is CircularGraph)
                 isCircuTrace = true;
 
             if (subTrace != null && !isCircuTrace)
-                retval1 = subTrace.OnMouseDownEvent(mousePoint);
+                subTraceHandled = subTrace.OnMouseDownEvent(mousePoint);
             
-            retval2 = CurrentGraphObject.OnMouseDownEvent(this, mousePoint);
+            handled = CurrentGraphObject.OnMouseDownEvent(this, mousePoint);
 
-            return retval1||retval2;
+            return subTraceHandled||handled;
         }
 
         #endregion
@@ -1565,10 +1565,9 @@ namespace BelveBex
                 traceView = value;
                 if (GraphTypeCollection.Count > 0)
                 {
-                    foreach (var objects in GraphTypeCollection)
+                    foreach (var kvp in GraphTypeCollection)
                     {
-                        var obj = objects.Value;
-                        obj.TraceView = value;
+                        kvp.Value.TraceView = value;
                     }
                 }}
         }
@@ -1633,12 +1632,12 @@ namespace BelveBex
                 // the full window only LimitLineController's collection is checked.
                 if (WindowSizeOption!=TraceWindowSize.FullSize)
                 {
-                     bool result1=true;//both upper and lower trace must pass
+                     bool lowerTracePass=true;//both upper and lower trace must pass
                      if (SubTrace != null) 
-                         result1=LimitController.LowerTraceLimitCollection.IsTestPass;
-                     bool result2 = true;
-                     result2 = LimitController.LimitCollection.IsTestPass;
-                    if (!(result1 && result2))
+                         lowerTracePass=LimitController.LowerTraceLimitCollection.IsTestPass;
+                     bool upperTracePass = true;
+                     upperTracePass = LimitController.LimitCollection.IsTestPass;
+                    if (!(lowerTracePass && upperTracePass))
                         testResult = "Fail";
                    
                 }
@@ -1673,9 +1672,9 @@ namespace BelveBex
         {
             if (GraphTypeCollection.Count > 0)
             {
-                foreach (var obj in GraphTypeCollection)
+                foreach (var kvp in GraphTypeCollection)
                 {
-                    InnerTrace innerTrace = obj.Value;
+                    InnerTrace innerTrace = kvp.Value;
                     if (innerTrace.GateTrace != null) 
                         innerTrace.GateTrace.IsOn = value;
                 }
