@@ -118,7 +118,7 @@ namespace BelveBex
 		public override void SetGraphObjectDirect( InnerTrace graphicObjectInput,
 						MTEnum.GraphTypeEnum graphtype )
 		{
-			this.currentGraphObject = (InnerTrace)graphicObjectInput;
+			this.currentGraphObject = graphicObjectInput;
 			this.currentGraphType = graphtype;
 		}
 
