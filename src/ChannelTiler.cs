@@ -467,17 +467,17 @@ namespace BelveBex
 
             for (int i = 1; i <= NumberOfChannel; i++)
             {
-                T uc1 = new T();
-                uc1.Location = new System.Drawing.Point(53, 61);
-                uc1.Name = "ChannelControl" + i.ToString();
-                uc1.Size = new System.Drawing.Size(40, 35);
-                uc1.TabIndex = 0;
+                T uc = new T();
+                uc.Location = new System.Drawing.Point(53, 61);
+                uc.Name = "ChannelControl" + i.ToString();
+                uc.Size = new System.Drawing.Size(40, 35);
+                uc.TabIndex = 0;
 
                 // Channels stay hidden until a layout shows them.
-                if (uc1.Visible) uc1.Hide();
+                if (uc.Visible) uc.Hide();
 
-                UserControlCollection.Add(uc1);
-                HostPanel.Controls.Add(uc1);
+                UserControlCollection.Add(uc);
+                HostPanel.Controls.Add(uc);
 
             };
 
@@ -559,16 +559,16 @@ namespace BelveBex
 
             for (int i = NextChannelNo; i < newLimit; i++)
             {
-                T uc1 = new T();
-                uc1.Location = new System.Drawing.Point(53, 61);
-                uc1.Name = "ChannelControl" + i.ToString();
-                uc1.Size = new System.Drawing.Size(40, 35);
-                uc1.TabIndex = 0;
+                T uc = new T();
+                uc.Location = new System.Drawing.Point(53, 61);
+                uc.Name = "ChannelControl" + i.ToString();
+                uc.Size = new System.Drawing.Size(40, 35);
+                uc.TabIndex = 0;
 
-                if (uc1.Visible) uc1.Hide();
+                if (uc.Visible) uc.Hide();
 
-                UserControlCollection.Add(uc1);
-                HostPanel.Controls.Add(uc1);
+                UserControlCollection.Add(uc);
+                HostPanel.Controls.Add(uc);
             }
 
             NumberOfChannel = newLimit - 1;
