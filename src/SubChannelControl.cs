@@ -183,26 +183,26 @@ namespace BelveBex
             set 
                 { 
                 timeDomain = value;
-                AC_MiddleTierPublic.MTEnum.TDModeEnum da;
+                AC_MiddleTierPublic.MTEnum.TDModeEnum tdMode;
 
                 // Matching is exact and case-sensitive, so only "TBP" and "TLP" select a mode.
                 switch (timeDomain)
                     {
                     case "TBP":
-                    da = AC_MiddleTierPublic.MTEnum.TDModeEnum.Bandpass;
+                    tdMode = AC_MiddleTierPublic.MTEnum.TDModeEnum.Bandpass;
                     break;
                     case "TLP":
-                    da = AC_MiddleTierPublic.MTEnum.TDModeEnum.LowPass;
+                    tdMode = AC_MiddleTierPublic.MTEnum.TDModeEnum.LowPass;
                     break;
                     // Any other text, including an empty string or null, maps to Nothing.
                     default:
-                    da = AC_MiddleTierPublic.MTEnum.TDModeEnum.Nothing;
+                    tdMode = AC_MiddleTierPublic.MTEnum.TDModeEnum.Nothing;
                     break;
                     }
 
                 // OnTimeDomainModeChanged listeners run before OnUpdate listeners. The stored
                 // string is already updated when either one fires.
-                FireTimeDomainUpdateEvent(da);
+                FireTimeDomainUpdateEvent(tdMode);
                 FireUpdateEvent();
                 }
             }
