@@ -460,10 +460,10 @@ namespace BelveBex
                     // scaling is hosted by the sub trace rather than by this trace.
                     if (!GraphTypeCollection.TryGetValue(subTraceGraphType, out traceObjectSingleRect))
                     {
-                        BasicScaling bs2 =
+                        BasicScaling subTraceScaling =
                                             new BasicScaling(subTrace, 45f, 0.0f); // for DelayTime graph
                         traceObjectSingleRect =
-                            new SingleRectGraph(bs2, subTraceGraphType, rectMarkerController);
+                            new SingleRectGraph(subTraceScaling, subTraceGraphType, rectMarkerController);
                         GraphTypeCollection.Add(subTraceGraphType, traceObjectSingleRect);
                     }
 
@@ -490,10 +490,10 @@ namespace BelveBex
 
                     if (!GraphTypeCollection.TryGetValue(subTraceGraphType, out traceObjectSingleRect1))
                     {
-                        BasicScaling bs2 =
+                        BasicScaling subTraceScaling =
                                             new BasicScaling(subTrace, 45f, 0.0f); // for DelayTime graph
                         traceObjectSingleRect1 =
-                            new SingleRectGraph(bs2, subTraceGraphType, rectMarkerController);
+                            new SingleRectGraph(subTraceScaling, subTraceGraphType, rectMarkerController);
                         GraphTypeCollection.Add(subTraceGraphType, traceObjectSingleRect1);
                     }
 
@@ -521,10 +521,10 @@ namespace BelveBex
 
                     if (!GraphTypeCollection.TryGetValue(subTraceGraphType, out traceObjectSingleRect2))
                     {
-                        BasicScaling bs3 =
+                        BasicScaling subTraceScaling =
                                             new BasicScaling(subTrace, 10f, 0.0f); // for DelayTimeOverlap graph
                         traceObjectSingleRect2 =
-                            new SingleRectGraph(bs3, subTraceGraphType, rectMarkerController);
+                            new SingleRectGraph(subTraceScaling, subTraceGraphType, rectMarkerController);
                         GraphTypeCollection.Add(subTraceGraphType, traceObjectSingleRect2);
                     }
 
@@ -549,10 +549,10 @@ namespace BelveBex
 
                     if (!GraphTypeCollection.TryGetValue(subTraceGraphType, out traceObjectSingleRect3))
                     {
-                        BasicScaling bs3 =
+                        BasicScaling subTraceScaling =
                                             new BasicScaling(subTrace, 10f, 0.0f); // for DelayTimeOverlap graph
                         traceObjectSingleRect3 =
-                            new SingleRectGraph(bs3, subTraceGraphType, rectMarkerController);
+                            new SingleRectGraph(subTraceScaling, subTraceGraphType, rectMarkerController);
                         GraphTypeCollection.Add(subTraceGraphType, traceObjectSingleRect3);
                     }
 
