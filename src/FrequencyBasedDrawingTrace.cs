@@ -69,7 +69,7 @@ namespace BelveBex
 
             if (this.NumberOfPoint > 1)
             {
-                offsetXPhys = -(float)width / 2.0f;
+                offsetXPhys = -width / 2.0f;
             }
             else
             {
@@ -77,7 +77,7 @@ namespace BelveBex
             }
 
 
-            float setXScaleScreen = 2.0f / (float)width;
+            float setXScaleScreen = 2.0f / width;
             float setYScaleScreen = 2.0f / setYscalePhys;
 
             rc.D3dDevice.Transform.World = Matrix.Multiply(rc.D3dDevice.Transform.World,
@@ -486,10 +486,10 @@ namespace BelveBex
 			float coef = logicalXdiff/diff;
 
 			// get screen x diff between with current screen x and left screen x.
-			float diff2 = screenX - this.xAxisPointList[left].screenX;
+			float offsetFromLeft = screenX - this.xAxisPointList[left].screenX;
 
 			// change in log x
-			float change = diff2*coef;
+			float change = offsetFromLeft*coef;
 
 			// get closest log x = log x [left] + change.
 			float closetLogicalX = this.xAxisPointList[left].logicalX + change;
@@ -511,9 +511,9 @@ namespace BelveBex
                 return false;
             System.Collections.Generic.List<int> freqIndexList =
                 hostTrace.ChannelController.FrequencyIndexes;
-            int tempcount = hostTrace.ChannelController.FrequencyIndexes.Count - 1;
+            int pointCount = hostTrace.ChannelController.FrequencyIndexes.Count - 1;
             double rang;
-            rang = rawFreqList[hostTrace.ChannelController.FrequencyIndexes[tempcount - 1]] -
+            rang = rawFreqList[hostTrace.ChannelController.FrequencyIndexes[pointCount - 1]] -
                 rawFreqList[hostTrace.ChannelController.FrequencyIndexes[0]];
             if (rang <= 0.0)
                 return false;
@@ -528,13 +528,13 @@ namespace BelveBex
             double swFreqStart = rawFreqList[hostTrace.ChannelController.FrequencyIndexes[0]];
             // The last counted point lands on the grid's right edge. For a 1 GHz to 2 GHz sweep on
             // a 500 px grid, 1.5 GHz gives x 250.
-            double freqFactor = (double)rect.Width / rang;
+            double freqFactor = rect.Width / rang;
             
-            for ( int i = 0; i < tempcount; i++)
+            for ( int i = 0; i < pointCount; i++)
             {
                 double tempFreqValue = rawFreqList[freqIndexList[i]];
                 float screenX = (float)((tempFreqValue - swFreqStart) * freqFactor);
-                float logicalX = (float)i;
+                float logicalX = i;
                 this.xAxisPointList.Add( new FreqPointList( tempFreqValue, screenX, logicalX ) );
             }
 
