@@ -158,7 +158,7 @@ namespace BelveBex
             // 10001 points on 2000 gives 6 per slot, so the trace is decimated, while 4000 points
             // gives 2, so it is not.
             int minPointsPerSlot = (int)Math.Ceiling( ((double)(finalData.NumPoints)
-                                                        / (double)( ScreenPoint)));
+                                                        / ScreenPoint));
             if (minPointsPerSlot < 4)
                 return false;
 
@@ -344,7 +344,7 @@ namespace BelveBex
                 SlotCollection.Clear();
                 // Points per slot are rounded up. For example, 1001 points on 250 gives 5 per slot
                 // and 201 slots, and the last slot is shortened to end at index 1000.
-                int numberPointsPerSlot = (int)Math.Ceiling((double)dataPointParam / (double)displayPointsParam); // Decimation
+                int numberPointsPerSlot = (int)Math.Ceiling((double)dataPointParam / displayPointsParam); // Decimation
                 int start = 0;
                 int stop = start + numberPointsPerSlot - 1;
                 int cnt = 0;
@@ -487,8 +487,7 @@ namespace BelveBex
                     // The result is the range of output indexes written, in the display buffer
                     // rather than raw indexes.
                     int tmpStop = startSlotIndex-1;
-                    StartStop tmphair = new StartStop(tmpStart, tmpStop);
-                    resultStartStop = tmphair;
+                    resultStartStop = new StartStop(tmpStart, tmpStop);
             }
         }
 
@@ -600,8 +599,7 @@ namespace BelveBex
 
             if (!IsDecimated)
             {
-                bool retval = NonDecimatedValidateAndUpdate(hostTrace, finalData);
-                return retval;
+                return NonDecimatedValidateAndUpdate(hostTrace, finalData);
             }
 
             
