@@ -118,7 +118,7 @@ namespace BelveBex.GraphObjects
 
                     for (int i = 0; i < verts.Length; i++)
                     {
-                        verts[i].Position = new Microsoft.DirectX.Vector3((float)i, 0.0f, 1f);
+                        verts[i].Position = new Microsoft.DirectX.Vector3(i, 0.0f, 1f);
                         verts[i].Color = this.TraceColor.ToArgb(); ;
                     }
                     // Master buffer has the same length as verts so UpdateVectorBuffer can copy
@@ -148,12 +148,12 @@ namespace BelveBex.GraphObjects
                 {
                     foreach (float tb in masterTraceData)
                     {
-                        float y = (float)tb;
+                        float y = tb;
                         // Stops at verts.Length so a longer master buffer cannot overrun the
                         // vertex array.
                         if (i < verts.Length)
                         {
-                            verts[i].Position = new Microsoft.DirectX.Vector3((float)i, y, 1f);
+                            verts[i].Position = new Microsoft.DirectX.Vector3(i, y, 1f);
                             verts[i].Color = TraceColor.ToArgb(); ;
                             i++;
                         }
@@ -221,18 +221,18 @@ namespace BelveBex.GraphObjects
             {
                 // Rounds the scaled index to a column key; several samples can share one key, or
                 // columns can be skipped.
-                int plusplusCounter = Convert.ToInt32((float)ratio * i);  // get a 0 - 500 number for each set of 201 value 
-                FindMax(e, newDictFromTrace, i, plusplusCounter);
+                int columnKey = Convert.ToInt32(ratio * i);  // get a 0 - 500 number for each set of 201 value 
+                FindMax(e, newDictFromTrace, i, columnKey);
             }
             // Short yield between the two passes so the render thread can run.
             System.Threading.Thread.Sleep(1);
             //----------- This code is to identify largest and smallest value for a vertical group ------
             for (int i = 0; i < e.TraceData.Count; i++)
             {
-                int plusplusCounter = Convert.ToInt32((float)ratio * i);  // get a 0 - 500 number for each set of 201 value 
+                int columnKey = Convert.ToInt32(ratio * i);  // get a 0 - 500 number for each set of 201 value 
                 // Second pass over the same keys fills Min; entries created here keep the default
                 // Max.
-                FindMin(e, newDictFromTrace, i, plusplusCounter);
+                FindMin(e, newDictFromTrace, i, columnKey);
             }
 
             System.Threading.Thread.Sleep(1);
@@ -262,7 +262,7 @@ namespace BelveBex.GraphObjects
                     dynamicMasterIndex = 0;
                     foreach (float v in sortedDynamicMasterBuff)
                     {
-                        float value = (float)v;
+                        float value = v;
                         // A column's minimum goes to slot 2*key and its maximum to 2*key+1.
                         int slot = 2 * sortedKeyList[dynamicMasterIndex / 2] + dynamicMasterIndex % 2;
                         // Values past the end of the master buffer are dropped rather than grown
@@ -275,13 +275,13 @@ namespace BelveBex.GraphObjects
                     }
                 }
             }
-            catch(System.IndexOutOfRangeException e2)
+            catch(System.IndexOutOfRangeException ex)
             {
-                Console.WriteLine(e2.Message);
+                Console.WriteLine(ex.Message);
             }
-            catch (CenterSpace.NMath.Core.IndexOutOfRangeException e2)
+            catch (CenterSpace.NMath.Core.IndexOutOfRangeException ex)
             {
-                Console.WriteLine(e2.Message);
+                Console.WriteLine(ex.Message);
             }
         }
 
