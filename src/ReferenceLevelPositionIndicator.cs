@@ -61,7 +61,7 @@ namespace BelveBex
             // with its tip at (Left + 10, y).
             triangle[1].Position = new Microsoft.DirectX.Vector4(rect.Left, y - 5, 0.0f, 1.0f);
             triangle[1].Color = hostTrace.Color.ToArgb();
-            triangle[0].Position = new Microsoft.DirectX.Vector4(rect.Left + 10, (float)y, 0.0f, 1.0f);
+            triangle[0].Position = new Microsoft.DirectX.Vector4(rect.Left + 10, y, 0.0f, 1.0f);
             triangle[0].Color = hostTrace.Color.ToArgb();
             triangle[2].Position = new Microsoft.DirectX.Vector4(rect.Left, y + 5, 0, 1.0f);
             triangle[2].Color = hostTrace.Color.ToArgb();
@@ -75,11 +75,11 @@ namespace BelveBex
             CustomVertex.TransformedColored[]  triangle = new CustomVertex.TransformedColored[3];
             // The right pointer mirrors the left one, with its tip at (Left, y) pointing back
             // toward the grid.
-            triangle[0].Position = new Microsoft.DirectX.Vector4(rect.Left + 10, (float)(y + 5), 0.0f, 1.0f);
+            triangle[0].Position = new Microsoft.DirectX.Vector4(rect.Left + 10, y + 5, 0.0f, 1.0f);
             triangle[0].Color = hostTrace.Color.ToArgb();
             triangle[1].Position = new Microsoft.DirectX.Vector4(rect.Left, y, 0.0f, 1.0f);
             triangle[1].Color = hostTrace.Color.ToArgb();
-            triangle[2].Position = new Microsoft.DirectX.Vector4(rect.Left + 10, (float)(y - 5), 0, 1.0f);
+            triangle[2].Position = new Microsoft.DirectX.Vector4(rect.Left + 10, y - 5, 0, 1.0f);
             triangle[2].Color = hostTrace.Color.ToArgb();
             rc.D3dDevice.VertexFormat = CustomVertex.TransformedColored.Format;
             rc.D3dDevice.DrawUserPrimitives(PrimitiveType.TriangleList, 1, triangle);

@@ -120,7 +120,7 @@ namespace BelveBex
             else
             {
                 double pixelPerDoubleUnit = (double)traceRect.Height / (this.TopValue - this.BottomValue);
-                double length = (double)traceRect.Top + NMathFunctions.Abs(this.TopValue - amplitude) * pixelPerDoubleUnit;
+                double length = traceRect.Top + NMathFunctions.Abs(this.TopValue - amplitude) * pixelPerDoubleUnit;
                 return (float)length;
             }
 

@@ -63,7 +63,7 @@ namespace BelveBex.GraphObjects
                 
                 // The x range runs from 0 to -(N-1), so it is mirrored relative to the point
                 // index.
-                rc.D3dDevice.Transform.Projection = Matrix.OrthoOffCenterLH(0f, -(hostTrace.NumerOfPoint - 1), (float)scaling.BottomValue, (float)scaling.TopValue, 1f, 300f);
+                rc.D3dDevice.Transform.Projection = Matrix.OrthoOffCenterLH(0f, -(hostTrace.NumerOfPoint - 1), scaling.BottomValue, scaling.TopValue, 1f, 300f);
                 
             }
             catch (Exception e)
@@ -111,7 +111,7 @@ namespace BelveBex.GraphObjects
                 rc.D3dDevice.RenderState.Lighting = false;
                 rc.D3dDevice.RenderState.CullMode = Microsoft.DirectX.Direct3D.Cull.None;
 
-                rc.D3dDevice.Transform.Projection = Matrix.OrthoOffCenterLH(0f, -(NumberOfPoint - 1), (float)scaling.BottomValue, (float)scaling.TopValue, 1f, 300f);
+                rc.D3dDevice.Transform.Projection = Matrix.OrthoOffCenterLH(0f, -(NumberOfPoint - 1), scaling.BottomValue, scaling.TopValue, 1f, 300f);
 
             }
             catch (Exception e)

@@ -224,7 +224,7 @@ namespace BelveBex.GraphObjects
       int dataPointPosition = hostTrace.TraceData.StopIndex;
       IRenderingSources rc = hostTrace.RenderingResources;
 
-      PointF cursorXY = DataPointToScreenPoint(hostTrace, rc, (float)dataPointPosition, 1.0f);
+      PointF cursorXY = DataPointToScreenPoint(hostTrace, rc, dataPointPosition, 1.0f);
 
       Rectangle displayRect = rc.RectCalculator.GetCursorDrawRectangle(rc.D3dDevice);
 
