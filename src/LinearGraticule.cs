@@ -124,20 +124,20 @@ namespace BelveBex
              // -50. The y translation is then -(-100 + 50) = 50, which moves the centre (-50) to
              // 0. scaleY is 2/100, so y values map onto the range -1 to 1.
              float scaleRangeY = NMathFunctions.Abs( top - bottom);
-             float translationX = 0;
-             float middleRange = (-scaleRangeY / 2);
-             translationX = -(bottom - middleRange);
              float translationY = 0;
-             // Despite the variable names, this is the x translation, and it centres the point
-             // range. For example, with 200 points the shift is -100 and scaleX is 0.01.
-             translationY = -(float)x_range / 2;
+             float middleRange = (-scaleRangeY / 2);
+             translationY = -(bottom - middleRange);
+             float translationX = 0;
+             // The x translation centres the point range. For example, with 200 points the shift
+             // is -100 and scaleX is 0.01.
+             translationX = -(float)x_range / 2;
              float scaleX = (2.0f / x_range);
              float scaleY = (2.0f / scaleRangeY);
              
              // Translate everything for the Y axis
              rc.D3dDevice.Transform.World = 
                  Matrix.Multiply(rc.D3dDevice.Transform.World ,
-                                  Matrix.Translation( translationY, translationX, 0.0f));
+                                  Matrix.Translation( translationX, translationY, 0.0f));
              
              // The translation is applied first and the scaling second, so the data is centred
              // before it is scaled. Swapping the two would scale the offset as well.

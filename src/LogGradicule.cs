@@ -60,18 +60,18 @@ namespace BelveBex
             rc.D3dDevice.Transform.Projection = Matrix.Identity;
 
             float scaleRangeY = NMathFunctions.Abs(top - bottom);
-            float translationX = 0;
-            float middleRange = (-scaleRangeY / 2);
-            translationX = -(bottom - middleRange);
             float translationY = 0;
-            translationY = -(float)testsize / 2;
+            float middleRange = (-scaleRangeY / 2);
+            translationY = -(bottom - middleRange);
+            float translationX = 0;
+            translationX = -(float)testsize / 2;
             float scaleX = (2.0f / testsize);
             float scaleY = (2.0f / scaleRangeY);
 
             // Translate everything for the Y axis
             rc.D3dDevice.Transform.World =
                 Matrix.Multiply(rc.D3dDevice.Transform.World,
-                                 Matrix.Translation(translationY, translationX, 0.0f));
+                                 Matrix.Translation(translationX, translationY, 0.0f));
             rc.D3dDevice.Transform.World =
                 Matrix.Multiply(rc.D3dDevice.Transform.World,
                                  Matrix.Scaling(scaleX, scaleY, 0.0f));
