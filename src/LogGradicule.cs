@@ -52,7 +52,7 @@ namespace BelveBex
             float bottom = this.Scaling.BottomValue;
             // The x range spans point indexes 0 to NumerOfPoint - 1, so that the vertical line
             // positions, which are point indexes, land on the matching trace samples.
-            int testsize = hostTrace.NumerOfPoint - 1;
+            int lastPointIndex = hostTrace.NumerOfPoint - 1;
 
             // Start with an Identity Matrix
             rc.D3dDevice.Transform.World = Matrix.Identity;
@@ -64,8 +64,8 @@ namespace BelveBex
             float middleRange = (-scaleRangeY / 2);
             translationY = -(bottom - middleRange);
             float translationX = 0;
-            translationX = -(float)testsize / 2;
-            float scaleX = (2.0f / testsize);
+            translationX = -(float)lastPointIndex / 2;
+            float scaleX = (2.0f / lastPointIndex);
             float scaleY = (2.0f / scaleRangeY);
 
             // Translate everything for the Y axis
@@ -94,7 +94,7 @@ namespace BelveBex
                     new Vector3(0.0f, y_top, 1.0f);
                 v[i].Color = color;
                 v[i + 1].Position =
-                    new Vector3(testsize, y_top, 1.0f);
+                    new Vector3(lastPointIndex, y_top, 1.0f);
                 v[i + 1].Color = color;
                 y_top -= y_step;
             }
@@ -194,10 +194,10 @@ namespace BelveBex
             int numPoints = indexList.Count - 2;
             // This is integer division before the conversion. For example, 203 indexes give
             // numPoints 201, which gives spacing 20, not 20.1.
-            float logicalSpacing = Convert.ToSingle(numPoints / 10);
+            float logicalSpacing = Convert.ToSingle(numPoints / Baseline.NumberOfXDivision);
 
             float nextline = logicalSpacing;
-            for (int j = 0; j < 10; j++)
+            for (int j = 0; j < Baseline.NumberOfXDivision; j++)
             {
                 xArray.Add(nextline);
                 nextline += logicalSpacing;
@@ -243,7 +243,7 @@ namespace BelveBex
             List<int> indexList)
         {
             int foundIndex=0;
-            int foundIndex2=0;
+            int foundPosition=0;
             int start = 0;
             int iStop;
             int offs = start;
@@ -323,7 +323,7 @@ namespace BelveBex
                     {
                         found=false;
                        foundIndex = indexList[(iStart + iStop)/2];
-                       foundIndex2 = ((iStart + iStop)/2) - offs;
+                       foundPosition = ((iStart + iStop)/2) - offs;
                         break;
                     }
                 }
@@ -342,12 +342,12 @@ namespace BelveBex
                                                 <= proposedVal - dataList[indexList[iStop] + offs] ) 
                     {
                         foundIndex = indexList[iStart];
-                        foundIndex2 = iStart - offs;
+                        foundPosition = iStart - offs;
                     }
                     else 
                     {
                         foundIndex = indexList[iStop];
-                        foundIndex2 = iStop - offs;
+                        foundPosition = iStop - offs;
                     }
                 }
 
@@ -357,10 +357,10 @@ namespace BelveBex
                // that have the same frequency as the one found.
             
             // foundIndex is the stored frequency index; the walk below runs over positions in
-            // indexList, starting at the found position foundIndex2.
+            // indexList, starting at foundPosition.
             double foundval = dataList[foundIndex];
             // decrement the position until the dataList elements are different from foundval
-            int tmpIndex = foundIndex2;
+            int tmpIndex = foundPosition;
             if (tmpIndex > 0)
             {
                 
@@ -373,14 +373,14 @@ namespace BelveBex
                        break;
                 }
             }
-            if (foundIndex2 != tmpIndex )
+            if (foundPosition != tmpIndex )
             {
                 foundIndex = indexList[tmpIndex];
             }
              // In freqIndexMode the position within indexList is returned, not the entry it points
              // at.
              if (freqIndexMode)
-                    return foundIndex2;
+                    return foundPosition;
             return foundIndex;
             }
         }
