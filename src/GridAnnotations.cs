@@ -90,7 +90,7 @@ namespace BelveBex
             // rather than grown. An exception partway through leaves it with only some of its
             // labels.
             AnnotationTable = new List<AnnotationWord>(31);
-            float nextY = Scaling.TopValue;
+            float nextLevel = Scaling.TopValue;
 
             try
             {
@@ -134,13 +134,13 @@ namespace BelveBex
                 {
                     // A new formatter is built per label.
                     BelveBex.FormatStateController fmt = new BelveBex.FormatStateController();
-                    string temp = fmt.FormatString(newValue[i]);
-                    Size size = annotationString.GetDimension(temp);
+                    string label = fmt.FormatString(newValue[i]);
+                    Size size = annotationString.GetDimension(label);
 
-                    float nextY2 = this.Scaling.LookupYfromDivision(nextY);
+                    float labelTop = this.Scaling.LookupYfromDivision(nextLevel);
                     // Subtracting half the text height centres the label vertically on its grid
                     // line.
-                    nextY2 -= size.Height / 2;
+                    labelTop -= size.Height / 2;
 
                     if (hostTrace.TraceState == TraceState.NextActive ||
                             hostTrace.TraceState == TraceState.CurrentActive)
@@ -155,9 +155,9 @@ namespace BelveBex
 
                     // Labels are right-aligned against the annotation rectangle.
                     Rectangle locRect = new Rectangle(rect.Right - size.Width,
-                                                (int)nextY2, size.Width, size.Height);
-                    AnnotationTable.Add(new AnnotationWord(temp, locRect));
-                    nextY = nextY - this.Scaling.ScalePerDiv;
+                                                (int)labelTop, size.Width, size.Height);
+                    AnnotationTable.Add(new AnnotationWord(label, locRect));
+                    nextLevel = nextLevel - this.Scaling.ScalePerDiv;
                 }
             }
             catch (Exception exc)
