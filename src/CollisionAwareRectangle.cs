@@ -66,8 +66,7 @@ namespace BelveBex
 
             bool x = distX < (extentX + target.extentX);
 
-            bool result = x;
-            return result;
+            return x;
         }
 
         bool IsHitFullImpl(CollisionAwareRectangle target)
@@ -80,8 +79,7 @@ namespace BelveBex
             bool x = distX < (extentX + target.extentX);
             bool y = distY < (extentY + target.extentY);
 
-            bool result = x && y;
-            return result;
+            return x && y;
         }
 
         public bool IsFullyHit(Point point)
