@@ -251,7 +251,7 @@ namespace BelveBex
 
             if (cw_mode)
             {
-                    bool found = true;
+                    bool notFound = true;
                     while (dataList[++stop] != TERMINATOR); // go to last element
                     iStop = stop-1;
 
@@ -266,12 +266,12 @@ namespace BelveBex
 
                         else
                         {
-                            found=false;
+                            notFound=false;
                             foundIndex = ((iStart + iStop)/2);
                             break;
                         }
                     }
-                    if (found)
+                    if (notFound)
                     {
                         if (iStop < offs)
                             iStop=offs;
@@ -287,7 +287,7 @@ namespace BelveBex
             }
             else // error  freqIndexMode
             {
-                bool found=true;
+                bool notFound=true;
                 // Without a terminator at the end, 0 is returned. Callers treat 0 as "not found".
                 if (indexList[indexList.Count-1]!=TERMINATOR)
                     return 0;
@@ -321,14 +321,14 @@ namespace BelveBex
 
                     else
                     {
-                        found=false;
+                        notFound=false;
                        foundIndex = indexList[(iStart + iStop)/2];
                        foundPosition = ((iStart + iStop)/2) - offs;
                         break;
                     }
                 }
 
-                if (found)
+                if (notFound)
                 {
                     if (iStop < offs)
                         iStop=offs;
