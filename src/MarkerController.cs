@@ -119,53 +119,49 @@ namespace BelveBex
 			// markerColor gets the gain-comparison colour.
 			this.markerColor = this.GCIndicatorCollection.GcIndicatorColor;
 			Color markerColor = this.markerColor;
-			Color color = hostTrace.Color;
+			Color traceColor = hostTrace.Color;
 			IRenderingSources renderingResources = hostTrace.RenderingResources;
             this.leftEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, 0f, 0f);
             this.leftEdge.X += 8f;
-            this.rightEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, (float)(hostTrace.NumerOfPoint - 1), 0f);
+            this.rightEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, hostTrace.NumerOfPoint - 1, 0f);
 			this.rightEdge.X -= 8f;
 			
-			IGCIndicatorCollection gCIndicatorCollection;
+			IGCIndicatorCollection gcIndicators;
 			// A sub-trace draws its own indicator collection. It still returns early above when
 			// this controller's collection is null, and its readouts below come from this
 			// controller's collection.
 			if (hostTrace is SubTrace)
 			{
-				gCIndicatorCollection = hostTrace.GainComparsionIndicatorCollection;
+				gcIndicators = hostTrace.GainComparsionIndicatorCollection;
 			}
 			else
 			{
-				gCIndicatorCollection = this.GCIndicatorCollection;
+				gcIndicators = this.GCIndicatorCollection;
 			}
-			using (IEnumerator<IGCIndicator> enumerator = gCIndicatorCollection.GetEnumerator())
+			foreach (IGCIndicator current in gcIndicators)
 			{
-				while (enumerator.MoveNext())
+				if (current.IsOn)
 				{
-					IGCIndicator current = enumerator.Current;
-					if (current.IsOn)
+					float indicatorXPosition = current.IndicatorXPosition;
+					float indicatorYValue = current.IndicatorYValue;
+                    PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, indicatorXPosition, indicatorYValue);
+					if (positionF.X <= this.leftEdge.X)
 					{
-						float num = (float)current.IndicatorXPosition;
-						float indicatorYValue = current.IndicatorYValue;
-                        PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, num, indicatorYValue);
-						if (positionF.X <= this.leftEdge.X)
-						{
-							this.isAtLeft = true;
-						}
-						else
-						{
-							this.isAtLeft = false;
-						}
-						if (positionF.X >= this.rightEdge.X)
-						{
-							this.isAtRight = true;
-						}
-						else
-						{
-							this.isAtRight = false;
-						}
-						this.DrawGcIndicatorImpl(hostTrace, renderingResources, positionF, current, markerColor, color);
+						this.isAtLeft = true;
 					}
+					else
+					{
+						this.isAtLeft = false;
+					}
+					if (positionF.X >= this.rightEdge.X)
+					{
+						this.isAtRight = true;
+					}
+					else
+					{
+						this.isAtRight = false;
+					}
+					this.DrawGcIndicatorImpl(hostTrace, renderingResources, positionF, current, markerColor, traceColor);
 				}
 			}
 		}
@@ -173,10 +169,10 @@ namespace BelveBex
 		{
 			// The tag goes below when a label above would end more than 31 px up and cross the
 			// reading rectangle top. For example, Top=20 and Y=45 give 14, so it goes below.
-			float num = positionF.Y - 15f;
-			float num2 = num - 16f;
+			float labelBottom = positionF.Y - 15f;
+			float labelTop = labelBottom - 16f;
 			Rectangle markerReadingRectangle = rc.RectCalculator.GetMarkerReadingRectangle(rc.D3dDevice);
-			if (num2 < (float)markerReadingRectangle.Top)
+			if (labelTop < markerReadingRectangle.Top)
 			{
 				this.DrawIndicatorBelow(rc, positionF, markerReadingRectangle, gcIndicator, triangleColor, stringColor);
 			}
@@ -192,40 +188,40 @@ namespace BelveBex
 			// The rectangle is moved up by its own height, so the apex lands on the point and the
 			// 10 px base sits above it. The triangle points down at the point.
 			rect.Offset(0, -height);
-			this.MarkerIndictVertices[2].Position = new Vector4(x, (float)rect.Bottom, 0f, 1f);
+			this.MarkerIndictVertices[2].Position = new Vector4(x, rect.Bottom, 0f, 1f);
 			this.MarkerIndictVertices[2].Color = color.ToArgb();
-			this.MarkerIndictVertices[1].Position = new Vector4(x + 5f, (float)rect.Top, 0f, 1f);
+			this.MarkerIndictVertices[1].Position = new Vector4(x + 5f, rect.Top, 0f, 1f);
 			this.MarkerIndictVertices[1].Color = color.ToArgb();
-			this.MarkerIndictVertices[0].Position = new Vector4(x - 5f, (float)rect.Top, 0f, 1f);
+			this.MarkerIndictVertices[0].Position = new Vector4(x - 5f, rect.Top, 0f, 1f);
 			this.MarkerIndictVertices[0].Color = color.ToArgb();
 			device.VertexFormat = VertexFormats.Transformed | VertexFormats.Diffuse;
 			device.DrawUserPrimitives(PrimitiveType.TriangleList, 1, this.MarkerIndictVertices);
 		}
 		private void DrawIndicatorBelow(IRenderingSources rc, PointF positionf, Rectangle gridRect, IGCIndicator gcIndicator, Color triangleColor, Color stringColor)
 		{
-			if (positionf.Y <= (float)gridRect.Top)
+			if (positionf.Y <= gridRect.Top)
 			{
-				positionf.Y = (float)gridRect.Top;
+				positionf.Y = gridRect.Top;
 			}
-			float num = positionf.Y + 15f;
-			float bottom = num + 16f;
+			float top = positionf.Y + 15f;
+			float bottom = top + 16f;
 			Rectangle gdiRectangle = new Rectangle(new Point((int)positionf.X, (int)positionf.Y), new Size(10, 10));
 			this.DrawTriangle(gdiRectangle, positionf.X, rc.D3dDevice, triangleColor);
-			this.DrawGcMarkerNumber(rc, positionf, gcIndicator.IndicatorLabel, true, num, bottom, stringColor);
+			this.DrawGcMarkerNumber(rc, positionf, gcIndicator.IndicatorLabel, true, top, bottom, stringColor);
 		}
 		private void DrawIndicatorAbove(IRenderingSources rc, PointF positionF, Rectangle gridRect, IGCIndicator gcIndicator, Color triangleColor, Color stringColor)
 		{
-			if (positionF.Y > (float)gridRect.Bottom)
+			if (positionF.Y > gridRect.Bottom)
 			{
-				positionF.Y = (float)gridRect.Bottom;
+				positionF.Y = gridRect.Bottom;
 			}
-			float num = positionF.Y - 15f;
-			float top = num - 16f;
+			float bottom = positionF.Y - 15f;
+			float top = bottom - 16f;
 			Rectangle gdiRectangle = new Rectangle(new Point((int)positionF.X, (int)positionF.Y), new Size(10, 10));
 			this.DrawInvertedTriangle(gdiRectangle, positionF.X, rc.D3dDevice, triangleColor);
 			// Integer division: a height of 10 gives 5, which raises the label by 5 px.
-			float num2 = (float)(gdiRectangle.Height / 2);
-			this.DrawGcMarkerNumber(rc, positionF, gcIndicator.IndicatorLabel, true, num - num2, top - num2, stringColor);
+			float halfHeight = gdiRectangle.Height / 2;
+			this.DrawGcMarkerNumber(rc, positionF, gcIndicator.IndicatorLabel, true, bottom - halfHeight, top - halfHeight, stringColor);
 		}
 		private void drawGcMarkerReadouts(Trace hostTrace)
 		{
@@ -238,41 +234,37 @@ namespace BelveBex
 			}
 			// Gain-comparison readouts start two thirds of the way across the trace area. For
 			// example, Right=650 and Width=600 give X=450.
-			int num = traceDrawReferenceRectangle.Right - traceDrawReferenceRectangle.Width / 3;
+			int x = traceDrawReferenceRectangle.Right - traceDrawReferenceRectangle.Width / 3;
 			// A positive offset stored on the window controller continues a column already started
 			// by an earlier trace. Zero or less means the column starts at the top of the reading
 			// rectangle. Sub-traces use the parent window's separate sub-trace offset.
-			int num2 = markerReadingRectangle.Y;
+			int y = markerReadingRectangle.Y;
 			if (hostTrace is SubTrace)
 			{
 				IHostWindowController windowController = ((SubTrace)hostTrace).hostTrace.WindowController;
 				if (windowController != null && windowController.SubTraceGcReadoutYOffset > 0)
 				{
-					num2 = windowController.SubTraceGcReadoutYOffset;
+					y = windowController.SubTraceGcReadoutYOffset;
 				}
 			}
 			else
 			{
 				if (hostTrace.WindowController != null && hostTrace.WindowController.GcReadoutYOffset > 0)
 				{
-					num2 = hostTrace.WindowController.GcReadoutYOffset;
+					y = hostTrace.WindowController.GcReadoutYOffset;
 				}
 			}
 			this.markerReadoutDisplayString.Color = hostTrace.Color;
 			
 			if (this.GCIndicatorCollection != null)
 			{
-				using (IEnumerator<IGCIndicator> enumerator = this.GCIndicatorCollection.GetEnumerator())
+				foreach (IGCIndicator current in this.GCIndicatorCollection)
 				{
-					while (enumerator.MoveNext())
+					if (current.IsReadoutStringOn && current.ReadoutString != null)
 					{
-						IGCIndicator current = enumerator.Current;
-						if (current.IsReadoutStringOn && current.ReadoutString != null)
-						{
-							string hstring = current.ReadoutString;
-							this.markerReadoutDisplayString.Write(hstring, num, num2, markerReadingRectangle.Width, 12);
-							num2 += 15;
-						}
+						string hstring = current.ReadoutString;
+						this.markerReadoutDisplayString.Write(hstring, x, y, markerReadingRectangle.Width, 12);
+						y += 15;
 					}
 				}
 			}
@@ -280,10 +272,10 @@ namespace BelveBex
             // with two readouts stores 130.
             if (hostTrace is SubTrace)
             {
-                IHostWindowController windowController2 = ((SubTrace)hostTrace).hostTrace.WindowController;
-                if (windowController2 != null)
+                IHostWindowController windowController = ((SubTrace)hostTrace).hostTrace.WindowController;
+                if (windowController != null)
                 {
-                    windowController2.SubTraceGcReadoutYOffset = num2;
+                    windowController.SubTraceGcReadoutYOffset = y;
                     return;
                 }
             }
@@ -291,7 +283,7 @@ namespace BelveBex
             {
                 if (hostTrace.WindowController != null)
                 {
-                    hostTrace.WindowController.GcReadoutYOffset = num2;
+                    hostTrace.WindowController.GcReadoutYOffset = y;
                 }
             }
 		}
@@ -302,17 +294,17 @@ namespace BelveBex
 				this.markerNumberDisplayString = new D3dlString(rc.D3dDevice);
 			}
 			rc.D3dDevice.VertexFormat = VertexFormats.Transformed | VertexFormats.Diffuse;
-			int num = 0;
+			int halfWidth = 0;
 			if (this.isAtLeft)
 			{
-				positionF.X += (float)num;
+				positionF.X += halfWidth;
 			}
 			if (this.isAtRight)
 			{
-				positionF.X -= (float)num;
+				positionF.X -= halfWidth;
 			}
 			this.markerNumberDisplayString.Color = color;
-			this.markerNumberDisplayString.WriteCenter(idString, (int)(positionF.X - (float)num), (int)Bottom, num * 2, 8);
+			this.markerNumberDisplayString.WriteCenter(idString, (int)(positionF.X - halfWidth), (int)Bottom, halfWidth * 2, 8);
 		}
 		private void DoNothing(Trace hostTrace)
 		{
