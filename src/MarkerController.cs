@@ -332,8 +332,7 @@ namespace BelveBex
 		{
 			if (this.markerReadoutDisplayString != null)
 			{
-				MTEnum.ChannelSubChannelLayoutEnum channelSubChannelLayoutEnum = layOut;
-				switch (channelSubChannelLayoutEnum)
+				switch (layOut)
 				{
 					case (MTEnum.ChannelSubChannelLayoutEnum)3:
 					case (MTEnum.ChannelSubChannelLayoutEnum)9:
@@ -464,7 +463,7 @@ namespace BelveBex
 				this.markerReadoutDisplayString = new D3dlString(renderingResources.D3dDevice);
 			}
 			int x = markerReadingRectangle.X;
-			int num = markerReadingRectangle.Y;
+			int y = markerReadingRectangle.Y;
 			this.markerReadoutDisplayString.Color = Color.Yellow;
 			string hstring;
 			// While the cursor is SizeWE (hovering or dragging), the flyby text goes first in
@@ -472,54 +471,50 @@ namespace BelveBex
 			if (renderingResources.hostControl.Cursor == Cursors.SizeWE)
 			{
 				hstring = renderingResources.FlybyMarkerString;
-				this.markerReadoutDisplayString.Write(hstring, x, num, markerReadingRectangle.Width, 12);
-				num += 15;
+				this.markerReadoutDisplayString.Write(hstring, x, y, markerReadingRectangle.Width, 12);
+				y += 15;
 			}
 			this.markerReadoutDisplayString.Color = hostTrace.Color;
-			int num2 = 0;
+			int index = 0;
 			if (this.bandwidthNotchs == null)
 			{
 				this.CreateBandwidthNotchParamCollection();
 			}
-			using (IEnumerator<IMarker> enumerator = this.MarkerCollection.GetEnumerator())
+			foreach (IMarker current in this.MarkerCollection)
 			{
-				while (enumerator.MoveNext())
+				if (current.DrawMkr)
 				{
-					IMarker current = enumerator.Current;
-					if (current.DrawMkr)
+                    if (current.MarkerDisplayInfo != null)
 					{
-                        if (current.MarkerDisplayInfo != null)
-						{
-							// GetMarkerYStringValue dereferences MarkerDisplayInfo, so it is
-							// called only on this branch.
-							hstring = current.MarkerDisplayInfo.MarkerReadoutString + " " + this.GetMarkerYStringValue(hostTrace, current);
-						}
-						else
-						{
-							// With no display info, the value is printed with four decimals.
-							hstring = string.Format("{0} {1}, {2:F4}", new object[]
-							{
-								current.MarkerNum,
-								"XXX GHz",
-								this.GetFinalMarkerValue(hostTrace, current)
-							});
-						}
-						this.markerReadoutDisplayString.Write(hstring, x, num, markerReadingRectangle.Width, 12);
-						num += 15;
-						// Sub-traces show only the marker line, with no bandwidth or notch
-						// readouts.
-						if (!(hostTrace is SubTrace))
-						{
-							BandwidthNotchDisplayInfo bandwidthInf = this.BandwidthNotchs[num2].BandwidthInf;
-							this.DrawBandwidthNotchInfo(markerReadingRectangle, x, ref num, bandwidthInf);
-							BandwidthNotchDisplayInfo notchInf = this.BandwidthNotchs[num2].NotchInf;
-							this.DrawBandwidthNotchInfo(markerReadingRectangle, x, ref num, notchInf);
-						}
+						// GetMarkerYStringValue dereferences MarkerDisplayInfo, so it is
+						// called only on this branch.
+						hstring = current.MarkerDisplayInfo.MarkerReadoutString + " " + this.GetMarkerYStringValue(hostTrace, current);
 					}
-					// The index advances for hidden markers too, so BandwidthNotchs[i] stays
-					// paired with the i-th marker.
-					num2++;
+					else
+					{
+						// With no display info, the value is printed with four decimals.
+						hstring = string.Format("{0} {1}, {2:F4}", new object[]
+						{
+							current.MarkerNum,
+							"XXX GHz",
+							this.GetFinalMarkerValue(hostTrace, current)
+						});
+					}
+					this.markerReadoutDisplayString.Write(hstring, x, y, markerReadingRectangle.Width, 12);
+					y += 15;
+					// Sub-traces show only the marker line, with no bandwidth or notch
+					// readouts.
+					if (!(hostTrace is SubTrace))
+					{
+						BandwidthNotchDisplayInfo bandwidthInf = this.BandwidthNotchs[index].BandwidthInf;
+						this.DrawBandwidthNotchInfo(markerReadingRectangle, x, ref y, bandwidthInf);
+						BandwidthNotchDisplayInfo notchInf = this.BandwidthNotchs[index].NotchInf;
+						this.DrawBandwidthNotchInfo(markerReadingRectangle, x, ref y, notchInf);
+					}
 				}
+				// The index advances for hidden markers too, so BandwidthNotchs[i] stays
+				// paired with the i-th marker.
+				index++;
 			}
 			if (this.MarkerCollection.StatisticInfo.IsStatisticDisplay)
 			{
@@ -527,7 +522,7 @@ namespace BelveBex
 				// statInfo. Statistics lines are spaced 20 px, while marker lines are spaced 15
 				// px.
 				this.GetStatisticStringValue(hostTrace);
-				this.DrawStatisticInfo(ref markerReadingRectangle, x, ref num);
+				this.DrawStatisticInfo(ref markerReadingRectangle, x, ref y);
 			}
 		}
 		private void DrawBandwidthNotchInfo(Rectangle mkRect, int x, ref int y, BandwidthNotchDisplayInfo bwnt)
@@ -609,8 +604,7 @@ namespace BelveBex
 			GraphTypeEnum currentGraphType = hostTrace.CurrentGraphType;
 			IFinalData traceData = hostTrace.TraceData;
 			List<float> result = null;
-			GraphTypeEnum graphTypeEnum = currentGraphType;
-			switch (graphTypeEnum)
+			switch (currentGraphType)
 			{
 				case (GraphTypeEnum)22:
 				case (GraphTypeEnum)23:
@@ -688,8 +682,7 @@ namespace BelveBex
 		{
 			float result = 0f;
 			GraphTypeEnum currentGraphType = hostTrace.CurrentGraphType;
-			GraphTypeEnum graphTypeEnum = currentGraphType;
-			switch (graphTypeEnum)
+			switch (currentGraphType)
 			{
 				case (GraphTypeEnum)22:
 				case (GraphTypeEnum)23:
@@ -872,7 +865,7 @@ namespace BelveBex
 			switch (hostTrace.ChannelController.SegSweepType)
 			{
 				case (MTEnum.SegSweepType)0:
-					if (this.dpTranslator is IndexBasedTranlator && (int)hostTrace.CurrentGraphType < 14)
+					if (this.dpTranslator is IndexBasedTranlator && hostTrace.CurrentGraphType < GraphTypeEnum.CartesianRect)
 					{
 						this.dpTranslator = new FrequencyBasedTranlator(this.IsSinglePoint);
 					}
