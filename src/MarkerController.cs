@@ -908,15 +908,15 @@ namespace BelveBex
             // last draw() or drawGcMarker call left here.
             this.leftEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, 0f, 0f);
             this.leftEdge.X += 8f;
-            this.rightEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, (float)(hostTrace.NumerOfPoint - 1), 0f);
+            this.rightEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, hostTrace.NumerOfPoint - 1, 0f);
 			this.rightEdge.X -= 8f;
 			foreach (IMarker current in this.MarkerCollection)
 			{
 				if (current.DrawMkr)
 				{
-					float num = (float)current.MarkerDataPointValue;
+					float markerDataPointValue = current.MarkerDataPointValue;
 					float finalMarkerValue = this.GetFinalMarkerValue(hostTrace, current);
-                    PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, num, finalMarkerValue);
+                    PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, markerDataPointValue, finalMarkerValue);
 
 					if (positionF.X <= this.leftEdge.X)
 					{
@@ -952,10 +952,10 @@ namespace BelveBex
 		}
 		protected void DrawMarkerNumber(Trace hostTrace, IRenderingSources rc, PointF positionF, int Id, bool isActive)
 		{
-			float num = positionF.Y - 15f;
-			float num2 = num - 16f;
+			float labelBottom = positionF.Y - 15f;
+			float labelTop = labelBottom - 16f;
 			Rectangle markerReadingRectangle = rc.RectCalculator.GetMarkerReadingRectangle(rc.D3dDevice);
-			if (num2 < (float)markerReadingRectangle.Top)
+			if (labelTop < markerReadingRectangle.Top)
 			{
 				// The displayed number is MarkerNum + 1, so MarkerNum 0 shows as "1".
 				this.DrawMarkerBelow(rc, positionF, markerReadingRectangle , ++Id, isActive);
@@ -967,13 +967,13 @@ namespace BelveBex
 		}
 		private void DrawMarkerAbove(IRenderingSources rc, PointF positionF, Rectangle gridRect, int id, bool isActive)
 		{
-			if (positionF.Y > (float)gridRect.Bottom)
+			if (positionF.Y > gridRect.Bottom)
 			{
-				positionF.Y = (float)gridRect.Bottom;
+				positionF.Y = gridRect.Bottom;
 			}
-			float num = positionF.Y - 15f;
-			float top = num - 16f;
-			this.DrawMarkerNumber(rc, positionF, id, isActive, num, top);
+			float bottom = positionF.Y - 15f;
+			float top = bottom - 16f;
+			this.DrawMarkerNumber(rc, positionF, id, isActive, bottom, top);
 		}
 		private void CalculateIdDimention(D3dlString str)
 		{
@@ -995,20 +995,20 @@ namespace BelveBex
 			{
 				this.CalculateIdDimention(this.markerNumberDisplayString);
 			}
-			string text = id.ToString();
+			string label = id.ToString();
 			rc.D3dDevice.VertexFormat = VertexFormats.Transformed | VertexFormats.Diffuse;
-			int num = this.offset1;
+			int halfWidth = this.offset1;
 			// Ids 10 to 12 take offset2 and ids of 13 and above take offset1. Both are set to the
 			// same value in CalculateIdDimention, so every tag is the same width.
 			if (id > 9 & id < 13)
 			{
-				num = this.offset2;
+				halfWidth = this.offset2;
 			}
 			if (id >= 13)
 			{
-				num = this.offset1;
+				halfWidth = this.offset1;
 			}
-			this.UpdateMarkerNumVertices(positionF, Bottom, Top, num);
+			this.UpdateMarkerNumVertices(positionF, Bottom, Top, halfWidth);
 			if (isActive)
 			{
 				// Only the active marker gets the closed box outline: five vertices give four line
@@ -1024,45 +1024,44 @@ namespace BelveBex
 			// same shift to the box.
 			if (this.isAtLeft)
 			{
-				positionF.X += (float)num;
+				positionF.X += halfWidth;
 			}
 			if (this.isAtRight)
 			{
-				positionF.X -= (float)num;
+				positionF.X -= halfWidth;
 			}
 			// Ids of 13 and above are labelled "R" instead of their number.
 			if (id >= 13)
 			{
-				text = "R";
+				label = "R";
 			}
 			this.markerNumberDisplayString.Color = this.markerColor;
-			this.markerNumberDisplayString.WriteCenter(text, (int)(positionF.X - (float)num), (int)(Bottom - 12f), num * 2, 8);
+			this.markerNumberDisplayString.WriteCenter(label, (int)(positionF.X - halfWidth), (int)(Bottom - 12f), halfWidth * 2, 8);
 		}
 		private void DrawMarkerBelow(IRenderingSources rc, PointF positionf, Rectangle gridRect, int id, bool isActive)
 		{
-			if (positionf.Y <= (float)gridRect.Top)
+			if (positionf.Y <= gridRect.Top)
 			{
-				positionf.Y = (float)gridRect.Top;
+				positionf.Y = gridRect.Top;
 			}
-			float num = positionf.Y + 15f;
-			float bottom = num + 16f;
-			this.DrawMarkerNumber(rc, positionf, id, isActive, bottom, num);
+			float top = positionf.Y + 15f;
+			float bottom = top + 16f;
+			this.DrawMarkerNumber(rc, positionf, id, isActive, bottom, top);
 		}
 		protected void DrawMarkerIndicator(float xPosition, Trace hostTrace, IRenderingSources rc, Color triangleColor)
 		{
 			Rectangle bottomRefPointerDrawRectangle = rc.RectCalculator.GetBottomRefPointerDrawRectangle(rc.D3dDevice);
-            float x = xPosition;
-            this.DrawTriangle(bottomRefPointerDrawRectangle, x, rc.D3dDevice, triangleColor);
+            this.DrawTriangle(bottomRefPointerDrawRectangle, xPosition, rc.D3dDevice, triangleColor);
 		}
 		private void DrawTriangle(Rectangle rect, float x, Microsoft.DirectX.Direct3D.Device device, Color color)
 		{
 			// The apex is at the top and the base 10 px wide is at the bottom, so the triangle
 			// points up.
-			this.MarkerIndictVertices[0].Position = new Vector4(x, (float)rect.Top, 0f, 1f);
+			this.MarkerIndictVertices[0].Position = new Vector4(x, rect.Top, 0f, 1f);
 			this.MarkerIndictVertices[0].Color = color.ToArgb();
-			this.MarkerIndictVertices[1].Position = new Vector4(x + 5f, (float)rect.Bottom, 0f, 1f);
+			this.MarkerIndictVertices[1].Position = new Vector4(x + 5f, rect.Bottom, 0f, 1f);
 			this.MarkerIndictVertices[1].Color = color.ToArgb();
-			this.MarkerIndictVertices[2].Position = new Vector4(x - 5f, (float)rect.Bottom, 0f, 1f);
+			this.MarkerIndictVertices[2].Position = new Vector4(x - 5f, rect.Bottom, 0f, 1f);
 			this.MarkerIndictVertices[2].Color = color.ToArgb();
 			device.VertexFormat = VertexFormats.Transformed | VertexFormats.Diffuse;
 			device.DrawUserPrimitives(PrimitiveType.TriangleList, 1, this.MarkerIndictVertices);
@@ -1129,21 +1128,21 @@ namespace BelveBex
 		{
 			if (this.isAtLeft)
 			{
-				positionF.X += (float)offset;
+				positionF.X += offset;
 			}
 			if (this.isAtRight)
 			{
-				positionF.X -= (float)offset;
+				positionF.X -= offset;
 			}
-			this.MarkerNumVertices[0].Position = new Vector4(positionF.X - (float)offset, Top, 0f, 1f);
+			this.MarkerNumVertices[0].Position = new Vector4(positionF.X - offset, Top, 0f, 1f);
 			this.MarkerNumVertices[0].Color = this.markerHostTrace.Color.ToArgb();
-			this.MarkerNumVertices[1].Position = new Vector4(positionF.X - (float)offset, Bottom, 0f, 1f);
+			this.MarkerNumVertices[1].Position = new Vector4(positionF.X - offset, Bottom, 0f, 1f);
 			this.MarkerNumVertices[1].Color = this.markerHostTrace.Color.ToArgb();
-			this.MarkerNumVertices[2].Position = new Vector4(positionF.X + (float)offset, Bottom, 0f, 1f);
+			this.MarkerNumVertices[2].Position = new Vector4(positionF.X + offset, Bottom, 0f, 1f);
 			this.MarkerNumVertices[2].Color = this.markerHostTrace.Color.ToArgb();
-			this.MarkerNumVertices[3].Position = new Vector4(positionF.X + (float)offset, Top, 0f, 1f);
+			this.MarkerNumVertices[3].Position = new Vector4(positionF.X + offset, Top, 0f, 1f);
 			this.MarkerNumVertices[3].Color = this.markerHostTrace.Color.ToArgb();
-			this.MarkerNumVertices[4].Position = new Vector4(positionF.X - (float)offset, Top, 0f, 1f);
+			this.MarkerNumVertices[4].Position = new Vector4(positionF.X - offset, Top, 0f, 1f);
 			this.MarkerNumVertices[4].Color = this.markerHostTrace.Color.ToArgb();
 		}
 		/// <summary>
