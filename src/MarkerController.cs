@@ -1172,8 +1172,7 @@ namespace BelveBex
 				// reported as consumed.
 				this.activeMarker = null;
 			}
-			bool result = false;
-			return result;
+			return false;
 		}
 		public bool OnMouseMoveEvent(Trace hostTrace, Point mousePoint)
 		{
@@ -1192,72 +1191,68 @@ namespace BelveBex
 					// Allows one pixel past the right edge, so a drag can reach the last point.
 					if (mousePoint.X >= traceDrawReferenceRectangle.Left && mousePoint.X <= traceDrawReferenceRectangle.Right + 1)
 					{
-						float num = this.dpTranslator.ScreenPointToDataPoint(hostTrace, renderingResources, (float)mousePoint.X);
-						this.MarkerCollection.UpdateMarkerInfo(this.activeMarker.MarkerNum, num);
+						float dataPointValue = this.dpTranslator.ScreenPointToDataPoint(hostTrace, renderingResources, mousePoint.X);
+						this.MarkerCollection.UpdateMarkerInfo(this.activeMarker.MarkerNum, dataPointValue);
 						result = true;
 					}
 				}
 				Rectangle bottomRefPointerDrawRectangle = renderingResources.RectCalculator.GetBottomRefPointerDrawRectangle(renderingResources.D3dDevice);
-				using (IEnumerator<IMarker> enumerator = this.MarkerCollection.GetEnumerator())
+				foreach (IMarker current in this.MarkerCollection)
 				{
-					while (enumerator.MoveNext())
+					if (current.DrawMkr)
 					{
-						IMarker current = enumerator.Current;
-						if (current.DrawMkr)
+						float markerDataPointValue = current.MarkerDataPointValue;
+						float markerHandlerValue;
+						// Hover hit-testing uses the lower value for sub-traces and the upper
+						// value otherwise, rather than GetFinalMarkerValue.
+						if (hostTrace is SubTrace)
 						{
-							float markerDataPointValue = (float)current.MarkerDataPointValue;
-							float markerHandlerValue;
-							// Hover hit-testing uses the lower value for sub-traces and the upper
-							// value otherwise, rather than GetFinalMarkerValue.
-							if (hostTrace is SubTrace)
+							markerHandlerValue = current.LowerMarkerValue;
+						}
+						else
+						{
+							markerHandlerValue = current.UpperMarkerValue;
+						}
+                        PointF positionF = dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, markerDataPointValue, markerHandlerValue);
+						Rectangle markerReadingRectangle = renderingResources.RectCalculator.GetMarkerReadingRectangle(renderingResources.D3dDevice);
+						// Clamp Y into the marker reading rectangle before placing the number
+						// box, so that a marker whose value is off-screen still has a hit box
+						// at the edge. The number box goes 15 to 31 px above the point unless
+						// its top would reach the rectangle top; then it flips to 15 to 31 px
+						// below. For example, Y=40 and Top=30 give a top of 9, which is 30 or
+						// less, so the box spans 55 to 71.
+						if ((int)positionF.Y > markerReadingRectangle.Bottom)
+						{
+							positionF.Y = markerReadingRectangle.Bottom;
+						}
+						if ((int)positionF.Y < markerReadingRectangle.Top)
+						{
+							positionF.Y = markerReadingRectangle.Top;
+						}
+						float labelBottom = positionF.Y - 15f;
+						float labelTop = labelBottom - 16f;
+						if (labelTop <= markerReadingRectangle.Top)
+						{
+							labelTop = positionF.Y + 15f;
+							labelBottom = labelTop + 16f;
+						}
+						// Hit boxes match the drawn shapes: a 10 px square centred on X at the
+						// bottom pointer row, and a 16 px square for the number tag.
+						this.hitTestRectIndicator.SetExtent((int)(positionF.X - 5f), bottomRefPointerDrawRectangle.Top, 10, 10);
+						this.hitTestRectMkrNum.SetExtent((int)(positionF.X - 8f), (int)labelTop, 16, 16);
+						if (this.hitTestRectIndicator.IsHit(mousePoint) || this.hitTestRectMkrNum.IsHit(mousePoint))
+						{
+							// The cursor is taken over only from Default. During a drag it is
+							// already SizeWE, so hovering other markers does not replace the
+							// flyby text with theirs.
+							if (renderingResources.hostControl.Cursor == Cursors.Default)
 							{
-								markerHandlerValue = current.LowerMarkerValue;
-							}
-							else
-							{
-								markerHandlerValue = current.UpperMarkerValue;
-							}
-                            PointF x = dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, markerDataPointValue, markerHandlerValue);
-							Rectangle markerReadingRectangle = renderingResources.RectCalculator.GetMarkerReadingRectangle(renderingResources.D3dDevice);
-							// Clamp Y into the marker reading rectangle before placing the number
-							// box, so that a marker whose value is off-screen still has a hit box
-							// at the edge. The number box goes 15 to 31 px above the point unless
-							// its top would reach the rectangle top; then it flips to 15 to 31 px
-							// below. For example, Y=40 and Top=30 give a top of 9, which is 30 or
-							// less, so the box spans 55 to 71.
-							if ((int)x.Y > markerReadingRectangle.Bottom)
-							{
-								x.Y = (float)markerReadingRectangle.Bottom;
-							}
-							if ((int)x.Y < markerReadingRectangle.Top)
-							{
-								x.Y = (float)markerReadingRectangle.Top;
-							}
-							float num2 = x.Y - 15f;
-							float num3 = num2 - 16f;
-							if (num3 <= (float)markerReadingRectangle.Top)
-							{
-								num3 = x.Y + 15f;
-								num2 = num3 + 16f;
-							}
-							// Hit boxes match the drawn shapes: a 10 px square centred on X at the
-							// bottom pointer row, and a 16 px square for the number tag.
-							this.hitTestRectIndicator.SetExtent((int)(x.X - 5f), bottomRefPointerDrawRectangle.Top, 10, 10);
-							this.hitTestRectMkrNum.SetExtent((int)(x.X - 8f), (int)num3, 16, 16);
-							if (this.hitTestRectIndicator.IsHit(mousePoint) || this.hitTestRectMkrNum.IsHit(mousePoint))
-							{
-								// The cursor is taken over only from Default. During a drag it is
-								// already SizeWE, so hovering other markers does not replace the
-								// flyby text with theirs.
-								if (renderingResources.hostControl.Cursor == Cursors.Default)
-								{
-									renderingResources.hostControl.Cursor = Cursors.SizeWE;
+								renderingResources.hostControl.Cursor = Cursors.SizeWE;
 
-									// Without display info the flyby is the marker's readout line.
-									renderingResources.FlybyMarkerString = current.MarkerDisplayInfo != null ? current.MarkerDisplayInfo.TableReadoutString
-										: string.Format("{0} {1}, {2:F4}", current.MarkerNum, "XXX GHz", this.GetFinalMarkerValue(hostTrace, current));
-									result = true;
-								}
+								// Without display info the flyby is the marker's readout line.
+								renderingResources.FlybyMarkerString = current.MarkerDisplayInfo != null ? current.MarkerDisplayInfo.TableReadoutString
+									: string.Format("{0} {1}, {2:F4}", current.MarkerNum, "XXX GHz", this.GetFinalMarkerValue(hostTrace, current));
+								result = true;
 							}
 						}
 					}
@@ -1277,35 +1272,35 @@ namespace BelveBex
 		}
 		private void DrawIndicatorAbove(IRenderingSources rc, PointF positionF, Rectangle gridRect, string tip, Color triangleColor, Color stringColor)
 		{
-			if (positionF.Y > (float)gridRect.Bottom)
+			if (positionF.Y > gridRect.Bottom)
 			{
-				positionF.Y = (float)gridRect.Bottom;
+				positionF.Y = gridRect.Bottom;
 			}
-			float num = positionF.Y - 15f;
-			float top = num - 16f;
+			float bottom = positionF.Y - 15f;
+			float top = bottom - 16f;
 			Rectangle gdiRectangle = new Rectangle(new Point((int)positionF.X, (int)positionF.Y), new Size(10, 10));
 			this.DrawInvertedTriangle(gdiRectangle, positionF.X, rc.D3dDevice, triangleColor);
-			float num2 = (float)gdiRectangle.Height / 2f;
-			this.DrawGcMarkerNumber(rc, positionF, tip, true, num - num2, top - num2, stringColor);
+			float halfHeight = gdiRectangle.Height / 2f;
+			this.DrawGcMarkerNumber(rc, positionF, tip, true, bottom - halfHeight, top - halfHeight, stringColor);
 		}
 		private void DrawIndicatorBelow(IRenderingSources rc, PointF positionf, Rectangle gridRect, string tip, Color triangleColor, Color stringColor)
 		{
-			if (positionf.Y <= (float)gridRect.Top)
+			if (positionf.Y <= gridRect.Top)
 			{
-				positionf.Y = (float)gridRect.Top;
+				positionf.Y = gridRect.Top;
 			}
-			float num = positionf.Y + 15f;
-			float bottom = num + 16f;
+			float top = positionf.Y + 15f;
+			float bottom = top + 16f;
 			Rectangle gdiRectangle = new Rectangle(new Point((int)positionf.X, (int)positionf.Y), new Size(10, 10));
 			this.DrawTriangle(gdiRectangle, positionf.X, rc.D3dDevice, triangleColor);
-			this.DrawGcMarkerNumber(rc, positionf, tip, true, num, bottom, stringColor);
+			this.DrawGcMarkerNumber(rc, positionf, tip, true, top, bottom, stringColor);
 		}
 		protected void DrawBwNotchIndicatorImpl(Trace hostTrace, IRenderingSources rc, PointF positionF, string tip, Color triangleColor, Color stringColor)
 		{
-			float num = positionF.Y - 15f;
-			float num2 = num - 16f;
+			float labelBottom = positionF.Y - 15f;
+			float labelTop = labelBottom - 16f;
 			Rectangle markerReadingRectangle = rc.RectCalculator.GetMarkerReadingRectangle(rc.D3dDevice);
-			if (num2 < (float)markerReadingRectangle.Top)
+			if (labelTop < markerReadingRectangle.Top)
 			{
 				this.DrawIndicatorBelow(rc, positionF, markerReadingRectangle, tip, triangleColor, stringColor);
 			}
@@ -1328,7 +1323,7 @@ namespace BelveBex
 			{
 				this.CreateBandwidthNotchParamCollection();
 			}
-			Color color = hostTrace.Color;
+			Color traceColor = hostTrace.Color;
 			Color markerColor = this.markerColor;
 			IRenderingSources renderingResources = hostTrace.RenderingResources;
 			int index = 0;
@@ -1340,36 +1335,32 @@ namespace BelveBex
 					// hold one entry per marker in collection order. It is built from the
 					// collection as it was at that moment, and again when a collection is set.
 					List<BandWidthNotch> bandWidthNotchElements = this.bandwidthNotchs[index].BandWidthNotchElements;
-					using (List<BandWidthNotch>.Enumerator enumerator2 = bandWidthNotchElements.GetEnumerator())
+					foreach (BandWidthNotch bandWidthNotch in bandWidthNotchElements)
 					{
-						while (enumerator2.MoveNext())
+						if (bandWidthNotch.IsDisplay)
 						{
-							BandWidthNotch current2 = enumerator2.Current;
-							if (current2.IsDisplay)
+							PointF dataPoint = bandWidthNotch.GetDataPoint(hostTrace);
+							float x = dataPoint.X;
+							float yValue = dataPoint.Y;
+                            PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, x, yValue);
+							if (positionF.X <= this.leftEdge.X)
 							{
-								PointF dataPoint = current2.GetDataPoint(hostTrace);
-								float x = dataPoint.X;
-								float yValue = dataPoint.Y;
-                                PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, x, yValue);
-								if (positionF.X <= this.leftEdge.X)
-								{
-									this.isAtLeft = true;
-								}
-								else
-								{
-									this.isAtLeft = false;
-								}
-								if (positionF.X >= this.rightEdge.X)
-								{
-									this.isAtRight = true;
-								}
-								else
-								{
-									this.isAtRight = false;
-								}
-
-								this.DrawBwNotchIndicatorImpl(hostTrace, renderingResources, positionF, current2.Tip, color, markerColor);
+								this.isAtLeft = true;
 							}
+							else
+							{
+								this.isAtLeft = false;
+							}
+							if (positionF.X >= this.rightEdge.X)
+							{
+								this.isAtRight = true;
+							}
+							else
+							{
+								this.isAtRight = false;
+							}
+
+							this.DrawBwNotchIndicatorImpl(hostTrace, renderingResources, positionF, bandWidthNotch.Tip, traceColor, markerColor);
 						}
 					}
 					index++;
@@ -1380,58 +1371,49 @@ namespace BelveBex
 		{
 			// 12 is only the starting capacity. There is one entry per marker present at creation.
 			this.BandwidthNotchs = new List<BandWidthNotchController>(12);
-			using (IEnumerator<IMarker> enumerator = this.MarkerCollection.GetEnumerator())
+			foreach (IMarker current in this.MarkerCollection)
 			{
-				while (enumerator.MoveNext())
-				{
-					IMarker current = enumerator.Current;
-					BandWidthNotchController item = new BandWidthNotchController(current);
-					this.BandwidthNotchs.Add(item);
-				}
+				this.BandwidthNotchs.Add(new BandWidthNotchController(current));
 			}
 		}
 		private bool ProcessMouseDown(Trace hostTrace, Point mousePoint)
 		{
 			IRenderingSources renderingResources = hostTrace.RenderingResources;
 			Rectangle bottomRefPointerDrawRectangle = renderingResources.RectCalculator.GetBottomRefPointerDrawRectangle(renderingResources.D3dDevice);
-			using (IEnumerator<IMarker> enumerator = this.MarkerCollection.GetEnumerator())
+			foreach (IMarker current in this.MarkerCollection)
 			{
-				while (enumerator.MoveNext())
+				if (current.DrawMkr)
 				{
-					IMarker current = enumerator.Current;
-					if (current.DrawMkr)
+					float markerDataPointValue = current.MarkerDataPointValue;
+					float finalMarkerValue = this.GetFinalMarkerValue(hostTrace, current);
+                    PointF positionF = dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, markerDataPointValue, finalMarkerValue);
+					float labelBottom = positionF.Y - 15f;
+					float labelTop = labelBottom - 16f;
+					// The flip test here uses the grid rectangle and does not clamp Y first,
+					// while OnMouseMoveEvent clamps Y into the marker reading rectangle and
+					// tests against that. Near the plot edges the number box that can be
+					// grabbed may therefore sit somewhere other than the box that changes the
+					// cursor on hover.
+					Rectangle gridDrawRectangle = renderingResources.RectCalculator.GetGridDrawRectangle(renderingResources.D3dDevice);
+					if (labelTop <= gridDrawRectangle.Top)
 					{
-						float markerDataPointValue = (float)current.MarkerDataPointValue;
-						float finalMarkerValue = this.GetFinalMarkerValue(hostTrace, current);
-                        PointF x = dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, markerDataPointValue, finalMarkerValue);
-						float num = x.Y - 15f;
-						float num2 = num - 16f;
-						// The flip test here uses the grid rectangle and does not clamp Y first,
-						// while OnMouseMoveEvent clamps Y into the marker reading rectangle and
-						// tests against that. Near the plot edges the number box that can be
-						// grabbed may therefore sit somewhere other than the box that changes the
-						// cursor on hover.
-						Rectangle gridDrawRectangle = renderingResources.RectCalculator.GetGridDrawRectangle(renderingResources.D3dDevice);
-						if (num2 <= (float)gridDrawRectangle.Top)
+						labelTop = positionF.Y + 15f;
+						labelBottom = labelTop + 16f;
+					}
+					this.hitTestRectIndicator.SetExtent((int)(positionF.X - 5f), bottomRefPointerDrawRectangle.Top, 10, 10);
+					this.hitTestRectMkrNum.SetExtent((int)(positionF.X - 8f), (int)labelTop, 16, 16);
+					if (this.hitTestRectIndicator.IsHit(mousePoint) || this.hitTestRectMkrNum.IsHit(mousePoint))
+					{
+						// This commits the marker at its present data point, so a press alone
+						// does not move it. The first hit marker in collection order wins, and
+						// it becomes the drag target until mouse-up.
+						this.MarkerCollection.UpdateMarkerInfo(current.MarkerNum, current.MarkerDataPointValue);
+						this.activeMarker = current;
+						if (hostTrace != null)
 						{
-							num2 = x.Y + 15f;
-							num = num2 + 16f;
+							hostTrace.FireTraceOnFocusEvent(true);
 						}
-						this.hitTestRectIndicator.SetExtent((int)(x.X - 5f), bottomRefPointerDrawRectangle.Top, 10, 10);
-						this.hitTestRectMkrNum.SetExtent((int)(x.X - 8f), (int)num2, 16, 16);
-						if (this.hitTestRectIndicator.IsHit(mousePoint) || this.hitTestRectMkrNum.IsHit(mousePoint))
-						{
-							// This commits the marker at its present data point, so a press alone
-							// does not move it. The first hit marker in collection order wins, and
-							// it becomes the drag target until mouse-up.
-							this.MarkerCollection.UpdateMarkerInfo(current.MarkerNum, current.MarkerDataPointValue);
-							this.activeMarker = current;
-							if (hostTrace != null)
-							{
-								hostTrace.FireTraceOnFocusEvent(true);
-							}
-							return true;
-						}
+						return true;
 					}
 				}
 			}
