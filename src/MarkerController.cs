@@ -119,53 +119,49 @@ namespace BelveBex
 			// markerColor gets the gain-comparison colour.
 			this.markerColor = this.GCIndicatorCollection.GcIndicatorColor;
 			Color markerColor = this.markerColor;
-			Color color = hostTrace.Color;
+			Color traceColor = hostTrace.Color;
 			IRenderingSources renderingResources = hostTrace.RenderingResources;
             this.leftEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, 0f, 0f);
             this.leftEdge.X += 8f;
-            this.rightEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, (float)(hostTrace.NumerOfPoint - 1), 0f);
+            this.rightEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, hostTrace.NumerOfPoint - 1, 0f);
 			this.rightEdge.X -= 8f;
 			
-			IGCIndicatorCollection gCIndicatorCollection;
+			IGCIndicatorCollection gcIndicators;
 			// A sub-trace draws its own indicator collection. It still returns early above when
 			// this controller's collection is null, and its readouts below come from this
 			// controller's collection.
 			if (hostTrace is SubTrace)
 			{
-				gCIndicatorCollection = hostTrace.GainComparsionIndicatorCollection;
+				gcIndicators = hostTrace.GainComparsionIndicatorCollection;
 			}
 			else
 			{
-				gCIndicatorCollection = this.GCIndicatorCollection;
+				gcIndicators = this.GCIndicatorCollection;
 			}
-			using (IEnumerator<IGCIndicator> enumerator = gCIndicatorCollection.GetEnumerator())
+			foreach (IGCIndicator current in gcIndicators)
 			{
-				while (enumerator.MoveNext())
+				if (current.IsOn)
 				{
-					IGCIndicator current = enumerator.Current;
-					if (current.IsOn)
+					float indicatorXPosition = current.IndicatorXPosition;
+					float indicatorYValue = current.IndicatorYValue;
+                    PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, indicatorXPosition, indicatorYValue);
+					if (positionF.X <= this.leftEdge.X)
 					{
-						float num = (float)current.IndicatorXPosition;
-						float indicatorYValue = current.IndicatorYValue;
-                        PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, num, indicatorYValue);
-						if (positionF.X <= this.leftEdge.X)
-						{
-							this.isAtLeft = true;
-						}
-						else
-						{
-							this.isAtLeft = false;
-						}
-						if (positionF.X >= this.rightEdge.X)
-						{
-							this.isAtRight = true;
-						}
-						else
-						{
-							this.isAtRight = false;
-						}
-						this.DrawGcIndicatorImpl(hostTrace, renderingResources, positionF, current, markerColor, color);
+						this.isAtLeft = true;
 					}
+					else
+					{
+						this.isAtLeft = false;
+					}
+					if (positionF.X >= this.rightEdge.X)
+					{
+						this.isAtRight = true;
+					}
+					else
+					{
+						this.isAtRight = false;
+					}
+					this.DrawGcIndicatorImpl(hostTrace, renderingResources, positionF, current, markerColor, traceColor);
 				}
 			}
 		}
@@ -173,10 +169,10 @@ namespace BelveBex
 		{
 			// The tag goes below when a label above would end more than 31 px up and cross the
 			// reading rectangle top. For example, Top=20 and Y=45 give 14, so it goes below.
-			float num = positionF.Y - 15f;
-			float num2 = num - 16f;
+			float labelBottom = positionF.Y - 15f;
+			float labelTop = labelBottom - 16f;
 			Rectangle markerReadingRectangle = rc.RectCalculator.GetMarkerReadingRectangle(rc.D3dDevice);
-			if (num2 < (float)markerReadingRectangle.Top)
+			if (labelTop < markerReadingRectangle.Top)
 			{
 				this.DrawIndicatorBelow(rc, positionF, markerReadingRectangle, gcIndicator, triangleColor, stringColor);
 			}
@@ -192,40 +188,40 @@ namespace BelveBex
 			// The rectangle is moved up by its own height, so the apex lands on the point and the
 			// 10 px base sits above it. The triangle points down at the point.
 			rect.Offset(0, -height);
-			this.MarkerIndictVertices[2].Position = new Vector4(x, (float)rect.Bottom, 0f, 1f);
+			this.MarkerIndictVertices[2].Position = new Vector4(x, rect.Bottom, 0f, 1f);
 			this.MarkerIndictVertices[2].Color = color.ToArgb();
-			this.MarkerIndictVertices[1].Position = new Vector4(x + 5f, (float)rect.Top, 0f, 1f);
+			this.MarkerIndictVertices[1].Position = new Vector4(x + 5f, rect.Top, 0f, 1f);
 			this.MarkerIndictVertices[1].Color = color.ToArgb();
-			this.MarkerIndictVertices[0].Position = new Vector4(x - 5f, (float)rect.Top, 0f, 1f);
+			this.MarkerIndictVertices[0].Position = new Vector4(x - 5f, rect.Top, 0f, 1f);
 			this.MarkerIndictVertices[0].Color = color.ToArgb();
 			device.VertexFormat = VertexFormats.Transformed | VertexFormats.Diffuse;
 			device.DrawUserPrimitives(PrimitiveType.TriangleList, 1, this.MarkerIndictVertices);
 		}
 		private void DrawIndicatorBelow(IRenderingSources rc, PointF positionf, Rectangle gridRect, IGCIndicator gcIndicator, Color triangleColor, Color stringColor)
 		{
-			if (positionf.Y <= (float)gridRect.Top)
+			if (positionf.Y <= gridRect.Top)
 			{
-				positionf.Y = (float)gridRect.Top;
+				positionf.Y = gridRect.Top;
 			}
-			float num = positionf.Y + 15f;
-			float bottom = num + 16f;
+			float top = positionf.Y + 15f;
+			float bottom = top + 16f;
 			Rectangle gdiRectangle = new Rectangle(new Point((int)positionf.X, (int)positionf.Y), new Size(10, 10));
 			this.DrawTriangle(gdiRectangle, positionf.X, rc.D3dDevice, triangleColor);
-			this.DrawGcMarkerNumber(rc, positionf, gcIndicator.IndicatorLabel, true, num, bottom, stringColor);
+			this.DrawGcMarkerNumber(rc, positionf, gcIndicator.IndicatorLabel, true, top, bottom, stringColor);
 		}
 		private void DrawIndicatorAbove(IRenderingSources rc, PointF positionF, Rectangle gridRect, IGCIndicator gcIndicator, Color triangleColor, Color stringColor)
 		{
-			if (positionF.Y > (float)gridRect.Bottom)
+			if (positionF.Y > gridRect.Bottom)
 			{
-				positionF.Y = (float)gridRect.Bottom;
+				positionF.Y = gridRect.Bottom;
 			}
-			float num = positionF.Y - 15f;
-			float top = num - 16f;
+			float bottom = positionF.Y - 15f;
+			float top = bottom - 16f;
 			Rectangle gdiRectangle = new Rectangle(new Point((int)positionF.X, (int)positionF.Y), new Size(10, 10));
 			this.DrawInvertedTriangle(gdiRectangle, positionF.X, rc.D3dDevice, triangleColor);
 			// Integer division: a height of 10 gives 5, which raises the label by 5 px.
-			float num2 = (float)(gdiRectangle.Height / 2);
-			this.DrawGcMarkerNumber(rc, positionF, gcIndicator.IndicatorLabel, true, num - num2, top - num2, stringColor);
+			float halfHeight = gdiRectangle.Height / 2;
+			this.DrawGcMarkerNumber(rc, positionF, gcIndicator.IndicatorLabel, true, bottom - halfHeight, top - halfHeight, stringColor);
 		}
 		private void drawGcMarkerReadouts(Trace hostTrace)
 		{
@@ -238,41 +234,37 @@ namespace BelveBex
 			}
 			// Gain-comparison readouts start two thirds of the way across the trace area. For
 			// example, Right=650 and Width=600 give X=450.
-			int num = traceDrawReferenceRectangle.Right - traceDrawReferenceRectangle.Width / 3;
+			int x = traceDrawReferenceRectangle.Right - traceDrawReferenceRectangle.Width / 3;
 			// A positive offset stored on the window controller continues a column already started
 			// by an earlier trace. Zero or less means the column starts at the top of the reading
 			// rectangle. Sub-traces use the parent window's separate sub-trace offset.
-			int num2 = markerReadingRectangle.Y;
+			int y = markerReadingRectangle.Y;
 			if (hostTrace is SubTrace)
 			{
 				IHostWindowController windowController = ((SubTrace)hostTrace).hostTrace.WindowController;
 				if (windowController != null && windowController.SubTraceGcReadoutYOffset > 0)
 				{
-					num2 = windowController.SubTraceGcReadoutYOffset;
+					y = windowController.SubTraceGcReadoutYOffset;
 				}
 			}
 			else
 			{
 				if (hostTrace.WindowController != null && hostTrace.WindowController.GcReadoutYOffset > 0)
 				{
-					num2 = hostTrace.WindowController.GcReadoutYOffset;
+					y = hostTrace.WindowController.GcReadoutYOffset;
 				}
 			}
 			this.markerReadoutDisplayString.Color = hostTrace.Color;
 			
 			if (this.GCIndicatorCollection != null)
 			{
-				using (IEnumerator<IGCIndicator> enumerator = this.GCIndicatorCollection.GetEnumerator())
+				foreach (IGCIndicator current in this.GCIndicatorCollection)
 				{
-					while (enumerator.MoveNext())
+					if (current.IsReadoutStringOn && current.ReadoutString != null)
 					{
-						IGCIndicator current = enumerator.Current;
-						if (current.IsReadoutStringOn && current.ReadoutString != null)
-						{
-							string hstring = current.ReadoutString;
-							this.markerReadoutDisplayString.Write(hstring, num, num2, markerReadingRectangle.Width, 12);
-							num2 += 15;
-						}
+						string hstring = current.ReadoutString;
+						this.markerReadoutDisplayString.Write(hstring, x, y, markerReadingRectangle.Width, 12);
+						y += 15;
 					}
 				}
 			}
@@ -280,10 +272,10 @@ namespace BelveBex
             // with two readouts stores 130.
             if (hostTrace is SubTrace)
             {
-                IHostWindowController windowController2 = ((SubTrace)hostTrace).hostTrace.WindowController;
-                if (windowController2 != null)
+                IHostWindowController windowController = ((SubTrace)hostTrace).hostTrace.WindowController;
+                if (windowController != null)
                 {
-                    windowController2.SubTraceGcReadoutYOffset = num2;
+                    windowController.SubTraceGcReadoutYOffset = y;
                     return;
                 }
             }
@@ -291,7 +283,7 @@ namespace BelveBex
             {
                 if (hostTrace.WindowController != null)
                 {
-                    hostTrace.WindowController.GcReadoutYOffset = num2;
+                    hostTrace.WindowController.GcReadoutYOffset = y;
                 }
             }
 		}
@@ -302,17 +294,17 @@ namespace BelveBex
 				this.markerNumberDisplayString = new D3dlString(rc.D3dDevice);
 			}
 			rc.D3dDevice.VertexFormat = VertexFormats.Transformed | VertexFormats.Diffuse;
-			int num = 0;
+			int halfWidth = 0;
 			if (this.isAtLeft)
 			{
-				positionF.X += (float)num;
+				positionF.X += halfWidth;
 			}
 			if (this.isAtRight)
 			{
-				positionF.X -= (float)num;
+				positionF.X -= halfWidth;
 			}
 			this.markerNumberDisplayString.Color = color;
-			this.markerNumberDisplayString.WriteCenter(idString, (int)(positionF.X - (float)num), (int)Bottom, num * 2, 8);
+			this.markerNumberDisplayString.WriteCenter(idString, (int)(positionF.X - halfWidth), (int)Bottom, halfWidth * 2, 8);
 		}
 		private void DoNothing(Trace hostTrace)
 		{
@@ -340,8 +332,7 @@ namespace BelveBex
 		{
 			if (this.markerReadoutDisplayString != null)
 			{
-				MTEnum.ChannelSubChannelLayoutEnum channelSubChannelLayoutEnum = layOut;
-				switch (channelSubChannelLayoutEnum)
+				switch (layOut)
 				{
 					case (MTEnum.ChannelSubChannelLayoutEnum)3:
 					case (MTEnum.ChannelSubChannelLayoutEnum)9:
@@ -472,7 +463,7 @@ namespace BelveBex
 				this.markerReadoutDisplayString = new D3dlString(renderingResources.D3dDevice);
 			}
 			int x = markerReadingRectangle.X;
-			int num = markerReadingRectangle.Y;
+			int y = markerReadingRectangle.Y;
 			this.markerReadoutDisplayString.Color = Color.Yellow;
 			string hstring;
 			// While the cursor is SizeWE (hovering or dragging), the flyby text goes first in
@@ -480,54 +471,50 @@ namespace BelveBex
 			if (renderingResources.hostControl.Cursor == Cursors.SizeWE)
 			{
 				hstring = renderingResources.FlybyMarkerString;
-				this.markerReadoutDisplayString.Write(hstring, x, num, markerReadingRectangle.Width, 12);
-				num += 15;
+				this.markerReadoutDisplayString.Write(hstring, x, y, markerReadingRectangle.Width, 12);
+				y += 15;
 			}
 			this.markerReadoutDisplayString.Color = hostTrace.Color;
-			int num2 = 0;
+			int index = 0;
 			if (this.bandwidthNotchs == null)
 			{
 				this.CreateBandwidthNotchParamCollection();
 			}
-			using (IEnumerator<IMarker> enumerator = this.MarkerCollection.GetEnumerator())
+			foreach (IMarker current in this.MarkerCollection)
 			{
-				while (enumerator.MoveNext())
+				if (current.DrawMkr)
 				{
-					IMarker current = enumerator.Current;
-					if (current.DrawMkr)
+                    if (current.MarkerDisplayInfo != null)
 					{
-                        if (current.MarkerDisplayInfo != null)
-						{
-							// GetMarkerYStringValue dereferences MarkerDisplayInfo, so it is
-							// called only on this branch.
-							hstring = current.MarkerDisplayInfo.MarkerReadoutString + " " + this.GetMarkerYStringValue(hostTrace, current);
-						}
-						else
-						{
-							// With no display info, the value is printed with four decimals.
-							hstring = string.Format("{0} {1}, {2:F4}", new object[]
-							{
-								current.MarkerNum,
-								"XXX GHz",
-								this.GetFinalMarkerValue(hostTrace, current)
-							});
-						}
-						this.markerReadoutDisplayString.Write(hstring, x, num, markerReadingRectangle.Width, 12);
-						num += 15;
-						// Sub-traces show only the marker line, with no bandwidth or notch
-						// readouts.
-						if (!(hostTrace is SubTrace))
-						{
-							BandwidthNotchDisplayInfo bandwidthInf = this.BandwidthNotchs[num2].BandwidthInf;
-							this.DrawBandwidthNotchInfo(markerReadingRectangle, x, ref num, bandwidthInf);
-							BandwidthNotchDisplayInfo notchInf = this.BandwidthNotchs[num2].NotchInf;
-							this.DrawBandwidthNotchInfo(markerReadingRectangle, x, ref num, notchInf);
-						}
+						// GetMarkerYStringValue dereferences MarkerDisplayInfo, so it is
+						// called only on this branch.
+						hstring = current.MarkerDisplayInfo.MarkerReadoutString + " " + this.GetMarkerYStringValue(hostTrace, current);
 					}
-					// The index advances for hidden markers too, so BandwidthNotchs[i] stays
-					// paired with the i-th marker.
-					num2++;
+					else
+					{
+						// With no display info, the value is printed with four decimals.
+						hstring = string.Format("{0} {1}, {2:F4}", new object[]
+						{
+							current.MarkerNum,
+							"XXX GHz",
+							this.GetFinalMarkerValue(hostTrace, current)
+						});
+					}
+					this.markerReadoutDisplayString.Write(hstring, x, y, markerReadingRectangle.Width, 12);
+					y += 15;
+					// Sub-traces show only the marker line, with no bandwidth or notch
+					// readouts.
+					if (!(hostTrace is SubTrace))
+					{
+						BandwidthNotchDisplayInfo bandwidthInf = this.BandwidthNotchs[index].BandwidthInf;
+						this.DrawBandwidthNotchInfo(markerReadingRectangle, x, ref y, bandwidthInf);
+						BandwidthNotchDisplayInfo notchInf = this.BandwidthNotchs[index].NotchInf;
+						this.DrawBandwidthNotchInfo(markerReadingRectangle, x, ref y, notchInf);
+					}
 				}
+				// The index advances for hidden markers too, so BandwidthNotchs[i] stays
+				// paired with the i-th marker.
+				index++;
 			}
 			if (this.MarkerCollection.StatisticInfo.IsStatisticDisplay)
 			{
@@ -535,7 +522,7 @@ namespace BelveBex
 				// statInfo. Statistics lines are spaced 20 px, while marker lines are spaced 15
 				// px.
 				this.GetStatisticStringValue(hostTrace);
-				this.DrawStatisticInfo(ref markerReadingRectangle, x, ref num);
+				this.DrawStatisticInfo(ref markerReadingRectangle, x, ref y);
 			}
 		}
 		private void DrawBandwidthNotchInfo(Rectangle mkRect, int x, ref int y, BandwidthNotchDisplayInfo bwnt)
@@ -617,8 +604,7 @@ namespace BelveBex
 			GraphTypeEnum currentGraphType = hostTrace.CurrentGraphType;
 			IFinalData traceData = hostTrace.TraceData;
 			List<float> result = null;
-			GraphTypeEnum graphTypeEnum = currentGraphType;
-			switch (graphTypeEnum)
+			switch (currentGraphType)
 			{
 				case (GraphTypeEnum)22:
 				case (GraphTypeEnum)23:
@@ -696,8 +682,7 @@ namespace BelveBex
 		{
 			float result = 0f;
 			GraphTypeEnum currentGraphType = hostTrace.CurrentGraphType;
-			GraphTypeEnum graphTypeEnum = currentGraphType;
-			switch (graphTypeEnum)
+			switch (currentGraphType)
 			{
 				case (GraphTypeEnum)22:
 				case (GraphTypeEnum)23:
@@ -880,7 +865,7 @@ namespace BelveBex
 			switch (hostTrace.ChannelController.SegSweepType)
 			{
 				case (MTEnum.SegSweepType)0:
-					if (this.dpTranslator is IndexBasedTranlator && (int)hostTrace.CurrentGraphType < 14)
+					if (this.dpTranslator is IndexBasedTranlator && hostTrace.CurrentGraphType < GraphTypeEnum.CartesianRect)
 					{
 						this.dpTranslator = new FrequencyBasedTranlator(this.IsSinglePoint);
 					}
@@ -923,15 +908,15 @@ namespace BelveBex
             // last draw() or drawGcMarker call left here.
             this.leftEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, 0f, 0f);
             this.leftEdge.X += 8f;
-            this.rightEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, (float)(hostTrace.NumerOfPoint - 1), 0f);
+            this.rightEdge = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, hostTrace.NumerOfPoint - 1, 0f);
 			this.rightEdge.X -= 8f;
 			foreach (IMarker current in this.MarkerCollection)
 			{
 				if (current.DrawMkr)
 				{
-					float num = (float)current.MarkerDataPointValue;
+					float markerDataPointValue = current.MarkerDataPointValue;
 					float finalMarkerValue = this.GetFinalMarkerValue(hostTrace, current);
-                    PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, num, finalMarkerValue);
+                    PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, markerDataPointValue, finalMarkerValue);
 
 					if (positionF.X <= this.leftEdge.X)
 					{
@@ -967,10 +952,10 @@ namespace BelveBex
 		}
 		protected void DrawMarkerNumber(Trace hostTrace, IRenderingSources rc, PointF positionF, int Id, bool isActive)
 		{
-			float num = positionF.Y - 15f;
-			float num2 = num - 16f;
+			float labelBottom = positionF.Y - 15f;
+			float labelTop = labelBottom - 16f;
 			Rectangle markerReadingRectangle = rc.RectCalculator.GetMarkerReadingRectangle(rc.D3dDevice);
-			if (num2 < (float)markerReadingRectangle.Top)
+			if (labelTop < markerReadingRectangle.Top)
 			{
 				// The displayed number is MarkerNum + 1, so MarkerNum 0 shows as "1".
 				this.DrawMarkerBelow(rc, positionF, markerReadingRectangle , ++Id, isActive);
@@ -982,13 +967,13 @@ namespace BelveBex
 		}
 		private void DrawMarkerAbove(IRenderingSources rc, PointF positionF, Rectangle gridRect, int id, bool isActive)
 		{
-			if (positionF.Y > (float)gridRect.Bottom)
+			if (positionF.Y > gridRect.Bottom)
 			{
-				positionF.Y = (float)gridRect.Bottom;
+				positionF.Y = gridRect.Bottom;
 			}
-			float num = positionF.Y - 15f;
-			float top = num - 16f;
-			this.DrawMarkerNumber(rc, positionF, id, isActive, num, top);
+			float bottom = positionF.Y - 15f;
+			float top = bottom - 16f;
+			this.DrawMarkerNumber(rc, positionF, id, isActive, bottom, top);
 		}
 		private void CalculateIdDimention(D3dlString str)
 		{
@@ -1010,20 +995,20 @@ namespace BelveBex
 			{
 				this.CalculateIdDimention(this.markerNumberDisplayString);
 			}
-			string text = id.ToString();
+			string label = id.ToString();
 			rc.D3dDevice.VertexFormat = VertexFormats.Transformed | VertexFormats.Diffuse;
-			int num = this.offset1;
+			int halfWidth = this.offset1;
 			// Ids 10 to 12 take offset2 and ids of 13 and above take offset1. Both are set to the
 			// same value in CalculateIdDimention, so every tag is the same width.
 			if (id > 9 & id < 13)
 			{
-				num = this.offset2;
+				halfWidth = this.offset2;
 			}
 			if (id >= 13)
 			{
-				num = this.offset1;
+				halfWidth = this.offset1;
 			}
-			this.UpdateMarkerNumVertices(positionF, Bottom, Top, num);
+			this.UpdateMarkerNumVertices(positionF, Bottom, Top, halfWidth);
 			if (isActive)
 			{
 				// Only the active marker gets the closed box outline: five vertices give four line
@@ -1039,45 +1024,44 @@ namespace BelveBex
 			// same shift to the box.
 			if (this.isAtLeft)
 			{
-				positionF.X += (float)num;
+				positionF.X += halfWidth;
 			}
 			if (this.isAtRight)
 			{
-				positionF.X -= (float)num;
+				positionF.X -= halfWidth;
 			}
 			// Ids of 13 and above are labelled "R" instead of their number.
 			if (id >= 13)
 			{
-				text = "R";
+				label = "R";
 			}
 			this.markerNumberDisplayString.Color = this.markerColor;
-			this.markerNumberDisplayString.WriteCenter(text, (int)(positionF.X - (float)num), (int)(Bottom - 12f), num * 2, 8);
+			this.markerNumberDisplayString.WriteCenter(label, (int)(positionF.X - halfWidth), (int)(Bottom - 12f), halfWidth * 2, 8);
 		}
 		private void DrawMarkerBelow(IRenderingSources rc, PointF positionf, Rectangle gridRect, int id, bool isActive)
 		{
-			if (positionf.Y <= (float)gridRect.Top)
+			if (positionf.Y <= gridRect.Top)
 			{
-				positionf.Y = (float)gridRect.Top;
+				positionf.Y = gridRect.Top;
 			}
-			float num = positionf.Y + 15f;
-			float bottom = num + 16f;
-			this.DrawMarkerNumber(rc, positionf, id, isActive, bottom, num);
+			float top = positionf.Y + 15f;
+			float bottom = top + 16f;
+			this.DrawMarkerNumber(rc, positionf, id, isActive, bottom, top);
 		}
 		protected void DrawMarkerIndicator(float xPosition, Trace hostTrace, IRenderingSources rc, Color triangleColor)
 		{
 			Rectangle bottomRefPointerDrawRectangle = rc.RectCalculator.GetBottomRefPointerDrawRectangle(rc.D3dDevice);
-            float x = xPosition;
-            this.DrawTriangle(bottomRefPointerDrawRectangle, x, rc.D3dDevice, triangleColor);
+            this.DrawTriangle(bottomRefPointerDrawRectangle, xPosition, rc.D3dDevice, triangleColor);
 		}
 		private void DrawTriangle(Rectangle rect, float x, Microsoft.DirectX.Direct3D.Device device, Color color)
 		{
 			// The apex is at the top and the base 10 px wide is at the bottom, so the triangle
 			// points up.
-			this.MarkerIndictVertices[0].Position = new Vector4(x, (float)rect.Top, 0f, 1f);
+			this.MarkerIndictVertices[0].Position = new Vector4(x, rect.Top, 0f, 1f);
 			this.MarkerIndictVertices[0].Color = color.ToArgb();
-			this.MarkerIndictVertices[1].Position = new Vector4(x + 5f, (float)rect.Bottom, 0f, 1f);
+			this.MarkerIndictVertices[1].Position = new Vector4(x + 5f, rect.Bottom, 0f, 1f);
 			this.MarkerIndictVertices[1].Color = color.ToArgb();
-			this.MarkerIndictVertices[2].Position = new Vector4(x - 5f, (float)rect.Bottom, 0f, 1f);
+			this.MarkerIndictVertices[2].Position = new Vector4(x - 5f, rect.Bottom, 0f, 1f);
 			this.MarkerIndictVertices[2].Color = color.ToArgb();
 			device.VertexFormat = VertexFormats.Transformed | VertexFormats.Diffuse;
 			device.DrawUserPrimitives(PrimitiveType.TriangleList, 1, this.MarkerIndictVertices);
@@ -1144,21 +1128,21 @@ namespace BelveBex
 		{
 			if (this.isAtLeft)
 			{
-				positionF.X += (float)offset;
+				positionF.X += offset;
 			}
 			if (this.isAtRight)
 			{
-				positionF.X -= (float)offset;
+				positionF.X -= offset;
 			}
-			this.MarkerNumVertices[0].Position = new Vector4(positionF.X - (float)offset, Top, 0f, 1f);
+			this.MarkerNumVertices[0].Position = new Vector4(positionF.X - offset, Top, 0f, 1f);
 			this.MarkerNumVertices[0].Color = this.markerHostTrace.Color.ToArgb();
-			this.MarkerNumVertices[1].Position = new Vector4(positionF.X - (float)offset, Bottom, 0f, 1f);
+			this.MarkerNumVertices[1].Position = new Vector4(positionF.X - offset, Bottom, 0f, 1f);
 			this.MarkerNumVertices[1].Color = this.markerHostTrace.Color.ToArgb();
-			this.MarkerNumVertices[2].Position = new Vector4(positionF.X + (float)offset, Bottom, 0f, 1f);
+			this.MarkerNumVertices[2].Position = new Vector4(positionF.X + offset, Bottom, 0f, 1f);
 			this.MarkerNumVertices[2].Color = this.markerHostTrace.Color.ToArgb();
-			this.MarkerNumVertices[3].Position = new Vector4(positionF.X + (float)offset, Top, 0f, 1f);
+			this.MarkerNumVertices[3].Position = new Vector4(positionF.X + offset, Top, 0f, 1f);
 			this.MarkerNumVertices[3].Color = this.markerHostTrace.Color.ToArgb();
-			this.MarkerNumVertices[4].Position = new Vector4(positionF.X - (float)offset, Top, 0f, 1f);
+			this.MarkerNumVertices[4].Position = new Vector4(positionF.X - offset, Top, 0f, 1f);
 			this.MarkerNumVertices[4].Color = this.markerHostTrace.Color.ToArgb();
 		}
 		/// <summary>
@@ -1188,8 +1172,7 @@ namespace BelveBex
 				// reported as consumed.
 				this.activeMarker = null;
 			}
-			bool result = false;
-			return result;
+			return false;
 		}
 		public bool OnMouseMoveEvent(Trace hostTrace, Point mousePoint)
 		{
@@ -1208,72 +1191,68 @@ namespace BelveBex
 					// Allows one pixel past the right edge, so a drag can reach the last point.
 					if (mousePoint.X >= traceDrawReferenceRectangle.Left && mousePoint.X <= traceDrawReferenceRectangle.Right + 1)
 					{
-						float num = this.dpTranslator.ScreenPointToDataPoint(hostTrace, renderingResources, (float)mousePoint.X);
-						this.MarkerCollection.UpdateMarkerInfo(this.activeMarker.MarkerNum, num);
+						float dataPointValue = this.dpTranslator.ScreenPointToDataPoint(hostTrace, renderingResources, mousePoint.X);
+						this.MarkerCollection.UpdateMarkerInfo(this.activeMarker.MarkerNum, dataPointValue);
 						result = true;
 					}
 				}
 				Rectangle bottomRefPointerDrawRectangle = renderingResources.RectCalculator.GetBottomRefPointerDrawRectangle(renderingResources.D3dDevice);
-				using (IEnumerator<IMarker> enumerator = this.MarkerCollection.GetEnumerator())
+				foreach (IMarker current in this.MarkerCollection)
 				{
-					while (enumerator.MoveNext())
+					if (current.DrawMkr)
 					{
-						IMarker current = enumerator.Current;
-						if (current.DrawMkr)
+						float markerDataPointValue = current.MarkerDataPointValue;
+						float markerHandlerValue;
+						// Hover hit-testing uses the lower value for sub-traces and the upper
+						// value otherwise, rather than GetFinalMarkerValue.
+						if (hostTrace is SubTrace)
 						{
-							float markerDataPointValue = (float)current.MarkerDataPointValue;
-							float markerHandlerValue;
-							// Hover hit-testing uses the lower value for sub-traces and the upper
-							// value otherwise, rather than GetFinalMarkerValue.
-							if (hostTrace is SubTrace)
+							markerHandlerValue = current.LowerMarkerValue;
+						}
+						else
+						{
+							markerHandlerValue = current.UpperMarkerValue;
+						}
+                        PointF positionF = dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, markerDataPointValue, markerHandlerValue);
+						Rectangle markerReadingRectangle = renderingResources.RectCalculator.GetMarkerReadingRectangle(renderingResources.D3dDevice);
+						// Clamp Y into the marker reading rectangle before placing the number
+						// box, so that a marker whose value is off-screen still has a hit box
+						// at the edge. The number box goes 15 to 31 px above the point unless
+						// its top would reach the rectangle top; then it flips to 15 to 31 px
+						// below. For example, Y=40 and Top=30 give a top of 9, which is 30 or
+						// less, so the box spans 55 to 71.
+						if ((int)positionF.Y > markerReadingRectangle.Bottom)
+						{
+							positionF.Y = markerReadingRectangle.Bottom;
+						}
+						if ((int)positionF.Y < markerReadingRectangle.Top)
+						{
+							positionF.Y = markerReadingRectangle.Top;
+						}
+						float labelBottom = positionF.Y - 15f;
+						float labelTop = labelBottom - 16f;
+						if (labelTop <= markerReadingRectangle.Top)
+						{
+							labelTop = positionF.Y + 15f;
+							labelBottom = labelTop + 16f;
+						}
+						// Hit boxes match the drawn shapes: a 10 px square centred on X at the
+						// bottom pointer row, and a 16 px square for the number tag.
+						this.hitTestRectIndicator.SetExtent((int)(positionF.X - 5f), bottomRefPointerDrawRectangle.Top, 10, 10);
+						this.hitTestRectMkrNum.SetExtent((int)(positionF.X - 8f), (int)labelTop, 16, 16);
+						if (this.hitTestRectIndicator.IsHit(mousePoint) || this.hitTestRectMkrNum.IsHit(mousePoint))
+						{
+							// The cursor is taken over only from Default. During a drag it is
+							// already SizeWE, so hovering other markers does not replace the
+							// flyby text with theirs.
+							if (renderingResources.hostControl.Cursor == Cursors.Default)
 							{
-								markerHandlerValue = current.LowerMarkerValue;
-							}
-							else
-							{
-								markerHandlerValue = current.UpperMarkerValue;
-							}
-                            PointF x = dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, markerDataPointValue, markerHandlerValue);
-							Rectangle markerReadingRectangle = renderingResources.RectCalculator.GetMarkerReadingRectangle(renderingResources.D3dDevice);
-							// Clamp Y into the marker reading rectangle before placing the number
-							// box, so that a marker whose value is off-screen still has a hit box
-							// at the edge. The number box goes 15 to 31 px above the point unless
-							// its top would reach the rectangle top; then it flips to 15 to 31 px
-							// below. For example, Y=40 and Top=30 give a top of 9, which is 30 or
-							// less, so the box spans 55 to 71.
-							if ((int)x.Y > markerReadingRectangle.Bottom)
-							{
-								x.Y = (float)markerReadingRectangle.Bottom;
-							}
-							if ((int)x.Y < markerReadingRectangle.Top)
-							{
-								x.Y = (float)markerReadingRectangle.Top;
-							}
-							float num2 = x.Y - 15f;
-							float num3 = num2 - 16f;
-							if (num3 <= (float)markerReadingRectangle.Top)
-							{
-								num3 = x.Y + 15f;
-								num2 = num3 + 16f;
-							}
-							// Hit boxes match the drawn shapes: a 10 px square centred on X at the
-							// bottom pointer row, and a 16 px square for the number tag.
-							this.hitTestRectIndicator.SetExtent((int)(x.X - 5f), bottomRefPointerDrawRectangle.Top, 10, 10);
-							this.hitTestRectMkrNum.SetExtent((int)(x.X - 8f), (int)num3, 16, 16);
-							if (this.hitTestRectIndicator.IsHit(mousePoint) || this.hitTestRectMkrNum.IsHit(mousePoint))
-							{
-								// The cursor is taken over only from Default. During a drag it is
-								// already SizeWE, so hovering other markers does not replace the
-								// flyby text with theirs.
-								if (renderingResources.hostControl.Cursor == Cursors.Default)
-								{
-									renderingResources.hostControl.Cursor = Cursors.SizeWE;
+								renderingResources.hostControl.Cursor = Cursors.SizeWE;
 
-									// Without display info the flyby is the marker's readout line.
-									renderingResources.FlybyMarkerString = current.MarkerDisplayInfo != null ? current.MarkerDisplayInfo.TableReadoutString
-										: string.Format("{0} {1}, {2:F4}", current.MarkerNum, "XXX GHz", this.GetFinalMarkerValue(hostTrace, current));
-									result = true;
-								}
+								// Without display info the flyby is the marker's readout line.
+								renderingResources.FlybyMarkerString = current.MarkerDisplayInfo != null ? current.MarkerDisplayInfo.TableReadoutString
+									: string.Format("{0} {1}, {2:F4}", current.MarkerNum, "XXX GHz", this.GetFinalMarkerValue(hostTrace, current));
+								result = true;
 							}
 						}
 					}
@@ -1293,35 +1272,35 @@ namespace BelveBex
 		}
 		private void DrawIndicatorAbove(IRenderingSources rc, PointF positionF, Rectangle gridRect, string tip, Color triangleColor, Color stringColor)
 		{
-			if (positionF.Y > (float)gridRect.Bottom)
+			if (positionF.Y > gridRect.Bottom)
 			{
-				positionF.Y = (float)gridRect.Bottom;
+				positionF.Y = gridRect.Bottom;
 			}
-			float num = positionF.Y - 15f;
-			float top = num - 16f;
+			float bottom = positionF.Y - 15f;
+			float top = bottom - 16f;
 			Rectangle gdiRectangle = new Rectangle(new Point((int)positionF.X, (int)positionF.Y), new Size(10, 10));
 			this.DrawInvertedTriangle(gdiRectangle, positionF.X, rc.D3dDevice, triangleColor);
-			float num2 = (float)gdiRectangle.Height / 2f;
-			this.DrawGcMarkerNumber(rc, positionF, tip, true, num - num2, top - num2, stringColor);
+			float halfHeight = gdiRectangle.Height / 2f;
+			this.DrawGcMarkerNumber(rc, positionF, tip, true, bottom - halfHeight, top - halfHeight, stringColor);
 		}
 		private void DrawIndicatorBelow(IRenderingSources rc, PointF positionf, Rectangle gridRect, string tip, Color triangleColor, Color stringColor)
 		{
-			if (positionf.Y <= (float)gridRect.Top)
+			if (positionf.Y <= gridRect.Top)
 			{
-				positionf.Y = (float)gridRect.Top;
+				positionf.Y = gridRect.Top;
 			}
-			float num = positionf.Y + 15f;
-			float bottom = num + 16f;
+			float top = positionf.Y + 15f;
+			float bottom = top + 16f;
 			Rectangle gdiRectangle = new Rectangle(new Point((int)positionf.X, (int)positionf.Y), new Size(10, 10));
 			this.DrawTriangle(gdiRectangle, positionf.X, rc.D3dDevice, triangleColor);
-			this.DrawGcMarkerNumber(rc, positionf, tip, true, num, bottom, stringColor);
+			this.DrawGcMarkerNumber(rc, positionf, tip, true, top, bottom, stringColor);
 		}
 		protected void DrawBwNotchIndicatorImpl(Trace hostTrace, IRenderingSources rc, PointF positionF, string tip, Color triangleColor, Color stringColor)
 		{
-			float num = positionF.Y - 15f;
-			float num2 = num - 16f;
+			float labelBottom = positionF.Y - 15f;
+			float labelTop = labelBottom - 16f;
 			Rectangle markerReadingRectangle = rc.RectCalculator.GetMarkerReadingRectangle(rc.D3dDevice);
-			if (num2 < (float)markerReadingRectangle.Top)
+			if (labelTop < markerReadingRectangle.Top)
 			{
 				this.DrawIndicatorBelow(rc, positionF, markerReadingRectangle, tip, triangleColor, stringColor);
 			}
@@ -1344,7 +1323,7 @@ namespace BelveBex
 			{
 				this.CreateBandwidthNotchParamCollection();
 			}
-			Color color = hostTrace.Color;
+			Color traceColor = hostTrace.Color;
 			Color markerColor = this.markerColor;
 			IRenderingSources renderingResources = hostTrace.RenderingResources;
 			int index = 0;
@@ -1356,36 +1335,32 @@ namespace BelveBex
 					// hold one entry per marker in collection order. It is built from the
 					// collection as it was at that moment, and again when a collection is set.
 					List<BandWidthNotch> bandWidthNotchElements = this.bandwidthNotchs[index].BandWidthNotchElements;
-					using (List<BandWidthNotch>.Enumerator enumerator2 = bandWidthNotchElements.GetEnumerator())
+					foreach (BandWidthNotch bandWidthNotch in bandWidthNotchElements)
 					{
-						while (enumerator2.MoveNext())
+						if (bandWidthNotch.IsDisplay)
 						{
-							BandWidthNotch current2 = enumerator2.Current;
-							if (current2.IsDisplay)
+							PointF dataPoint = bandWidthNotch.GetDataPoint(hostTrace);
+							float x = dataPoint.X;
+							float yValue = dataPoint.Y;
+                            PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, x, yValue);
+							if (positionF.X <= this.leftEdge.X)
 							{
-								PointF dataPoint = current2.GetDataPoint(hostTrace);
-								float x = dataPoint.X;
-								float yValue = dataPoint.Y;
-                                PointF positionF = this.dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, x, yValue);
-								if (positionF.X <= this.leftEdge.X)
-								{
-									this.isAtLeft = true;
-								}
-								else
-								{
-									this.isAtLeft = false;
-								}
-								if (positionF.X >= this.rightEdge.X)
-								{
-									this.isAtRight = true;
-								}
-								else
-								{
-									this.isAtRight = false;
-								}
-
-								this.DrawBwNotchIndicatorImpl(hostTrace, renderingResources, positionF, current2.Tip, color, markerColor);
+								this.isAtLeft = true;
 							}
+							else
+							{
+								this.isAtLeft = false;
+							}
+							if (positionF.X >= this.rightEdge.X)
+							{
+								this.isAtRight = true;
+							}
+							else
+							{
+								this.isAtRight = false;
+							}
+
+							this.DrawBwNotchIndicatorImpl(hostTrace, renderingResources, positionF, bandWidthNotch.Tip, traceColor, markerColor);
 						}
 					}
 					index++;
@@ -1396,58 +1371,49 @@ namespace BelveBex
 		{
 			// 12 is only the starting capacity. There is one entry per marker present at creation.
 			this.BandwidthNotchs = new List<BandWidthNotchController>(12);
-			using (IEnumerator<IMarker> enumerator = this.MarkerCollection.GetEnumerator())
+			foreach (IMarker current in this.MarkerCollection)
 			{
-				while (enumerator.MoveNext())
-				{
-					IMarker current = enumerator.Current;
-					BandWidthNotchController item = new BandWidthNotchController(current);
-					this.BandwidthNotchs.Add(item);
-				}
+				this.BandwidthNotchs.Add(new BandWidthNotchController(current));
 			}
 		}
 		private bool ProcessMouseDown(Trace hostTrace, Point mousePoint)
 		{
 			IRenderingSources renderingResources = hostTrace.RenderingResources;
 			Rectangle bottomRefPointerDrawRectangle = renderingResources.RectCalculator.GetBottomRefPointerDrawRectangle(renderingResources.D3dDevice);
-			using (IEnumerator<IMarker> enumerator = this.MarkerCollection.GetEnumerator())
+			foreach (IMarker current in this.MarkerCollection)
 			{
-				while (enumerator.MoveNext())
+				if (current.DrawMkr)
 				{
-					IMarker current = enumerator.Current;
-					if (current.DrawMkr)
+					float markerDataPointValue = current.MarkerDataPointValue;
+					float finalMarkerValue = this.GetFinalMarkerValue(hostTrace, current);
+                    PointF positionF = dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, markerDataPointValue, finalMarkerValue);
+					float labelBottom = positionF.Y - 15f;
+					float labelTop = labelBottom - 16f;
+					// The flip test here uses the grid rectangle and does not clamp Y first,
+					// while OnMouseMoveEvent clamps Y into the marker reading rectangle and
+					// tests against that. Near the plot edges the number box that can be
+					// grabbed may therefore sit somewhere other than the box that changes the
+					// cursor on hover.
+					Rectangle gridDrawRectangle = renderingResources.RectCalculator.GetGridDrawRectangle(renderingResources.D3dDevice);
+					if (labelTop <= gridDrawRectangle.Top)
 					{
-						float markerDataPointValue = (float)current.MarkerDataPointValue;
-						float finalMarkerValue = this.GetFinalMarkerValue(hostTrace, current);
-                        PointF x = dpTranslator.DataPointToScreenPoint(hostTrace, renderingResources, markerDataPointValue, finalMarkerValue);
-						float num = x.Y - 15f;
-						float num2 = num - 16f;
-						// The flip test here uses the grid rectangle and does not clamp Y first,
-						// while OnMouseMoveEvent clamps Y into the marker reading rectangle and
-						// tests against that. Near the plot edges the number box that can be
-						// grabbed may therefore sit somewhere other than the box that changes the
-						// cursor on hover.
-						Rectangle gridDrawRectangle = renderingResources.RectCalculator.GetGridDrawRectangle(renderingResources.D3dDevice);
-						if (num2 <= (float)gridDrawRectangle.Top)
+						labelTop = positionF.Y + 15f;
+						labelBottom = labelTop + 16f;
+					}
+					this.hitTestRectIndicator.SetExtent((int)(positionF.X - 5f), bottomRefPointerDrawRectangle.Top, 10, 10);
+					this.hitTestRectMkrNum.SetExtent((int)(positionF.X - 8f), (int)labelTop, 16, 16);
+					if (this.hitTestRectIndicator.IsHit(mousePoint) || this.hitTestRectMkrNum.IsHit(mousePoint))
+					{
+						// This commits the marker at its present data point, so a press alone
+						// does not move it. The first hit marker in collection order wins, and
+						// it becomes the drag target until mouse-up.
+						this.MarkerCollection.UpdateMarkerInfo(current.MarkerNum, current.MarkerDataPointValue);
+						this.activeMarker = current;
+						if (hostTrace != null)
 						{
-							num2 = x.Y + 15f;
-							num = num2 + 16f;
+							hostTrace.FireTraceOnFocusEvent(true);
 						}
-						this.hitTestRectIndicator.SetExtent((int)(x.X - 5f), bottomRefPointerDrawRectangle.Top, 10, 10);
-						this.hitTestRectMkrNum.SetExtent((int)(x.X - 8f), (int)num2, 16, 16);
-						if (this.hitTestRectIndicator.IsHit(mousePoint) || this.hitTestRectMkrNum.IsHit(mousePoint))
-						{
-							// This commits the marker at its present data point, so a press alone
-							// does not move it. The first hit marker in collection order wins, and
-							// it becomes the drag target until mouse-up.
-							this.MarkerCollection.UpdateMarkerInfo(current.MarkerNum, current.MarkerDataPointValue);
-							this.activeMarker = current;
-							if (hostTrace != null)
-							{
-								hostTrace.FireTraceOnFocusEvent(true);
-							}
-							return true;
-						}
+						return true;
 					}
 				}
 			}
