@@ -40,7 +40,7 @@ namespace BelveBex.Marker
         /// Set on mouse down over a limit and reset on mouse up. While it is not NotHit, mouse
         /// moves drag that limit.
         /// </summary>
-        MouseState isMouseDown = MouseState.NotHit;
+        MouseState mouseState = MouseState.NotHit;
         /// <summary>
         /// Reused on every hit test as a 10x10 box over the bottom pointer triangle.
         /// </summary>
@@ -107,7 +107,7 @@ namespace BelveBex.Marker
                 return false; 
             if (!MarkerSearchRange.ApplySearchRange)
                 return false;
-            isMouseDown = MouseState.NotHit;
+            mouseState = MouseState.NotHit;
             return false; 
         }
 
@@ -175,12 +175,12 @@ namespace BelveBex.Marker
                         switch (i)
                         {
                             case 0: 
-                                isMouseDown = MouseState.StartPos;
+                                mouseState = MouseState.StartPos;
                                 break;
-                            case 1: isMouseDown = MouseState.StopPos;
+                            case 1: mouseState = MouseState.StopPos;
                                 break;
                             default: 
-                                isMouseDown = MouseState.NotHit;
+                                mouseState = MouseState.NotHit;
                                 break;
                         }
                         
@@ -287,7 +287,7 @@ namespace BelveBex.Marker
                 Rectangle rectangle = rc.RectCalculator.GetTraceDrawReferenceRectangle();
                
                 // During a drag the cursor stays as horizontal resize.
-                if (isMouseDown != MouseState.NotHit)
+                if (mouseState != MouseState.NotHit)
                 {
                     rc.hostControl.Cursor = Cursors.SizeWE;
 
@@ -297,7 +297,7 @@ namespace BelveBex.Marker
                     if (mousePoint.X >= rectangle.Left && mousePoint.X <= (rectangle.Right + 1))
                     {
                         float mouseDataPoint = dpTranslator.ScreenPointToDataPoint(hostTrace, rc, mousePoint.X);
-                        switch (isMouseDown)
+                        switch (mouseState)
                         {
                             case MouseState.NotHit: break;
                             case MouseState.StartPos:
