@@ -492,13 +492,7 @@ namespace BelveBex
 					}
 					else
 					{
-						// With no display info, the value is printed with four decimals.
-						hstring = string.Format("{0} {1}, {2:F4}", new object[]
-						{
-							current.MarkerNum,
-							"XXX GHz",
-							this.GetFinalMarkerValue(hostTrace, current)
-						});
+						hstring = this.GetReadoutStringWithoutDisplayInfo(hostTrace, current);
 					}
 					this.markerReadoutDisplayString.Write(hstring, x, y, markerReadingRectangle.Width, 12);
 					y += 15;
@@ -750,6 +744,13 @@ namespace BelveBex
 					break;
 			}
 			return result;
+		}
+		/// <summary>
+		/// The readout line of a marker with no display info: the value is printed with four decimals.
+		/// </summary>
+		private string GetReadoutStringWithoutDisplayInfo(Trace hostTrace, IMarker marker)
+		{
+			return string.Format("{0} {1}, {2:F4}", marker.MarkerNum, "XXX GHz", this.GetFinalMarkerValue(hostTrace, marker));
 		}
 		/// <summary>
 		/// Types 18 to 29 show both readouts separated by three spaces. Types 1, 4, 10 and 15 show
@@ -1251,7 +1252,7 @@ namespace BelveBex
 
 								// Without display info the flyby is the marker's readout line.
 								renderingResources.FlybyMarkerString = current.MarkerDisplayInfo != null ? current.MarkerDisplayInfo.TableReadoutString
-									: string.Format("{0} {1}, {2:F4}", current.MarkerNum, "XXX GHz", this.GetFinalMarkerValue(hostTrace, current));
+									: this.GetReadoutStringWithoutDisplayInfo(hostTrace, current);
 								result = true;
 							}
 						}
